@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Xml.Linq;
+using System.Xml;
+
+namespace Dortatia
+{
+    /// <summary>
+    /// 文件系统
+    /// </summary>
+    public class FileSystem
+    {
+        static FileSystem()
+        {
+            TempSuffi = ".tmp";
+        }
+        /// <summary>
+        /// 设置临时文件后缀名
+        /// </summary>
+        public static string TempSuffi { get; set; }
+        /// <summary>
+        /// 根据路径建立文件夹
+        /// </summary>
+        public static void CreateFileFolder(string path)
+        {
+            int index = path.LastIndexOf("\\");
+            if (index == -1) return;
+            if (index != (path.Length - 1))
+                path = path.Substring(0, index + 1);
+            if (Directory.Exists(path))
+                return;
+            Directory.CreateDirectory(path);
+        }
+        /// <summary>
+        /// 保存可靠的文件
+        /// </summary>
+        public static void SaveSafeFileForString(string data, string path, Encoding encode = null)
+        {
+            CreateFileFolder(path);
+            File.Delete(path);
+            string temp = path + TempSuffi;
+            using (var sw = new StreamWriter(temp, false, encode == null ? Encoding.UTF8 : encode))
+            {
+                sw.Write(data);
+            }
+            if (!File.Exists(path))
+            {
+                File.Move(temp, path);
+            }
+        }
+        /// <summary>
+        /// 读取XML文档
+        /// </summary>
+        public static XmlDocument ReadXmlDocumentWithSafe(string path, Encoding encode = null)
+        {
+            if (!File.Exists(path))
+            {
+                string tempPath = path + TempSuffi;
+                if (File.Exists(tempPath))
+                {
+                    File.Move(tempPath, path);
+                }
+                else
+                {
+                    return null;
+                }
+            }
+            try
+            {
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.XmlResolver = null;
+                xDoc.Load(path);
+                return xDoc;
+            }
+            catch
+            {
+                File.Delete(path);
+                return null;
+            }
+        }
+        /// <summary>
+        /// 读取XElement
+        /// </summary>
+        public static XElement ReadXElementWithSafe(string path, Encoding encode = null)
+        {
+            if (!File.Exists(path))
+            {
+                string tempPath = path + TempSuffi;
+                if (File.Exists(tempPath))
+                {
+                    File.Move(tempPath, path);
+                }
+                else
+                {
+                    return null;
+                }
+            }
+            try
+            {
+                return XElement.Load(path);
+            }
+            catch
+            {
+                File.Delete(path);
+                return null;
+            }
+        }
+        /// <summary>
+        /// 读取安全读取文本
+        /// </summary>
+        public static string ReadStringWithSafe(string path, Encoding encode = null)
+        {
+            if (!File.Exists(path))
+            {
+                string temp = path + TempSuffi;
+                if (File.Exists(temp))
+                {
+                    File.Move(temp, path);
+                }
+                else
+                {
+                    return null;
+                }
+            }
+            try
+            {
+                StreamReader sr = new StreamReader(path);
+                string data = sr.ReadToEnd();
+                sr.Dispose();
+                return data;
+            }
+            catch
+            {
+                File.Delete(path);
+                return null;
+            }
+        }
+    }
+}

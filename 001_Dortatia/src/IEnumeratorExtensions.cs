@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+
+namespace Dortatia
+{
+    public static partial class IEnumeratorExtensions
+    {
+        public static TValue GetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue defaultValue = default(TValue))
+        {
+            lock (TSource)
+            {
+                TValue value;
+                if (TSource.TryGetValue(key, out value))
+                {
+                    return value;
+                }
+                return defaultValue;
+            }
+        }
+
+        public static void SetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue value)
+        {
+            lock (TSource)
+            {
+                if (TSource.ContainsKey(key))
+                {
+                    TSource[key] = value;
+                    return;
+                }
+                TSource.Add(key, value);
+            }
+        }
+
+        public static bool RemoveWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key)
+        {
+            lock (TSource)
+            {
+                return TSource.Remove(key);
+            }
+        }
+
+        public static void ClearWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource)
+        {
+            lock (TSource)
+            {
+                TSource.Clear();
+            }
+        }
+
+        /// <summary>
+        /// 无线程安全特性的读取字段
+        /// </summary>
+        public static TValue GetValue<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue defaultValue = default(TValue))
+        {
+            TValue value;
+            if (TSource.TryGetValue(key, out value))
+            {
+                return value;
+            }
+            return defaultValue;
+        }
+        /// <summary>
+        /// 无线程安全特性的设置字段
+        /// </summary>
+        public static void SetValue<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue value)
+        {
+            if (TSource.ContainsKey(key))
+            {
+                TSource[key] = value;
+                return;
+            }
+            TSource.Add(key, value);
+        }
+
+
+        #region Convert values
+
+        public static int? GetIntValue(this Dictionary<string, string> TSource, string key)
+        {
+            string value;
+            if (TSource.TryGetValue(key, out value))
+            {
+                int result;
+                if (int.TryParse(value, out result))
+                {
+                    return result;
+                }
+            }
+            return null;
+        }
+
+        public static float? GetFloatValue(this Dictionary<string, string> TSource, string key)
+        {
+            string value;
+            if (TSource.TryGetValue(key, out value))
+            {
+                float result;
+                if (float.TryParse(value, out result))
+                {
+                    return result;
+                }
+            }
+            return null;
+        }
+
+        public static DateTime? GetDateTimeValue(this Dictionary<string, string> TSource, string key)
+        {
+            string value;
+            if (TSource.TryGetValue(key, out value))
+            {
+                DateTime result;
+                if (DateTime.TryParse(value, out result))
+                {
+                    return result;
+                }
+            }
+            return null;
+        }
+        #endregion
+    }
+}

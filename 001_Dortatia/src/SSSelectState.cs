@@ -1,0 +1,16 @@
+namespace Dortatia
+{
+    /// <summary>
+    /// Values run 0 to 6 in declaration order; reordering renumbers them.
+    /// </summary>
+    public enum SSSelectState
+    {
+        da,
+        xiao,
+        ji,
+        ou,
+        quan,
+        fan,
+        qing
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using Dortatia.Lottery.App.Core;
+
+namespace Dortatia.Lottery.App
+{
+    /// <summary>
+    /// 刷新部分视图
+    /// </summary>
+    public partial class RefreshPart : UserControl
+    {
+        public RefreshPart()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>动态加载刷新部分视图</summary>
+        /// <param name="container"></param>
+        /// <param name="refreshCallback">点击刷新后的回调处理</param>
+        public static void LoadRefreshPart(Panel container, Action refreshCallback)
+        {
+            var rp = new RefreshPart();
+
+            // The placeholder only shows the prompt. It stays in the container until a left-button
+            // release on it.
+            container.Children.Add(rp);
+
+            rp.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(
+                (s, e) => 
+                {
+                    // It removes itself before running the callback, so each placeholder fires
+                    // only once and the callback may add a new one to the same container. A null
+                    // callback only removes it.
+                    container.Children.Remove(rp);
+
+                    if (refreshCallback != null)
+                    {
+                        refreshCallback();
+                    }
+                }
+            );            
+        }
+    }
+}

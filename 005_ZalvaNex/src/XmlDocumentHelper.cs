@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Xml;
+
+namespace ZalvaNex
+{
+   public static class XmlDocumentHelper
+   {
+        /// <summary>
+        /// 创建一个带固定头的Xmldocument
+        /// </summary>
+        /// <param name="rootName"></param>
+        /// <returns></returns>
+        public static XmlDocument CreateXmlDocument(string rootName)
+        {
+            // The declaration is appended before the root because XmlDocument only accepts it as
+            // the first node.
+            XmlDocument xmlDoc = new XmlDocument();
+            //创建类型声明节点
+            xmlDoc.AppendChild(xmlDoc.CreateNode(XmlNodeType.XmlDeclaration, "", ""));
+            //创建根节点
+            xmlDoc.AppendChild(xmlDoc.CreateElement(rootName));
+            return xmlDoc;
+        } 
+
+        public static List<XmlElement> GetXmlElementList(XmlNode node, string xPath)
+        {
+            XmlNodeList list = null;
+            if (string.IsNullOrEmpty(xPath))
+            {
+                list = node.ChildNodes;
+            }
+            else
+            {
+                list = node.SelectNodes(xPath);
+            }
+            // Every node must be an element, because a text or comment node makes the foreach cast
+            // throw. An empty xPath takes the direct children.
+            List<XmlElement> members = new List<XmlElement>(list.Count);
+            foreach (XmlElement element in list)
+            {
+                members.Add(element);
+            }
+            return members;
+        }
+
+   }
+}
