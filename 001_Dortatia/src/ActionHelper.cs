@@ -6,7 +6,7 @@ namespace Dortatia
 {
     public static class ActionHelper
     {
-        public static void DelayInvoke(int interval, Action<object> action, object state)
+        public static void DelayInvoke(int interval, Action<object> action, object state = null)
         {
             Timer delayTimer = new Timer(interval);
             delayTimer.AutoReset = false;

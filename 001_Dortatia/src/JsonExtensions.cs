@@ -47,6 +47,15 @@ namespace Dortatia
             return defaultValue;
         }
 
+        public static double? GetDoubleValue(this JToken target, string key, double? defaultValue = null)
+        {
+            if (target[key] != null && !string.IsNullOrWhiteSpace(target[key].ToString()))
+            {
+                return (double)target[key];
+            }
+            return defaultValue;
+        }
+
         public static DateTime? GetDateTimeValue(this JToken target, string key, DateTime? defaultValue = null)
         {
             if (target[key] != null && !string.IsNullOrWhiteSpace(target[key].ToString()))

@@ -54,6 +54,21 @@ namespace Dortatia
 
         ExistentWechatBind = 10,
 
-        NeedWeChatBind = 11
+        NeedWeChatBind = 11,
+
+        /// <summary>
+        /// 成功（Suc 的全称）
+        /// </summary>
+        Success = Suc,
+
+        /// <summary>
+        /// 未登录或登录已失效
+        /// </summary>
+        NoLogin = 12,
+
+        /// <summary>
+        /// 账号已被禁用
+        /// </summary>
+        Banned = 13
     }
 }

@@ -319,7 +319,7 @@ namespace Dortatia
         public void Save()
         {
             Action a = InnerSave;
-            a.BeginInvoke(null, null);
+            System.Threading.Tasks.Task.Run(a);
         }
 
         private void InnerSave()

@@ -11,7 +11,6 @@ using System.Timers;
 using System.Xml.Linq;
 
 using Newtonsoft.Json.Linq;
-using Dortatia.Diagnostics;
 
 namespace Dortatia.Lottery.App
 {

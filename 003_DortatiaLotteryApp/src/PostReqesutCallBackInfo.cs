@@ -1,6 +1,4 @@
 using System;
-using Dortatia.IO;
-using Dortatia.Net;
 
 namespace Dortatia.Lottery.App
 {
@@ -13,7 +11,7 @@ namespace Dortatia.Lottery.App
         /// <summary>
         /// Both values are fixed once constructed, because the setters are private.
         /// </summary>
-        public PostReqesutCallBackInfo(Action<ResponseResult> callBack, Object userState)
+        public PostReqesutCallBackInfo(Action<ResponseResult> callBack, Object userState = null)
         {
             this.CallBack = callBack;
             this.UserState = userState;

@@ -1,3 +1,4 @@
+using Dortatia;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
@@ -468,12 +469,12 @@ namespace ZalvaNex
         }
 
         /// <summary>
-        /// BeginInvoke runs InnerSave on a thread-pool thread and returns at once. Nothing waits on
+        /// Task.Run runs InnerSave on a thread-pool thread and returns at once. Nothing waits on
         /// the write, so the file may not be written yet when Save returns.
         /// </summary>
         public void Save()
         {
-            new Action(InnerSave).BeginInvoke(null, null);
+            System.Threading.Tasks.Task.Run(InnerSave);
         }
 
         private void InnerSave()
