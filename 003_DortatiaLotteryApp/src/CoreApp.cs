@@ -181,11 +181,11 @@ namespace Dortatia.Lottery.App
             }
 
             var httpClient = new WebClient();
-            httpClient.UploadValuesCompleted += new UploadValuesCompletedEventHandler(Client_UploadValuesCompleted);
+            httpClient.UploadValuesCompleted += new UploadValuesCompletedEventHandler(Client_PayUploadValuesCompleted);
             var nvc = new NameValueCollection();
             foreach (var p in data)
                 nvc[p.Key] = p.Value;
-            Uri uri = new Uri("http://idx.example");
+            Uri uri = this.BasicInfo.IdxUrl;
             httpClient.UploadValuesAsync(uri, "POST", nvc, callBackInfo);
         }
 

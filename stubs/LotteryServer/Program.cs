@@ -1,0 +1,21 @@
+// Starts the stand-in lottery service (see StubServer.cs): dotnet run --project stubs/LotteryServer [port] [--no-login]
+using System;
+using System.Linq;
+
+namespace LotteryServer
+{
+    public static class Program
+    {
+        // The port and the trial account are the ones that Config.xml of 002 and 004 name.
+        public const int DefaultPort = 17321;
+
+        public static void Main(string[] args)
+        {
+            int port = args.Length > 0 && int.TryParse(args[0], out var p) ? p : DefaultPort;
+            var server = new StubServer(port, !args.Contains("--no-login"), "trial", "trial");
+            server.Start();
+            Console.WriteLine("Stand-in lottery service on " + server.BaseUrl + " (Ctrl+C to stop)");
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
+    }
+}
