@@ -1,0 +1,47 @@
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace ZalvaNex.Controls
+{
+    ///<summary>图片按钮</summary>
+    public class ImageButton : Button
+    {
+    }
+
+    ///<summary>超链接按钮，单击时用默认浏览器打开 NavigateUri</summary>
+    public class HyperlinkButton : Button
+    {
+        public static readonly DependencyProperty NavigateUriProperty = DependencyProperty.Register("NavigateUri", typeof(string), typeof(HyperlinkButton));
+
+        public HyperlinkButton()
+        {
+            this.Foreground = Brushes.Blue;
+            this.Background = Brushes.Transparent;
+            this.BorderThickness = new Thickness(0);
+            this.Cursor = Cursors.Hand;
+        }
+
+        public string NavigateUri
+        {
+            get { return (string)GetValue(NavigateUriProperty); }
+            set { SetValue(NavigateUriProperty, value); }
+        }
+
+        protected override void OnClick()
+        {
+            base.OnClick();
+            if (!string.IsNullOrWhiteSpace(this.NavigateUri))
+            {
+                Process.Start(new ProcessStartInfo(this.NavigateUri) { UseShellExecute = true });
+            }
+        }
+    }
+
+    ///<summary>分组标题，内容放在标题之下</summary>
+    public class GroupTitle : HeaderedContentControl
+    {
+    }
+}
