@@ -5,12 +5,12 @@ namespace Dortatia
     /// </summary>
     public enum SSSelectState
     {
-        da,
-        xiao,
-        ji,
-        ou,
-        quan,
-        fan,
-        qing
+        Big,
+        MinOr,
+        OddNumber,
+        EvenNumber,
+        All,
+        OtherSelect,
+        None
     }
 }

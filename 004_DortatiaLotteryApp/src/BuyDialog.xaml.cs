@@ -81,7 +81,7 @@ namespace Dortatia.Lottery.App
                 RefreshPart.LoadRefreshPart(this.Grid_Root, LoadServicePriceInfo);
                 return;
             }
-            if (result.Data.Code == Dortatia.ResponseCode.成功)
+            if (result.Data.Code == Dortatia.ResponseCode.Success)
             {
                 // Clearing first keeps a retried load from appending a second set of groups.
                 this.Panel_ServicePrices.Children.Clear();
@@ -128,7 +128,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
 
-            if (result.Data.Code == Dortatia.ResponseCode.成功)
+            if (result.Data.Code == Dortatia.ResponseCode.Success)
             {
                 PaymentOptionview paymentOption = new PaymentOptionview();
                 paymentOption.Margin = new Thickness(5);
@@ -178,7 +178,7 @@ namespace Dortatia.Lottery.App
         {
             if(result!= null)
             {
-                if (result.Data.Code == Dortatia.ResponseCode.成功)
+                if (result.Data.Code == Dortatia.ResponseCode.Success)
                 {
                     //支付
                     AppServices.OpenUri(new System.Uri(result.Data.Data["PayParamUrl"].ToString()));

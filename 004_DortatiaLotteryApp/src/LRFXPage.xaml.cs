@@ -8,7 +8,6 @@
  * another server request.
  */
 using Dortatia;
-using Dortatia.GlobalMessageEvent;
 using Newtonsoft.Json.Linq;
 using ZalvaNex.Controls;
 using System;

@@ -5,8 +5,6 @@
  * to that page. Each result row becomes a CPDataView in a scrolling panel.
  */
 using Dortatia;
-using Dortatia.GlobalMessageEvent;
-using Dortatia.Messaging;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

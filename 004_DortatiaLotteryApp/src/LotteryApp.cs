@@ -42,7 +42,7 @@ namespace Dortatia.Lottery.App
                 this.DispatcherInvoke(new Action(() => MessageToolTip.Show(message, 2000)));
             }
         }
-        public override void ShowServerMessage(string message, int messageType, object MessageOwner)
+        public override void ShowServerMessage(string message, int messageType)
         {
             // Type 0 is a brief tooltip, and any other type goes to MesDialog with the type passed
             // on.

@@ -465,7 +465,7 @@ namespace Dortatia.Lottery.App
             if (result.Code == -1)
                 return;
 
-            if (result.Data.Code != ResponseCode.成功)
+            if (result.Data.Code != ResponseCode.Success)
                 return;
 
             if (result.Data.Data != null)
@@ -476,7 +476,7 @@ namespace Dortatia.Lottery.App
         {
             if (result.Code == -1)
                 return;
-            if (result.Data.Code != ResponseCode.成功)
+            if (result.Data.Code != ResponseCode.Success)
                 return;
 
             // LengReAllDataCount is set only while it is null, so later responses are ignored once

@@ -39,19 +39,19 @@ namespace Dortatia.Lottery.App
         {
             ProgressIndicatorMain.IsIndicating = false;
             // Code -1 is tested first, so result.Data is never read in that case.
-            if (result.Code == -1 || result.Data.Code != ResponseCode.成功)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
                 return;
-            string shareUrl = result.Data.Data.GetValue<string>("ShareUrl");
+            string shareUrl = result.Data.Data.GetValue("ShareUrl");
             // A missing field leaves the editor text as it is rather than clearing it.
             if (shareUrl != null)
                 ButtonEditor_JHWZ.Text = shareUrl;
-            string vcode = result.Data.Data.GetValue<string>("VCode");
+            string vcode = result.Data.Data.GetValue("VCode");
             if (vcode != null)
                 ButtonEditor_JHMM.Text = vcode;
-            string teamName = result.Data.Data.GetValue<string>("TeamName");
+            string teamName = result.Data.Data.GetValue("TeamName");
             if (teamName != null)
                 ButtonEditor_TDMC.Text = teamName;
-            string contact = result.Data.Data.GetValue<string>("Contact");
+            string contact = result.Data.Data.GetValue("Contact");
             if (contact != null)
                 ButtonEditor_LXFS.Text = contact;
             // The button state follows the editor text, so a URL already shown still counts as
@@ -82,7 +82,7 @@ namespace Dortatia.Lottery.App
             // UserState is the editor passed with the request; the password, team name and contact
             // edits all land here.
             var target = result.UserState as ButtonEditor;
-            if (result.Code == -1 || result.Data.Code != ResponseCode.成功)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
                 return;
             // The editor shows the value returned by the server, not the text the user entered.
             target.Text =  result.Data.Data.ToString();
@@ -143,11 +143,11 @@ namespace Dortatia.Lottery.App
         private void ResponseServer_ShareLotteryPlan(ResponseResult result)
         {
             ProgressIndicatorMain.IsIndicating = false;
-            if (result.Code == -1 || result.Data.Code != ResponseCode.成功)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
                 return;
             // Unlike ResponseServer, a missing ShareUrl is assigned as is, which clears the field
             // and reverts to the publish state.
-            ButtonEditor_JHWZ.Text = result.Data.Data.GetValue<string>("ShareUrl");
+            ButtonEditor_JHWZ.Text = result.Data.Data.GetValue("ShareUrl");
             if (string.IsNullOrWhiteSpace(ButtonEditor_JHWZ.Text))
             {
                 //未分享计划

@@ -49,26 +49,26 @@ namespace Dortatia.Lottery.App
         void ResponseServer(ResponseResult result)
         {
             ProgressIndicatorMain.IsIndicating = false;
-            if (result.Code == -1 || result.Data.Code != ResponseCode.NoError)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
             {
                 return;
             }
-            string strUrl = result.Data.Data.GetValue<string>("ShareUrl", null);
+            string strUrl = result.Data.Data.GetValue("ShareUrl", null);
             if (strUrl != null)
             {
                 this.ButtonEditor_JHWZ.Text = strUrl;
             }
-            string strVCode = result.Data.Data.GetValue<string>("VCode", null);
+            string strVCode = result.Data.Data.GetValue("VCode", null);
             if (strVCode != null)
             {
                 this.ButtonEditor_JHMM.Text = strVCode;
             }
-            string strTeamName = result.Data.Data.GetValue<string>("TeamName", null);
+            string strTeamName = result.Data.Data.GetValue("TeamName", null);
             if (strTeamName != null)
             {
                 this.ButtonEditor_TDMC.Text = strTeamName;
             }
-            string strContact = result.Data.Data.GetValue<string>("Contact", null);
+            string strContact = result.Data.Data.GetValue("Contact", null);
             if (strContact != null)
             {
                 this.ButtonEditor_LXFS.Text = strContact;
@@ -99,7 +99,7 @@ namespace Dortatia.Lottery.App
         {
             ProgressIndicatorMain.IsIndicating = false;
             TextBox txtBox = result.UserState as TextBox;
-            if (result.Code == -1 || result.Data.Code != ResponseCode.NoError)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
             {
                 return;
             }
@@ -169,11 +169,11 @@ namespace Dortatia.Lottery.App
         void ResponseServer_ShareLotteryPlan(ResponseResult result)
         {
             ProgressIndicatorMain.IsIndicating = false;
-            if (result.Code == -1 || result.Data.Code != ResponseCode.NoError)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
             {
                 return;
             }
-            ButtonEditor_JHWZ.Text = result.Data.Data.GetValue<string>("ShareUrl", null);
+            ButtonEditor_JHWZ.Text = result.Data.Data.GetValue("ShareUrl", null);
             this.Button_PulishPlan.Content = string.IsNullOrWhiteSpace(ButtonEditor_JHWZ.Text) ? "发布在线计划" : "更新在线计划"; ;
             this.Button_OpenPlan.Visibility = string.IsNullOrWhiteSpace(ButtonEditor_JHWZ.Text) ? Visibility.Collapsed : Visibility.Visible;
         }

@@ -62,7 +62,7 @@ namespace Dortatia.Lottery.App
         {
             if (result != null)
             {
-                if (result.Data.Code == ResponseCode.NoError)
+                if (result.Data.Code == ResponseCode.Success)
                 {
                     string url = result.Data.Data["PayParamUrl"].ToString();
                     Image_QR.Source = GetZxingBytesByUrl(url);
@@ -95,7 +95,7 @@ namespace Dortatia.Lottery.App
             {
                 BitmapImage img = new BitmapImage();
                 //想得到一个高度和宽度都为多少像素的图片
-                BarcodeWriter writer = new BarcodeWriter();
+                BarcodeWriter<System.Drawing.Bitmap> writer = new BarcodeWriter<System.Drawing.Bitmap> { Renderer = new BitmapRenderer() };
                 writer.Format = BarcodeFormat.QR_CODE;
                 // UTF-8 lets non-ASCII characters in the URL be encoded. Level H is the highest QR
                 // error-correction level, which gives the densest code for a given text.

@@ -1,5 +1,4 @@
 using ZalvaNex.Controls;
-using ZalvaNex.Controls.Primitives;
 using ZalvaNex.WinAPI;
 using System;
 using System.Collections.Generic;
@@ -163,7 +162,7 @@ namespace Dortatia.Lottery.App
             this.DialogResult = false;
         }
     }
-    public class QunInfo : NotifyPropertyChangedObject
+    public class QunInfo : NotifyPropertyChangedBase
     {
         private string _name = "";
         /// <summary>
@@ -195,7 +194,7 @@ namespace Dortatia.Lottery.App
                 if (this._name == value)
                     return;
                 this._name = value;
-                this.OnPropertyChanged("Name");
+                this.RaisePropertyChanged("Name");
             }
         }
 

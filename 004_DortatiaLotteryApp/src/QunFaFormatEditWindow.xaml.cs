@@ -19,7 +19,6 @@ using System.Windows.Media.Animation;
 using Dortatia.Lottery.App;
 using Newtonsoft.Json;
 using Dortatia;
-using Dortatia.Lottery.App.Core;
 
 namespace Dortatia.Lottery.App
 {

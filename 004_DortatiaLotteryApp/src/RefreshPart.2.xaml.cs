@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Dortatia.Lottery.App.Core;
 
 namespace Dortatia.Lottery.App
 {

@@ -4,7 +4,6 @@
  * at once. The others refresh when InitSelectPage, run on Loaded and on every tab change, finds
  * their NeedUpdate flag set.
  */
-using Dortatia.Lottery.App.Core;
 using ZalvaNex.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -126,7 +126,7 @@ namespace Dortatia.Lottery.App
             {
                 return;
             }
-            if (result.Data.Code != ResponseCode.成功)
+            if (result.Data.Code != ResponseCode.Success)
             {
                 return;
             }
@@ -164,7 +164,7 @@ namespace Dortatia.Lottery.App
             {
                 return;
             }
-            if (result.Data.Code != ResponseCode.成功)
+            if (result.Data.Code != ResponseCode.Success)
             {
                 return;
             }
@@ -204,7 +204,7 @@ namespace Dortatia.Lottery.App
             {
                 return;
             }
-            if (result.Data.Code != ResponseCode.成功)
+            if (result.Data.Code != ResponseCode.Success)
             {
                 return;
             }

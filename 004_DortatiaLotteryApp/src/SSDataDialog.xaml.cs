@@ -10,7 +10,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using ZalvaNex.Controls;
-using ZalvaNex.Core;
 using System.Windows.Threading;
 
 namespace Dortatia.Lottery.App

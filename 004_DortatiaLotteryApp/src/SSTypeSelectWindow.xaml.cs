@@ -14,9 +14,6 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 using ZalvaNex.Controls;
 using Dortatia;
-using Dortatia.Lottery.Business;
-using Dortatia.Lottery.Business.Logistics;
-using Dortatia.Lottery.Business.Data;
 
 namespace Dortatia.Lottery.App
 {
@@ -94,7 +91,7 @@ namespace Dortatia.Lottery.App
         void ResponseServer(ResponseResult result)
         {
             ProgressIndicatorMain.IsIndicating = false;
-            if (result.Code == -1 || result.Data.Code != ResponseCode.OK) return;
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success) return;
 
             _buttons = new List<RadioButton>();
             // The scroll height grows with the number of types: up to 4 gives 85, 5 to 8 gives

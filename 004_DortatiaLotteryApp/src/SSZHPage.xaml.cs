@@ -88,7 +88,7 @@ namespace Dortatia.Lottery.App
         private void Types_ResponseServer(ResponseResult result)
         {
             if (result.Code == -1
-                || result.Data.Code != ResponseCode.Succeed)
+                || result.Data.Code != ResponseCode.Success)
                 return;
 
             if (result.Data.Data[0] != null)
@@ -115,7 +115,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
 
-            if (result.Data.Code != ResponseCode.Succeed)
+            if (result.Data.Code != ResponseCode.Success)
             {
                 ProgressIndicatorMain.IsIndicating = false;
                 return;
@@ -297,7 +297,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
 
-            if (result.Data.Code != ResponseCode.Succeed)
+            if (result.Data.Code != ResponseCode.Success)
             {
                 RGBMessageBox.Show(result.Data.Message, "信息提示");
                 return;

@@ -81,7 +81,7 @@ namespace Dortatia.Lottery.App
             {
                 return;
             }
-            if (result.Data.Code != Dortatia.ResponseCode.Successed)
+            if (result.Data.Code != Dortatia.ResponseCode.Success)
             {
                 return;
             }
@@ -194,7 +194,7 @@ namespace Dortatia.Lottery.App
         private void ResponseServer_UpdatePlanList(ResponseResult result)
         {
             ProgressIndicatorMain.IsIndicating = false;
-            if (result.Code == -1 || result.Data.Code != Dortatia.ResponseCode.Successed)
+            if (result.Code == -1 || result.Data.Code != Dortatia.ResponseCode.Success)
             {
                 return;
             }

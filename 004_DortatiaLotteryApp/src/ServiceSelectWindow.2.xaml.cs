@@ -53,7 +53,7 @@ namespace Dortatia.Lottery.App
             ProgressIndicatorMain.IsIndicating = false;
             // On a transport failure (Code -1) or a non-success reply, no buttons are built and
             // _buttons stays null, so OK reports that nothing is chosen.
-            if (result.Code == -1 || result.Data.Code != ResponseCode.成功)
+            if (result.Code == -1 || result.Data.Code != ResponseCode.Success)
             {
                 return;
             }

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Shapes;
-using Dortatia.Lottery.App.Core;
 using ZalvaNex.Controls;
 using Newtonsoft.Json.Linq;
 using Dortatia;

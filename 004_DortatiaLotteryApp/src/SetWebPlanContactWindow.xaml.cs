@@ -7,7 +7,6 @@ using ZalvaNex.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Dortatia.Lottery.App.Core;
 
 namespace Dortatia.Lottery.App
 {

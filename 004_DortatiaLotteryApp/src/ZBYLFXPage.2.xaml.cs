@@ -82,7 +82,7 @@ namespace Dortatia.Lottery.App
             // Code -1 swaps in the refresh part, which calls UpdateData again; the chart stays
             // collapsed.
             if (result.Code == -1) {  RefreshPart.LoadRefreshPart(Grid_Root, new Action(UpdateData)); return; }
-            if (result.Data.Code != ResponseCode.成功) { return; }
+            if (result.Data.Code != ResponseCode.Success) { return; }
             // The server's indicator wins, so a null or stale Norm is replaced and saved.
             string norm = result.Data.Data.GetValue("Norm", (string)null);
             if (Norm != norm) { Norm = norm; }

@@ -60,7 +60,7 @@ namespace Dortatia.Lottery.App
             Style style = null;
             Paragraph_Data.Inlines.Clear();
             var image = new System.Windows.Controls.Image();
-            image.Source = new BitmapImage(new Uri(@"pack://application:,,,/Dortatia.Lottery.App.Style;Component/Images/Remark.png", UriKind.RelativeOrAbsolute));
+            image.Source = new BitmapImage(new Uri(@"pack://application:,,,/Dortatia.Lottery.App.Main;component/Resources/Images/Remark.png", UriKind.RelativeOrAbsolute));
             image.Width = 16;
             image.Height = 16;
             Paragraph_Data.Inlines.Add(image);
@@ -81,7 +81,7 @@ namespace Dortatia.Lottery.App
             {
                 Paragraph_Data.Inlines.Add(new LineBreak());
                 image = new System.Windows.Controls.Image();
-                image.Source = new BitmapImage(new Uri(@"pack://application:,,,/Dortatia.Lottery.App.Style;Component/Images/Remark.png", UriKind.RelativeOrAbsolute));
+                image.Source = new BitmapImage(new Uri(@"pack://application:,,,/Dortatia.Lottery.App.Main;component/Resources/Images/Remark.png", UriKind.RelativeOrAbsolute));
                 image.Width = 16;
                 image.Height = 16;
                 Paragraph_Data.Inlines.Add(image);
@@ -120,7 +120,7 @@ namespace Dortatia.Lottery.App
                 {
                     style = commonStyle;
                     image = new System.Windows.Controls.Image();
-                    image.Source = new BitmapImage(new Uri(@"pack://application:,,,/Dortatia.Lottery.App.Style;Component/Images/history.png", UriKind.RelativeOrAbsolute));
+                    image.Source = new BitmapImage(new Uri(@"pack://application:,,,/Dortatia.Lottery.App.Main;component/Resources/Images/history.png", UriKind.RelativeOrAbsolute));
                     image.Width = 16;
                     image.Height = 16;
                     Paragraph_Data.Inlines.Add(image);

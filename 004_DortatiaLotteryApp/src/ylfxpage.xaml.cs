@@ -122,7 +122,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
 
-            if (result.Data.Code != ResponseCode.OK) return;
+            if (result.Data.Code != ResponseCode.Success) return;
 
             List<int> keyNumbers = result.Data.Data.GetIntListValue("KeyNumbers");
             // The server's list replaces the local one when the two differ as comma-joined text,

@@ -1,4 +1,4 @@
-using System.Diagnostics;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -14,7 +14,7 @@ namespace ZalvaNex.Controls
     ///<summary>超链接按钮，单击时用默认浏览器打开 NavigateUri</summary>
     public class HyperlinkButton : Button
     {
-        public static readonly DependencyProperty NavigateUriProperty = DependencyProperty.Register("NavigateUri", typeof(string), typeof(HyperlinkButton));
+        public static readonly DependencyProperty NavigateUriProperty = DependencyProperty.Register("NavigateUri", typeof(Uri), typeof(HyperlinkButton));
 
         public HyperlinkButton()
         {
@@ -24,18 +24,18 @@ namespace ZalvaNex.Controls
             this.Cursor = Cursors.Hand;
         }
 
-        public string NavigateUri
+        public Uri NavigateUri
         {
-            get { return (string)GetValue(NavigateUriProperty); }
+            get { return (Uri)GetValue(NavigateUriProperty); }
             set { SetValue(NavigateUriProperty, value); }
         }
 
         protected override void OnClick()
         {
             base.OnClick();
-            if (!string.IsNullOrWhiteSpace(this.NavigateUri))
+            if (this.NavigateUri != null)
             {
-                Process.Start(new ProcessStartInfo(this.NavigateUri) { UseShellExecute = true });
+                AppServices.OpenUri(this.NavigateUri);
             }
         }
     }

@@ -7,9 +7,21 @@ using Dortatia;
 
 namespace ZalvaNex.Controls
 {
-    ///<summary>文本编辑框</summary>
+    ///<summary>文本编辑框；为空时显示 EmptyTip</summary>
     public class TextEditor : TextBox
     {
+        public static readonly DependencyProperty EmptyTipProperty = DependencyProperty.Register("EmptyTip", typeof(string), typeof(TextEditor));
+
+        static TextEditor()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(TextEditor), new FrameworkPropertyMetadata(typeof(TextEditor)));
+        }
+
+        public string EmptyTip
+        {
+            get { return (string)GetValue(EmptyTipProperty); }
+            set { SetValue(EmptyTipProperty, value); }
+        }
     }
 
     ///<summary>数字编辑框，值保持在 MinValue 与 MaxValue 之间</summary>

@@ -8,6 +8,11 @@ namespace ZalvaNex.Controls
 {
     public class RGBTabControl : TabControl
     {
+        public new RGBTabItem SelectedItem
+        {
+            get { return base.SelectedItem as RGBTabItem; }
+        }
+
         ///<summary>选中的标签页改变</summary>
         public event EventHandler<ValueChangedEventArgs> SelectedItemChanged;
 
@@ -23,9 +28,19 @@ namespace ZalvaNex.Controls
 
     public class RGBTabItem : TabItem
     {
+        ///<summary>标签页的内容元素</summary>
+        public UIElement Child
+        {
+            get { return this.Content as UIElement; }
+            set { this.Content = value; }
+        }
     }
 
     public class RGBTreeView : TreeView
+    {
+    }
+
+    public class RGBTreeViewItem : TreeViewItem
     {
     }
 

@@ -24,12 +24,13 @@ namespace ZalvaNex.Controls
         YesNo
     }
 
+    ///<summary>按下的按钮；“是”与“确定”同为 Yes_OK</summary>
     public enum RGBMesResult
     {
         None,
-        Ok,
-        Yes,
-        No
+        Yes_OK,
+        No,
+        Yes = Yes_OK
     }
 
     ///<summary>消息框：显示消息与所要的按钮，返回按下的按钮</summary>
@@ -59,7 +60,7 @@ namespace ZalvaNex.Controls
             {
                 case RGBMesButtons.Yes: addButton("是", RGBMesResult.Yes); break;
                 case RGBMesButtons.YesNo: addButton("是", RGBMesResult.Yes); addButton("否", RGBMesResult.No); break;
-                default: addButton("确定", RGBMesResult.Ok); break;
+                default: addButton("确定", RGBMesResult.Yes_OK); break;
             }
             TextBlock text = new TextBlock { Text = message, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 16) };
             text.Foreground = type == RGBMesType.Error ? Brushes.Red : type == RGBMesType.Success || type == RGBMesType.Ok ? Brushes.Green : Brushes.Black;
@@ -75,7 +76,8 @@ namespace ZalvaNex.Controls
     ///<summary>短暂显示的提示，经过给定的毫秒数后关闭</summary>
     public static class MessageToolTip
     {
-        public static void Show(string message, int milliseconds)
+        ///<summary>在 owner（缺省为当前窗口）中央显示 message</summary>
+        public static void Show(string message, int milliseconds = 2000, UIElement owner = null)
         {
             Popup popup = new Popup
             {
@@ -90,7 +92,8 @@ namespace ZalvaNex.Controls
                 Placement = PlacementMode.Center,
                 AllowsTransparency = true
             };
-            if (Application.Current != null)
+            popup.PlacementTarget = owner;
+            if (owner == null && Application.Current != null)
             {
                 popup.PlacementTarget = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive) ?? Application.Current.MainWindow;
             }

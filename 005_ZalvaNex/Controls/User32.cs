@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -8,6 +9,12 @@ namespace ZalvaNex.WinAPI
 
     public static class User32
     {
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr FindWindow(string className, string windowName);
+
+        [DllImport("user32.dll")]
+        public static extern bool SetForegroundWindow(IntPtr hwnd);
+
         [DllImport("user32.dll")]
         public static extern int EnumWindows(CallBack callBack, int lParam);
 

@@ -298,9 +298,9 @@ namespace LotteryServer
                 }
                 case "GetPlanDetails2":
                 {
-                    int cycle = int.Parse(Get(f, "CycleCount") ?? "3");
+                    int show = int.Parse(Get(f, "CycleCount") ?? "10");
                     var plans = user.Plans.Count > 0 ? user.Plans : AllPlans().Take(2).ToList();
-                    return Reply(ResponseCode.Success, new JArray(plans.Select(p => Plan(p, cycle, DefaultCount(p), Enumerable.Range(0, 10).ToList(), 0))));
+                    return Reply(ResponseCode.Success, new JArray(plans.Select(p => Plan(p, 3, DefaultCount(p), Enumerable.Range(0, 10).ToList(), 0, show))));
                 }
                 case "GetPlanInfo":
                 {
@@ -419,12 +419,13 @@ namespace LotteryServer
         // A plan guesses the digit of one position for a run of cycle draws: 定 plans name count digits
         // that should come up, 杀 plans name count digits that should not. It is right in the first
         // draw of the run where that holds.
-        JObject Plan(string name, int cycle, int count, List<int> candidates, int salt)
+        ///<summary>A plan's record with its newest <paramref name="show"/> finished cycles, newest first after the running one.</summary>
+        JObject Plan(string name, int cycle, int count, List<int> candidates, int salt, int show = 10)
         {
             int pos = Array.IndexOf(Positions, name.Substring(0, 2));
             bool ding = name.Contains("定");
             int next = CurrentPeriod + 1;
-            int regions = 30, show = 10;
+            int regions = Math.Max(30, show);
             var datas = new JArray();
             var rightTimes = new int[cycle];
             int rights = 0, done = 0, streak = 0, maxRight = 0, maxWrong = 0;
@@ -453,7 +454,7 @@ namespace LotteryServer
                 if (k <= show)
                 {
                     int end = hitPeriod > 0 ? hitPeriod : Math.Min(start + cycle - 1, next - 1);
-                    datas.Add(new JObject
+                    datas.Insert(0, new JObject
                     {
                         { "PlanRegion", start + "-" + (start + cycle - 1) }, { "GuessData", string.Join(",", guess) },
                         { "EndTermIndex", hitPeriod > 0 ? (hitPeriod - start + 1).ToString() : null }, { "EndTerm", end.ToString() },

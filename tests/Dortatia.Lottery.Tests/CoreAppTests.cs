@@ -202,7 +202,7 @@ namespace Dortatia.Lottery.Tests
             var details = Data(Call(cb => _app.RequestServer_GetPlanDatas(false, 3, cb)));
             Assert.Equal(plan, details.Single().GetValue("PlanName"));
             var datas = details[0]["PlanDatas"];
-            Assert.Equal("等开", datas.Last().GetValue("GuessResultString"));
+            Assert.Equal("等开", datas.First().GetValue("GuessResultString"));
             foreach (var d in datas)
                 new LotteryPlanData().GuessResultString = d.GetValue("GuessResultString");
 

@@ -7,7 +7,6 @@
  * NumbersPanel's children and parse each button's text as a number, while GetSelectedNumbers reads
  * keys from _buttons. Init must run before any of these are used.
  */
-using Dortatia.Lottery.App.Core;
 using ZalvaNex.Controls;
 using System;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@
  * SSDataList entry. Only then does it open SSCombWindow on that comb. Deleting removes the card
  * from its WrapPanel and deletes the stored entry by the displayed name.
  */
-using Dortatia.Lottery.App.Core;
-using Dortatia.Lottery.App.Models;
 using ZalvaNex.Controls;
 using System;
 using System.Collections.Generic;
