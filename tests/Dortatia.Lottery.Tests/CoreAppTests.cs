@@ -202,7 +202,9 @@ namespace Dortatia.Lottery.Tests
             var details = Data(Call(cb => _app.RequestServer_GetPlanDatas(false, 3, cb)));
             Assert.Equal(plan, details.Single().GetValue("PlanName"));
             var datas = details[0]["PlanDatas"];
+            // The running cycle comes first, then the asked number of finished ones.
             Assert.Equal("等开", datas.First().GetValue("GuessResultString"));
+            Assert.Equal(4, datas.Count());
             foreach (var d in datas)
                 new LotteryPlanData().GuessResultString = d.GetValue("GuessResultString");
 
