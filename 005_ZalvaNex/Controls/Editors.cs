@@ -30,9 +30,9 @@ namespace ZalvaNex.Controls
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(NumberEditor),
             new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged, CoerceValue));
         public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(NumberEditor),
-            new PropertyMetadata(double.MinValue, OnRangeChanged));
+            new PropertyMetadata(0d, OnRangeChanged));
         public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(NumberEditor),
-            new PropertyMetadata(double.MaxValue, OnRangeChanged));
+            new PropertyMetadata((double)int.MaxValue, OnRangeChanged));
 
         public event EventHandler<ValueChangedEventArgs> ValueChanged;
 
