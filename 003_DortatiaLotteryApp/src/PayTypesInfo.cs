@@ -55,10 +55,10 @@ namespace Dortatia.Lottery.App
             
             // Pay types 1 and 2 get their own icons; 3 and all unknown types share the pay_zz
             // icon.
-            if (data.PayTypes == 1) data.ImageSource = "/Dortatia.Lottery.App.Style;Component/Images/pay_wei.png";
-            else if (data.PayTypes == 2) data.ImageSource = "/Dortatia.Lottery.App.Style;Component/Images/pay_zhi.png";
-            else if (data.PayTypes == 3) data.ImageSource = "/Dortatia.Lottery.App.Style;Component/Images/pay_zz.png";
-            else data.ImageSource = "/Dortatia.Lottery.App.Style;Component/Images/pay_zz.png";
+            if (data.PayTypes == 1) data.ImageSource = "/Dortatia.Lottery.App.Main;component/Resources/Images/pay_wei.png";
+            else if (data.PayTypes == 2) data.ImageSource = "/Dortatia.Lottery.App.Main;component/Resources/Images/pay_zhi.png";
+            else if (data.PayTypes == 3) data.ImageSource = "/Dortatia.Lottery.App.Main;component/Resources/Images/pay_zz.png";
+            else data.ImageSource = "/Dortatia.Lottery.App.Main;component/Resources/Images/pay_zz.png";
 
             return data;
         }

@@ -212,7 +212,7 @@ namespace Dortatia.Lottery.App
                 dlg.ShowDialog();
             }
             //如果在支付窗口点击了“取消购买”按钮关闭支付窗口，则该窗口继续显示
-            var result = RGBMessageBox.Show("是否已完成支付？", "确认提示", RGBMesType.Question);
+            var result = RGBMessageBox.Show("是否已完成支付？", "确认提示", RGBMesType.Question, RGBMesButtons.YesNo);
             
             // The confirmation is asked after either branch. Only Yes closes this window and calls
             // LoginAgain; any other answer leaves the payment options on screen.

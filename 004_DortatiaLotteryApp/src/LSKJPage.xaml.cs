@@ -118,13 +118,15 @@ namespace Dortatia.Lottery.App
 
         private void PageController_Main_PageChanged(Object sender, ZalvaNex.Controls.PageChangedEventArgs e)
         {
-            // Requests are skipped for the page already shown and for page numbers below 1.
+            // Requests are skipped for the page already shown, and a page number below 1 puts the
+            // pager back on page 1.
             if (e.NewPage == this._page)
             {
                 return;
             }
             if (e.NewPage < 1)
             {
+                this.PageController_Main.CurrentPage = 1;
                 return;
             }
             this.UpdateData(e.NewPage);

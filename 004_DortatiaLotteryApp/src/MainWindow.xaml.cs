@@ -15,6 +15,7 @@ using System.Windows.Controls;
 using ZalvaNex.Controls;
 using Newtonsoft.Json.Linq;
 using System.Windows.Media.Animation;
+using System.Windows.Media.Imaging;
 using Newtonsoft.Json;
 using Dortatia;
 
@@ -73,7 +74,7 @@ namespace Dortatia.Lottery.App
             base.Title = CoreApp.CurApp.BasicInfo.AppName + "   " + CoreApp.CurApp.CurLotteryServiceInfo.CPName + "   " + CoreApp.CurApp.CurSession.NickName;
             if (CoreApp.CurApp.DisableSound)
             {
-                MenuItem_Sound.Icon = "/Dortatia.Lottery.App.Style;Component/Images/mute.png";
+                MenuItem_Sound.Icon = IconImage("mute.png");
             }
             // Trial mode applies when login is not required and the session account equals the
             // configured trial user name: upgrade and password change are hidden and the logout
@@ -97,7 +98,7 @@ namespace Dortatia.Lottery.App
             // the buy dialog.
             if (CoreApp.CurApp.CurSession.AuthType < 0)  //软件未购买
             {
-                MenuItem_UpdateAuth.Icon = "/Dortatia.Lottery.App.Style;Component/Images/Buy.png";
+                MenuItem_UpdateAuth.Icon = IconImage("Buy.png");
                 MenuItem_UpdateAuth.Header = "购买软件";
             }
             
@@ -433,6 +434,12 @@ namespace Dortatia.Lottery.App
             }
         }
 
+        /// <summary>A menu icon from the images of Resources/Images.</summary>
+        static Image IconImage(string name)
+        {
+            return new Image { Source = new BitmapImage(new Uri("pack://application:,,,/Dortatia.Lottery.App.Main;component/Resources/Images/" + name)) };
+        }
+
         private void MenuItem_Sound_Click(object sender, RoutedEventArgs e)
         {
             // Flips the shared DisableSound setting and keeps the icon in step with it, matching
@@ -440,11 +447,11 @@ namespace Dortatia.Lottery.App
             CoreApp.CurApp.DisableSound = !CoreApp.CurApp.DisableSound;
             if (CoreApp.CurApp.DisableSound)
             {
-                MenuItem_Sound.Icon = "/Dortatia.Lottery.App.Style;Component/Images/mute.png";
+                MenuItem_Sound.Icon = IconImage("mute.png");
             }
             else
             {
-                MenuItem_Sound.Icon = "/Dortatia.Lottery.App.Style;Component/Images/sound.png";
+                MenuItem_Sound.Icon = IconImage("sound.png");
             }
         }
 

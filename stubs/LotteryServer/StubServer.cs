@@ -1,7 +1,8 @@
 // Stand-in for the lottery data service, which cannot be had here. It is not the real service:
 // it answers every action that CoreApp (003) posts, with JSON shaped as the parsers in 003 and 004
 // read it, computed from its own draws (one new draw every DrawSeconds) and its own accounts.
-// Orders stay unpaid: nothing here marks an order paid.
+// Orders stay unpaid: nothing here marks an order paid. It also answers the update check (GET
+// /update) and shows the shared plans of a user (GET /share/UID) as a plain page.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,9 +17,9 @@ namespace LotteryServer
 {
     public class StubServer
     {
-        class Account { public string Name, Password, AuthTypeName; public int UID, AuthType; public bool Banned; }
+        class Account { public string Name, Password, AuthTypeName; public int UID, AuthType; public bool Banned, Expired; }
         class Session { public Account Account; public int SID; public string Token, TokenCode; }
-        class UserData { public List<string> Plans = new List<string>(); public string VCode, TeamName, ContactType, Contact; public int Orders; }
+        class UserData { public List<string> Plans = new List<string>(), Shared = new List<string>(); public string VCode, TeamName, ContactType, Contact; public int Orders; }
         class Norm { public string Name; public int From; public int Max; public Func<int[], int> Value; }
 
         static readonly string[] Positions = { "万位", "千位", "百位", "十位", "个位" };
@@ -49,12 +50,15 @@ namespace LotteryServer
             AddAccount(trialName, trialPwd, 1000, 0, "试用");
             AddAccount("test", "123456", 1001, -1, "未购买");
             AddAccount("banned", "123456", 1002, -1, "未购买").Banned = true;
+            AddAccount("expired", "123456", 1003, 0, "试用").Expired = true;
             _listener.Prefixes.Add(BaseUrl);
         }
 
         public string BaseUrl { get; private set; }
         public bool NeedLogin { get; set; }
         public int DrawSeconds { get; private set; }
+        ///<summary>The newest version the update check names; null names the version the client runs.</summary>
+        public string NewestVersion { get; set; }
 
         Account AddAccount(string name, string pwd, int uid, int authType, string authTypeName)
         {
@@ -90,22 +94,36 @@ namespace LotteryServer
                 .Select(x => x.Split('=', 2))
                 .Select(x => new KeyValuePair<string, string>(WebUtility.UrlDecode(x[0]), WebUtility.UrlDecode(x.Length > 1 ? x[1] : "")))
                 .ToList();
-            JObject answer;
+            string path = ctx.Request.Url.AbsolutePath, text;
+            ctx.Response.ContentType = "application/json; charset=utf-8";
             lock (_lock)
             {
-                try { answer = Handle(form); }
-                catch (Exception ex) { answer = Reply(ResponseCode.ServerError, null, ex.Message); }
+                if (path == "/update")
+                {
+                    string version = NewestVersion ?? ctx.Request.QueryString["ver"];
+                    text = new JObject { { "version", version }, { "url", BaseUrl + "download/" + version } }.ToString();
+                }
+                else if (path.StartsWith("/share/"))
+                {
+                    ctx.Response.ContentType = "text/html; charset=utf-8";
+                    text = SharePage(path.Substring("/share/".Length), ctx.Request.QueryString["vcode"]);
+                }
+                else
+                {
+                    try { text = Handle(form).ToString(); }
+                    catch (Exception ex) { text = Reply(ResponseCode.ServerError, null, ex.Message).ToString(); }
+                }
             }
-            var bytes = Encoding.UTF8.GetBytes(answer.ToString());
-            ctx.Response.ContentType = "application/json; charset=utf-8";
+            var bytes = Encoding.UTF8.GetBytes(text);
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             ctx.Response.Close();
         }
 
-        static JObject Reply(ResponseCode code, JToken data, string msg = null)
+        ///<summary>MsgType 0 shows the message as a tooltip; the others open MesDialog of that type.</summary>
+        static JObject Reply(ResponseCode code, JToken data, string msg = null, int msgType = 0)
         {
             // No data leaves "Data" out, so the client reads it as null rather than a JSON null value.
-            var answer = new JObject { { "Code", code.ToString() }, { "Msg", msg }, { "MsgType", 0 } };
+            var answer = new JObject { { "Code", code.ToString() }, { "Msg", msg }, { "MsgType", msgType } };
             if (data != null) answer["Data"] = data;
             return answer;
         }
@@ -166,9 +184,14 @@ namespace LotteryServer
                 { "UID", account.UID }, { "NickName", account.Name }, { "LastLoginIP", "127.0.0.1" },
                 { "LastLoginTime", Time(DateTime.Now) }, { "SiteUrl", BaseUrl + "service/" }, { "Token", session.Token },
                 { "AuthType", account.AuthType }, { "AuthTypeName", account.AuthTypeName },
-                { "AuthExpiration", account.AuthType == 0 ? Time(DateTime.Now.Date.AddDays(1)) : null },
+                { "AuthExpiration", account.AuthType == 0 ? Time(DateTime.Now.Date.AddDays(account.Expired ? -1 : 1)) : null },
                 { "PayType", "1,2,3" }, { "QQUrl", BaseUrl + "qq" }, { "OfficialUrl", BaseUrl }
             };
+            // An account that has bought nothing gets the buy prompt, one whose trial has run out the renew prompt.
+            if (account.AuthType < 0)
+                return Reply(ResponseCode.Success, data, "您还没有购买软件，购买后即可使用全部功能", 2);
+            if (account.Expired)
+                return Reply(ResponseCode.Success, data, "您的试用已到期，请续费升级", 5);
             return Reply(ResponseCode.Success, data);
         }
 
@@ -324,11 +347,13 @@ namespace LotteryServer
                     return Reply(ResponseCode.Success, user.TeamName);
                 case "UpdatePlanShareContact":
                     if (Get(f, "Contact") == null) return Reply(ResponseCode.ArgumentError, null, "联系方式不能为空");
+                    // The client shows and reads back the contact as "type contact".
                     user.ContactType = Get(f, "ContactType");
-                    user.Contact = Get(f, "Contact");
+                    user.Contact = user.ContactType + " " + Get(f, "Contact");
                     return Reply(ResponseCode.Success, user.Contact);
                 case "ShareLotteryPlan":
                     if (user.Plans.Count == 0) return Reply(ResponseCode.Fail, null, "请先选择计划");
+                    user.Shared = user.Plans.ToList();
                     return Reply(ResponseCode.Success, new JObject { { "ShareUrl", BaseUrl + "share/" + session.Account.UID } });
                 case "GetServicePrice":
                     return Reply(ResponseCode.Success, new JObject { { "PriceList", Prices }, { "DesceList", JArray.Parse("[{AuthType:1,AuthTypeName:'普通版',Desc:'全部计划与分析'},{AuthType:2,AuthTypeName:'高级版',Desc:'另含计划优化与筛选'}]") } });
@@ -382,6 +407,28 @@ namespace LotteryServer
         }
 
         #region 计划
+
+        ///<summary>The page that ShareUrl opens: the plans the user shared, after the VCode if one is set.</summary>
+        string SharePage(string uid, string vcode)
+        {
+            var account = _accounts.Values.FirstOrDefault(x => x.UID.ToString() == uid);
+            UserData user;
+            if (account == null || !_users.TryGetValue(account.Name, out user) || user.Shared.Count == 0)
+                return "<html><body><p>该用户没有分享计划</p></body></html>";
+            var html = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>在线计划</title></head><body><h1>" + WebUtility.HtmlEncode(user.TeamName ?? account.Name) + "</h1>");
+            if (!string.IsNullOrEmpty(user.VCode) && vcode != user.VCode)
+                return html + "<form>计划访问密码：<input name=\"vcode\"><button>查看</button></form></body></html>";
+            foreach (var name in user.Shared)
+            {
+                var plan = Plan(name, 3, DefaultCount(name), Enumerable.Range(0, 10).ToList(), 0);
+                html.Append("<h2>" + name + " 正确率 " + plan["RightRate"] + "</h2><table border=\"1\"><tr><th>期数</th><th>计划</th><th>结果</th></tr>");
+                foreach (var d in plan["PlanDatas"])
+                    html.Append("<tr><td>" + d["PlanRegion"] + "</td><td>" + d["GuessData"] + "</td><td>" + d["GuessResultString"] + "</td></tr>");
+                html.Append("</table>");
+            }
+            if (user.Contact != null) html.Append("<p>联系方式：" + WebUtility.HtmlEncode(user.Contact) + "</p>");
+            return html + "</body></html>";
+        }
 
         static List<string> AllPlans()
         {

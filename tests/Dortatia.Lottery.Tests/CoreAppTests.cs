@@ -223,11 +223,33 @@ namespace Dortatia.Lottery.Tests
             Assert.Equal("1234", Data(Call(cb => _app.RequestServer_UpdatePlanShareVCode("1234", cb))).ToString());
             Data(Call(cb => _app.RequestServer_UpdatePlanShareTeamName("队", cb)));
             Assert.Equal(ResponseCode.ArgumentError, Call(cb => _app.RequestServer_UpdatePlanShareContact("QQ", null, cb)).Data.Code);
+            // PlanShareWindow shows the contact as "type contact" and splits it so when it is edited again.
+            Assert.Equal("QQ 12345", Data(Call(cb => _app.RequestServer_UpdatePlanShareContact("QQ", "12345", cb))).ToString());
             var info = Data(Call(cb => _app.RequestServer_GetPlanShareInfo(cb)));
             Assert.Equal("1234", info.GetValue("VCode"));
             Assert.Equal("队", info.GetValue("TeamName"));
+            Assert.Equal("QQ 12345", info.GetValue("Contact"));
             Data(Call(cb => _app.RequestServer_UpdatePlanList(new List<string> { "万位定5码" }, cb)));
-            Assert.Equal(info.GetValue("ShareUrl"), Data(Call(cb => _app.RequestServer_ShareLotteryPlan(cb))).GetValue("ShareUrl"));
+            var url = Data(Call(cb => _app.RequestServer_ShareLotteryPlan(cb))).GetValue("ShareUrl");
+            Assert.Equal(info.GetValue("ShareUrl"), url);
+            // The shared page asks for the access password before it lists the plans.
+            var http = new HttpClient();
+            Assert.DoesNotContain("万位定5码", http.GetStringAsync(url).Result);
+            Assert.Contains("万位定5码", http.GetStringAsync(url + "?vcode=1234").Result);
+        }
+
+        [Fact]
+        public void UpdateCheckNamesTheRunningVersionUntilANewerOneIsOffered()
+        {
+            var http = new HttpClient();
+            // CheckUpdateWindow opens only for a version other than NoMesVersion.
+            var answer = JToken.Parse(http.GetStringAsync(_app.BasicInfo.CheckUpdateUrl).Result);
+            Assert.Equal(_app.NoMesVersion, Version.Parse(answer.GetValue("version")));
+            _fixture.Server.NewestVersion = "9.1.0";
+            try { answer = JToken.Parse(http.GetStringAsync(_app.BasicInfo.CheckUpdateUrl).Result); }
+            finally { _fixture.Server.NewestVersion = null; }
+            Assert.Equal(new Version(9, 1, 0), Version.Parse(answer.GetValue("version")));
+            Assert.NotNull(answer.GetValue("url"));
         }
 
         [Fact]
