@@ -217,7 +217,7 @@ namespace Dortatia
                 if (value == null)
                 {
                     if (jModel[key] != null)
-                        jModel[key].Remove();
+                        jModel[key].Parent.Remove();
                 }
                 else
                 {
@@ -239,7 +239,7 @@ namespace Dortatia
                 if (values == null)
                 {
                     if (jModel[key] != null)
-                        jModel[key].Remove();
+                        jModel[key].Parent.Remove();
                 }
                 else
                 {
@@ -265,7 +265,7 @@ namespace Dortatia
             {
                 var jModel = GetModel(path);
                 if (jModel[key] != null)
-                    jModel[key].Remove();
+                    jModel[key].Parent.Remove();
                 if (AutoSave)
                     Save();
             }

@@ -321,12 +321,12 @@ namespace Dortatia.Lottery.App
 
         public void LoginAgain()
         {
+            // A trial session, which is never remembered, logs in again as the trial, as the start
+            // does. Otherwise index 0 is the account of the last successful login.
+            var lgf = this.CurSession != null && this.CurSession.Account == this.BasicInfo.TryUserName ? null : this.UserLoginFormList[0];
             this.ReleaseCurSession();
-            // Index 0 is the account of the last successful login. This assumes at least one
-            // remembered login exists.
-            var lgf = this.UserLoginFormList[0];
             //登录账号不记住密码不会自动登录，这种情况下，直接跳转登录页面
-            if (!lgf.RemeberPassword)
+            if (lgf != null && !lgf.RemeberPassword)
                 this.ShowLoginPage();
             else
             {
@@ -337,7 +337,10 @@ namespace Dortatia.Lottery.App
                 {
                     this.DispatcherInvoke(() =>
                     {
-                        this.RequestServer_Login(this.CurLotteryServiceInfo.SID, lgf.Account, lgf.Password, lgf.RemeberPassword, lgf.AutoLogin);
+                        if (lgf == null)
+                            this.RequestServer_LoginUserTry();
+                        else
+                            this.RequestServer_Login(this.CurLotteryServiceInfo.SID, lgf.Account, lgf.Password, lgf.RemeberPassword, lgf.AutoLogin);
                     });
                 });
             }

@@ -705,15 +705,14 @@ namespace Dortatia.Lottery.App
                 if (_keyWordMap == value)
                     return;
                 _keyWordMap = value;
-                // An empty or null map removes the key instead of storing an empty list. That
-                // removal is called without the node name, unlike every other call here. The field
+                // An empty or null map removes the key instead of storing an empty list. The field
                 // keeps the assigned value, which may be null, so a null assignment makes the next
                 // read return null rather than reload.
                 if (_keyWordMap != null && _keyWordMap.Count > 0)
                     _settings.SetValues("KeyWordMap",
                         _keyWordMap.Select(x => new JArray(x.Key, x.Value).ToString()), SETTING_NODE_NAME);
                 else
-                    _settings.RemoveValue("KeyWordMap");
+                    _settings.RemoveValue("KeyWordMap", SETTING_NODE_NAME);
             }
         }
 

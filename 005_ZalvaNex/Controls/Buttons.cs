@@ -9,6 +9,19 @@ namespace ZalvaNex.Controls
     ///<summary>图片按钮</summary>
     public class ImageButton : Button
     {
+        public ImageButton()
+        {
+            this.MinWidth = 24;
+            this.MinHeight = 20;
+        }
+
+        ///<summary>A button given no image or text shows its ToolTip text instead.</summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            if (this.Content == null)
+                this.Content = this.ToolTip as string;
+        }
     }
 
     ///<summary>超链接按钮，单击时用默认浏览器打开 NavigateUri</summary>

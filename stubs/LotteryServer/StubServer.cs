@@ -20,7 +20,7 @@ namespace LotteryServer
         class Account { public string Name, Password, AuthTypeName; public int UID, AuthType; public bool Banned, Expired; }
         class Session { public Account Account; public int SID; public string Token, TokenCode; }
         class UserData { public List<string> Plans = new List<string>(), Shared = new List<string>(); public string VCode, TeamName, ContactType, Contact; public int Orders; }
-        class Norm { public string Name; public int From; public int Max; public Func<int[], int> Value; }
+        class Norm { public string Name; public int From, Span = 3, Max; public Func<int[], int> Value; }
 
         static readonly string[] Positions = { "万位", "千位", "百位", "十位", "个位" };
         static readonly DateTime Epoch = new DateTime(2026, 1, 1);
@@ -47,10 +47,13 @@ namespace LotteryServer
             BaseUrl = "http://127.0.0.1:" + port + "/";
             NeedLogin = needLogin;
             DrawSeconds = drawSeconds;
+            // The trial signs in with Config.xml's TryUserPwd as it is; the login window sends the
+            // SHA-256 of what the user types.
             AddAccount(trialName, trialPwd, 1000, 0, "试用");
-            AddAccount("test", "123456", 1001, -1, "未购买");
-            AddAccount("banned", "123456", 1002, -1, "未购买").Banned = true;
-            AddAccount("expired", "123456", 1003, 0, "试用").Expired = true;
+            var typed = Cryptography.EncryptSHA256("123456");
+            AddAccount("test", typed, 1001, -1, "未购买");
+            AddAccount("banned", typed, 1002, -1, "未购买").Banned = true;
+            AddAccount("expired", typed, 1003, 0, "试用").Expired = true;
             _listener.Prefixes.Add(BaseUrl);
         }
 
@@ -221,14 +224,17 @@ namespace LotteryServer
             return string.IsNullOrEmpty(s) ? new List<int> { 0 } : s.Split(',').Select(int.Parse).ToList();
         }
 
+        ///<summary>A norm by name; a plan's name stands for the digit at its position.</summary>
         static Norm FindNorm(string name)
         {
+            if (AllPlans().Contains(name))
+                return new Norm { Name = name, From = Array.IndexOf(Positions, name.Substring(0, 2)), Span = 1, Max = 9, Value = d => d[0] };
             return Norms.FirstOrDefault(x => x.Name == name);
         }
 
         static int NormValue(Norm norm, int[] draw)
         {
-            return norm.Value(draw.Skip(norm.From).Take(3).ToArray());
+            return norm.Value(draw.Skip(norm.From).Take(norm.Span).ToArray());
         }
 
         // Draws since each value last came up, largest first.
@@ -281,7 +287,7 @@ namespace LotteryServer
                     });
                 }
                 case "GetAllNormNames":
-                    return NamesReply(f, "Norms", "NormList", Norms.Select(x => x.Name).ToList());
+                    return NamesReply("Norms", "NormList", Norms.Select(x => x.Name).ToList());
                 case "GetNormYiLouData":
                 case "GetNormLengReData":
                 {
@@ -311,7 +317,7 @@ namespace LotteryServer
                 }
                 case "FilterData": return FilterData(f);
                 case "GetAllPlanNames2":
-                    return NamesReply(f, "Plans", "PlanList", AllPlans());
+                    return NamesReply("Plans", "PlanList", AllPlans());
                 case "UpdatePlanList":
                 {
                     var plans = (Get(f, "PlanList") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -378,10 +384,9 @@ namespace LotteryServer
             return Reply(ResponseCode.ArgumentError, null, "未知的请求：" + action);
         }
 
-        static JObject NamesReply(Dictionary<string, string> f, string listKey, string itemsKey, List<string> names)
+        static JObject NamesReply(string listKey, string itemsKey, List<string> names)
         {
-            // Version 1 is the only version; a client that has it gets no data back.
-            if (Get(f, "Ver") == "1") return Reply(ResponseCode.Success, null);
+            // Version 1 is the only version; the list is sent whenever it is asked.
             var groups = names.GroupBy(x => x.Substring(2, 1)).Select(g => new JObject { { "Group", g.Key }, { itemsKey, new JArray(g) } });
             return Reply(ResponseCode.Success, new JObject { { "Ver", 1 }, { listKey, new JArray(groups) } });
         }
@@ -390,18 +395,19 @@ namespace LotteryServer
         {
             int from;
             if (!PlayTypes.TryGetValue(Get(f, "PlayTypeName") ?? "", out from)) return Reply(ResponseCode.ArgumentError, null, "玩法不存在");
-            // Each condition reads 在(指标,值,值...): the norm's value must be one of the values.
+            // Each condition reads 在(指标,值,值...): the norm's value must be one of the values. The
+            // norm must lie within the play type's three positions.
             var conditions = new List<Tuple<Norm, HashSet<int>>>();
             foreach (var exp in JArray.Parse(Get(f, "FilterExp") ?? "[]").Select(x => x.ToString()))
             {
                 var parts = exp.Trim().TrimEnd(')').Split('(', 2);
                 var args = parts.Length == 2 && parts[0] == "在" ? parts[1].Split(',') : new string[0];
                 var norm = args.Length > 0 ? FindNorm(args[0]) : null;
-                if (norm == null || norm.From != from) return Reply(ResponseCode.ArgumentError, null, "条件错误：" + exp);
+                if (norm == null || norm.From < from || norm.From + norm.Span > from + 3) return Reply(ResponseCode.ArgumentError, null, "条件错误：" + exp);
                 conditions.Add(Tuple.Create(norm, new HashSet<int>(args.Skip(1).Select(int.Parse))));
             }
             var result = Enumerable.Range(0, 1000).Select(n => new[] { n / 100, n / 10 % 10, n % 10 })
-                .Where(d => conditions.All(c => c.Item2.Contains(c.Item1.Value(d))))
+                .Where(d => conditions.All(c => c.Item2.Contains(c.Item1.Value(d.Skip(c.Item1.From - from).ToArray()))))
                 .Select(d => string.Join(" ", d));
             return Reply(ResponseCode.Success, new JArray(result));
         }

@@ -106,10 +106,11 @@ namespace Dortatia.Lottery.Tests
             return result.Data.Data;
         }
 
+        /// <summary>Logs in as LoginWindow.StartLogin does, with the SHA-256 of the typed password.</summary>
         string Login(string account, string pwd)
         {
             while (_app.Pages.TryTake(out _)) { }
-            _app.RequestServer_Login(1, account, pwd);
+            _app.RequestServer_Login(1, account, Cryptography.EncryptSHA256(pwd));
             return _app.WaitPage();
         }
 
@@ -155,6 +156,12 @@ namespace Dortatia.Lottery.Tests
             Assert.Equal(0, _app.CurSession.AuthType);
             Assert.NotNull(_app.CurSession.AuthExpiration);
             Assert.DoesNotContain(_app.UserLoginFormList, x => x.Account == "trial");
+
+            // Switching service from a trial session logs in again as the trial.
+            _app.LoginAgain();
+            Assert.Equal("Loading", _app.WaitPage());
+            Assert.Equal("Home", _app.WaitPage());
+            Assert.Equal("trial", _app.CurSession.Account);
         }
 
         [Fact]
@@ -162,7 +169,7 @@ namespace Dortatia.Lottery.Tests
         {
             LoginTest();
             var info = _app.BasicInfo;
-            var sign = Cryptography.EncryptSHA256("1test" + info.AppType + info.AppCode + info.AppStore + info.AppVersion + "123456");
+            var sign = Cryptography.EncryptSHA256("1test" + info.AppType + info.AppCode + info.AppStore + info.AppVersion + Cryptography.EncryptSHA256("123456"));
             var form = new Dictionary<string, string> { { "Action", "Login" }, { "SID", "1" }, { "Account", "test" }, { "AppType", info.AppType.ToString() }, { "AppCode", info.AppCode }, { "AppStore", info.AppStore }, { "AppVersion", info.AppVersion.ToString() }, { "Sign", sign } };
             new HttpClient().PostAsync(info.IdxUrl, new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
 
@@ -194,7 +201,8 @@ namespace Dortatia.Lottery.Tests
         {
             LoginTest();
             var names = Data(Call(cb => _app.RequestServer_GetAllPlanNames(null, cb)));
-            Assert.Null(Data(Call(cb => _app.RequestServer_GetAllPlanNames(names.GetFloatValue("Ver"), cb))));
+            // SSCombWindow fills its tree only from a reply with data, also when the version is cached.
+            Assert.NotNull(Data(Call(cb => _app.RequestServer_GetAllPlanNames(names.GetFloatValue("Ver"), cb))));
             var plan = names["Plans"][0]["PlanList"][0].ToString();
             Data(Call(cb => _app.RequestServer_UpdatePlanList(new List<string> { plan }, cb)));
             Assert.Equal(ResponseCode.ArgumentError, Call(cb => _app.RequestServer_UpdatePlanList(new List<string> { "无此计划" }, cb)).Data.Code);
@@ -284,6 +292,12 @@ namespace Dortatia.Lottery.Tests
             var result = Data(Call(cb => _app.RequestServer_FilterData(playType, "[\"在(" + sum + ",1)\"]", cb)));
             Assert.Equal(new[] { "0 0 1", "0 1 0", "1 0 0" }, result.Select(x => x.ToString()));
             Assert.Equal(ResponseCode.ArgumentError, Call(cb => _app.RequestServer_FilterData(playType, "[\"在(无此指标,1)\"]", cb)).Data.Code);
+
+            // SSCombWindow lists plan names as conditions: a position's plan stands for its digit.
+            Assert.Equal(10, Data(Call(cb => _app.RequestServer_GetNormInfo("千位定5码", cb)))["Data"].Count());
+            var byDigit = Data(Call(cb => _app.RequestServer_FilterData(playType, "[\"在(千位定5码,7)\",\"在(" + sum + ",7)\"]", cb)));
+            Assert.Equal(new[] { "0 7 0" }, byDigit.Select(x => x.ToString()));
+            Assert.Equal(ResponseCode.ArgumentError, Call(cb => _app.RequestServer_FilterData(playType, "[\"在(个位定5码,1)\"]", cb)).Data.Code);
         }
 
         [Fact]

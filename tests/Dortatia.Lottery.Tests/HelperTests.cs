@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -30,6 +31,17 @@ namespace Dortatia.Lottery.Tests
             File.Move(path, path + FileSystem.TempSuffi);
             Assert.Equal("<a>1</a>", FileSystem.ReadStringWithSafe(path));
             File.Delete(path);
+        }
+
+        [Fact]
+        public void AnEmptiedKeyWordMapStaysEmpty()
+        {
+            var settings = new SettingManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json"));
+            var map = new List<KeyValueData<string, string>> { new KeyValueData<string, string>("a", "b") }.AsReadOnly();
+            new Dortatia.Lottery.App.PlanQunFaFormat(settings).KeyWordMap = map;
+            Assert.Single(new Dortatia.Lottery.App.PlanQunFaFormat(settings).KeyWordMap);
+            new Dortatia.Lottery.App.PlanQunFaFormat(settings).KeyWordMap = new List<KeyValueData<string, string>>().AsReadOnly();
+            Assert.Empty(new Dortatia.Lottery.App.PlanQunFaFormat(settings).KeyWordMap);
         }
     }
 }
