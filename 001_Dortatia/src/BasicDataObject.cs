@@ -17,7 +17,7 @@ namespace Dortatia
         /// <returns>字符串</returns>
         public override string ToString()
         {
-            return Data.ToString();
+            return Data == null ? string.Empty : Data.ToString();
         }
     }
 }

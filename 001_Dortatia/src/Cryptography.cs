@@ -23,9 +23,9 @@ namespace Dortatia
             {
                 return "";
             }
-            RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
             byte[] array = new byte[len];
-            rng.GetBytes(array);
+            using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+                rng.GetBytes(array);
             StringBuilder sb = new StringBuilder();
             foreach (byte num in array)
             {
@@ -45,9 +45,9 @@ namespace Dortatia
             {
                 return "";
             }
-            RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
             byte[] array = new byte[len];
-            rng.GetBytes(array);
+            using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+                rng.GetBytes(array);
             StringBuilder sb = new StringBuilder();
             foreach (byte num in array)
             {
@@ -269,34 +269,48 @@ namespace Dortatia
         #endregion
 
         #region AES加密算法
-        //AES数据加密函数
+        //密钥由密码和随机盐经PBKDF2派生，每次加密另取随机IV；结果为 盐(16字节)+IV(16字节)+密文
 
+        private static byte[] DeriveKey(string key, byte[] salt)
+        {
+            return Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(key), new ReadOnlySpan<byte>(salt, 0, 16), 100000, HashAlgorithmName.SHA256, 32);
+        }
+
+        private static byte[] Join(byte[] salt, byte[] initVector, byte[] encrypted)
+        {
+            byte[] result = new byte[32 + encrypted.Length];
+            salt.CopyTo(result, 0);
+            initVector.CopyTo(result, 16);
+            encrypted.CopyTo(result, 32);
+            return result;
+        }
+
+        //AES数据加密函数
         public static byte[] AesEncrypt(byte[] data, string key)
         {
             //分解key
-            byte[] initVector = EncryptSHA256ToBytes(key, Encoding.UTF8);
-            byte[] aesKey = new byte[16];//128位
-
-            Array.Copy(initVector, aesKey, aesKey.Length);
+            byte[] salt = RandomNumberGenerator.GetBytes(16);
+            byte[] initVector = RandomNumberGenerator.GetBytes(16);
+            byte[] aesKey = DeriveKey(key, salt);
 
             using (AesManaged aes = new AesManaged())
             {
                 //CBC模式,PKCS7填充
-                return aes.CreateEncryptor(initVector, aesKey).TransformFinalBlock(data, 0, data.Length);
+                return Join(salt, initVector, aes.CreateEncryptor(aesKey, initVector).TransformFinalBlock(data, 0, data.Length));
             }
         }
 
         //AES数据解密
         public static byte[] AesDecrypt(byte[] data, string key)
         {
-            byte[] initVector = EncryptSHA256ToBytes(key, Encoding.UTF8);
-            byte[] aesKey = new byte[16];//128位
+            byte[] aesKey = DeriveKey(key, data);
+            byte[] initVector = new byte[16];//128位
 
-            Array.Copy(initVector, aesKey, aesKey.Length);
+            Array.Copy(data, 16, initVector, 0, initVector.Length);
 
             using (AesManaged aes = new AesManaged())
             {
-                return aes.CreateDecryptor(initVector, aesKey).TransformFinalBlock(data, 0, data.Length);
+                return aes.CreateDecryptor(aesKey, initVector).TransformFinalBlock(data, 32, data.Length - 32);
             }
         }
 
@@ -304,29 +318,28 @@ namespace Dortatia
         public static byte[] RijndaelEncrypt(byte[] data, string key)
         {
             //分解key
-            byte[] initVector = EncryptSHA256ToBytes(key, Encoding.UTF8);
-            byte[] aesKey = new byte[16];//128位
-
-            Array.Copy(initVector, aesKey, aesKey.Length);
+            byte[] salt = RandomNumberGenerator.GetBytes(16);
+            byte[] initVector = RandomNumberGenerator.GetBytes(16);
+            byte[] aesKey = DeriveKey(key, salt);
 
             using (RijndaelManaged aes = new RijndaelManaged())
             {
                 //CBC模式,PKCS7填充
-                return aes.CreateEncryptor(initVector, aesKey).TransformFinalBlock(data, 0, data.Length);
+                return Join(salt, initVector, aes.CreateEncryptor(aesKey, initVector).TransformFinalBlock(data, 0, data.Length));
             }
         }
 
         //AES数据解密
         public static byte[] RijndaelDecrypt(byte[] data, string key)
         {
-            byte[] initVector = EncryptSHA256ToBytes(key, Encoding.UTF8);
-            byte[] aesKey = new byte[16];//128位
+            byte[] aesKey = DeriveKey(key, data);
+            byte[] initVector = new byte[16];//128位
 
-            Array.Copy(initVector, aesKey, aesKey.Length);
+            Array.Copy(data, 16, initVector, 0, initVector.Length);
 
             using (RijndaelManaged aes = new RijndaelManaged())
             {
-                return aes.CreateDecryptor(initVector, aesKey).TransformFinalBlock(data, 0, data.Length);
+                return aes.CreateDecryptor(aesKey, initVector).TransformFinalBlock(data, 32, data.Length - 32);
             }
         }
         #endregion

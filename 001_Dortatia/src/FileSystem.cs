@@ -38,12 +38,13 @@ namespace Dortatia
         public static void SaveSafeFileForString(string data, string path, Encoding encode = null)
         {
             CreateFileFolder(path);
-            File.Delete(path);
             string temp = path + TempSuffi;
             using (var sw = new StreamWriter(temp, false, encode == null ? Encoding.UTF8 : encode))
             {
                 sw.Write(data);
             }
+            //临时文件写完后才删除原文件
+            File.Delete(path);
             if (!File.Exists(path))
             {
                 File.Move(temp, path);
@@ -125,10 +126,10 @@ namespace Dortatia
             }
             try
             {
-                StreamReader sr = new StreamReader(path);
-                string data = sr.ReadToEnd();
-                sr.Dispose();
-                return data;
+                using (StreamReader sr = new StreamReader(path, encode == null ? Encoding.UTF8 : encode))
+                {
+                    return sr.ReadToEnd();
+                }
             }
             catch
             {

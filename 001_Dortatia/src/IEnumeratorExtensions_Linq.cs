@@ -11,7 +11,7 @@ namespace Dortatia
         /// </summary>
         public static double Max<TSource>(IEnumerable<TSource> value, Func<TSource, double> selector)
         {
-            double result = 0;
+            double result = double.MinValue;
             foreach (var item in value)
             {
                 result = Math.Max(result, selector(item));

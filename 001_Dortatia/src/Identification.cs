@@ -35,7 +35,7 @@ namespace Dortatia
             for (int i = 0; i < count; i++)
             {
                 number = random.Next();
-                if (number % 2 == 0)
+                if (random.Next(2) == 0)
                     code = (char)('0' + (char)(number % 10));
                 else
                     code = (char)('A' + (char)(number % 26));
@@ -65,12 +65,13 @@ namespace Dortatia
                     int x2 = random.Next(image.Width);
                     int y1 = random.Next(image.Height);
                     int y2 = random.Next(image.Height);
-                    g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
+                    using (Pen pen = new Pen(Color.Silver))
+                        g.DrawLine(pen, x1, y1, x2, y2);
                 }
-                Font font = new Font("Arial", 12, (FontStyle.Bold | FontStyle.Italic));
-                System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height),
-                 Color.Blue, Color.DarkRed, 1.2f, true);
-                g.DrawString(checkCode, font, brush, 2, 2);
+                using (Font font = new Font("Arial", 12, (FontStyle.Bold | FontStyle.Italic)))
+                using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height),
+                 Color.Blue, Color.DarkRed, 1.2f, true))
+                    g.DrawString(checkCode, font, brush, 2, 2);
                 //画图片的前景干扰点
                 for (int i = 0; i < 100; i++)
                 {
@@ -79,7 +80,8 @@ namespace Dortatia
                     image.SetPixel(x, y, Color.FromArgb(random.Next()));
                 }
                 //画图片的边框线
-                g.DrawRectangle(new Pen(Color.Silver), 0, 0, image.Width - 1, image.Height - 1);
+                using (Pen pen = new Pen(Color.Silver))
+                    g.DrawRectangle(pen, 0, 0, image.Width - 1, image.Height - 1);
                 g.Dispose();
                 return image;
             }

@@ -77,7 +77,7 @@ namespace Dortatia
         /// </summary>
         public static bool MatchEmail(this string str)
         {
-            string pattern = @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
+            string pattern = @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
             return System.Text.RegularExpressions.Regex.IsMatch(str, pattern);
         }
 
@@ -270,9 +270,9 @@ namespace Dortatia
                 {
                     jReplaceMent = "";
                 }
-                string itemStr = @"http://" + item + "(/[\\w- ./?%&=]*)?";
+                string itemStr = @"http://" + Regex.Escape(item) + "(/[\\w- ./?%&=]*)?";
                 sourceString = Regex.Replace(sourceString, itemStr, jReplaceMent, RegexOptions.IgnoreCase);
-                sourceString = Regex.Replace(sourceString, item, jReplaceMent, RegexOptions.IgnoreCase);
+                sourceString = Regex.Replace(sourceString, Regex.Escape(item), jReplaceMent, RegexOptions.IgnoreCase);
             }
             return sourceString;
         }

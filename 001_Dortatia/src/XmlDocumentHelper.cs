@@ -34,9 +34,10 @@ namespace Dortatia
             }
 
             List<XmlElement> resultList = new List<XmlElement>(nodeList.Count);
-            foreach (XmlElement item in nodeList)
+            foreach (XmlNode item in nodeList)
             {
-                resultList.Add(item);
+                if (item is XmlElement)
+                    resultList.Add((XmlElement)item);
             }
             return resultList;
         }

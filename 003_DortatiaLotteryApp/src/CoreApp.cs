@@ -203,6 +203,7 @@ namespace Dortatia.Lottery.App
                 DevTools.WriteNote("callBackInfo.CallBack is null !");
                 return;
             }
+            bool answered = false;
             try
             {
                 
@@ -210,15 +211,20 @@ namespace Dortatia.Lottery.App
                 {
                     DevTools.WriteNote("(e.Error:网络错误 !");
                     this.ShowMessage(e.Error.Message, "网络错误");
+                    answered = true;
                     callBack(new ResponseResult(e.Error.Message, callBackInfo.UserState));
                     return;
                 }
                 var obj = JToken.Parse(Encoding.UTF8.GetString(e.Result));
+                answered = true;
                 callBack(new ResponseResult(new ResponseData(ResponseCode.Success, null, 0, obj["result"]), callBackInfo.UserState));
             }
             catch (Exception ex)
             {
-                DevTools.WriteNote("服务端数据解析失败：" + ex.Message + "\r\n" + Encoding.UTF8.GetString(e.Result));
+                DevTools.WriteNote("服务端数据解析失败：" + ex.Message + "\r\n" + (e.Error == null ? Encoding.UTF8.GetString(e.Result) : e.Error.Message));
+                // A reply that cannot be read still answers the caller, with a failure result.
+                if (!answered)
+                    callBack(new ResponseResult("服务端数据解析失败：" + ex.Message, callBackInfo.UserState));
             }
         }
 
@@ -236,6 +242,7 @@ namespace Dortatia.Lottery.App
                 DevTools.WriteNote("callBackInfo.CallBack is null !");
                 return;
             }
+            bool answered = false;
             try
             {
 
@@ -245,6 +252,7 @@ namespace Dortatia.Lottery.App
                 {
                     DevTools.WriteNote("(e.Error:网络错误 !");
                     this.ShowMessage(e.Error.Message, "网络错误");
+                    answered = true;
                     callBack(new ResponseResult(e.Error.Message, callBackInfo.UserState));
                     return;
                 }
@@ -253,13 +261,13 @@ namespace Dortatia.Lottery.App
                 // its numeric value as text.
                 ResponseCode respCode = (ResponseCode)Enum.Parse(typeof(ResponseCode), obj.GetValue("Code"));
                 var msg = obj.GetValue("Msg");
-                // A response with no MsgType makes .Value throw. It lands in the catch below,
-                // which only writes a note, and the callback is never invoked.
-                var msgType = obj.GetIntValue("MsgType").Value;
+                // A response with no MsgType reads as type 0.
+                var msgType = obj.GetIntValue("MsgType", 0).Value;
                 if(!string.IsNullOrWhiteSpace(msg))
                 {
                     this.ShowServerMessage(msg, msgType);
                 }
+                answered = true;
                 callBack(new ResponseResult(new ResponseData(respCode, msg, msgType, obj["Data"]), callBackInfo.UserState));
 
                 // Logout runs after the callback, so the caller still receives the NoLogin or
@@ -269,9 +277,11 @@ namespace Dortatia.Lottery.App
             }
             catch (Exception ex)
             {
-                // Parse failures are only logged. The caller's callback does not fire, so any UI
-                // waiting on it stays as it is.
-                DevTools.WriteNote("服务端数据解析失败：" + ex.Message + "\r\n" + Encoding.UTF8.GetString(e.Result));
+                // Parse failures are logged, and the caller's callback gets a failure result, so
+                // any UI waiting on it goes on. A callback that threw itself is not called again.
+                DevTools.WriteNote("服务端数据解析失败：" + ex.Message + "\r\n" + (e.Error == null ? Encoding.UTF8.GetString(e.Result) : e.Error.Message));
+                if (!answered)
+                    callBack(new ResponseResult("服务端数据解析失败：" + ex.Message, callBackInfo.UserState));
             }
         }
 

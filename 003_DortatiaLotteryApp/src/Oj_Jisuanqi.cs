@@ -55,9 +55,9 @@ namespace Dortatia.Lottery.App
                 aa = Shouyi.ToString();
             if (key == "Lirun")
                 aa = Lirun.ToString();
-            // A null Huibaolv throws NullReferenceException here.
+            // A return rate that was never set reads as an empty string.
             if (key == "Huibaolv")
-                aa = Huibaolv.ToString();
+                aa = Huibaolv ?? string.Empty;
             return aa;
         }
     }

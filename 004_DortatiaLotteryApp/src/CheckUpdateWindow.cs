@@ -47,9 +47,9 @@ namespace Dortatia.Lottery.App
                 // Bad JSON or a bad version string throws here, because nothing catches it.
                 JToken jtk = JToken.Parse(e.Result);
                 Version newVersion = Version.Parse(jtk.GetValue("version"));
-                // Version compares by value, so a version muted with 不再提示 is never offered again.
-                // No other version is filtered out in this method.
-                if (newVersion == CoreApp.CurApp.NoMesVersion)
+                // Version compares by value, so a version muted with 不再提示 is never offered again,
+                // and neither is the running version or an older one.
+                if (newVersion <= CoreApp.CurApp.BasicInfo.AppVersion || newVersion == CoreApp.CurApp.NoMesVersion)
                 {
                     return;
                 }

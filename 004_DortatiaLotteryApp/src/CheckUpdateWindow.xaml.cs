@@ -1,7 +1,8 @@
 /*
  * Checks a JSON endpoint at CheckUpdateUrl for the latest version and url, and shows this window
  * to offer the download. CheckUpdate runs the check in the background and opens the window
- * preloaded only when the reported version differs from NoMesVersion. Opening the window without
+ * preloaded only when the reported version is newer than the running one and differs from
+ * NoMesVersion. Opening the window without
  * those values makes Loaded fetch them itself. Choosing not-again stores the offered version in
  * NoMesVersion, so only that exact version is skipped later.
  */
@@ -39,9 +40,8 @@ namespace Dortatia.Lottery.App
 
         }
         /// <summary>
-        /// A failed, cancelled or blank download ends silently. The version is compared only by
-        /// equality, so any version other than the stored NoMesVersion, older or newer, opens the
-        /// window.
+        /// A failed, cancelled or blank download ends silently. Only a version newer than the
+        /// running one, and other than the stored NoMesVersion, opens the window.
         /// </summary>
         private static void Client_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
@@ -49,7 +49,7 @@ namespace Dortatia.Lottery.App
             {
                 JToken tok = JToken.Parse(e.Result);
                 Version newVersion = System.Version.Parse(tok.GetValue("version"));
-                if(newVersion == CoreApp.CurApp.NoMesVersion)
+                if(newVersion <= CoreApp.CurApp.BasicInfo.AppVersion || newVersion == CoreApp.CurApp.NoMesVersion)
                 {
                     return;
                 }

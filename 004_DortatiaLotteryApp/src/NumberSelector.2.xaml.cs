@@ -94,9 +94,9 @@ namespace Dortatia.Lottery.App
                 NumbersPanel.Children.Add(button);
                 _buttons.Add(item.Key, button);
             }
-            // This replaces the visibility set above: the shortcut bar shows only when there are
-            // more than three numbers.
-            StackPanel_SelectData.Visibility = NumbersPanel.Children.Count > 3 ? Visibility.Visible : Visibility.Collapsed;
+            // This replaces the visibility set above: the shortcut bar shows only in multi-select
+            // mode with more than three numbers.
+            StackPanel_SelectData.Visibility = _isMultiple && NumbersPanel.Children.Count > 3 ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public List<int> GetSelectedNumbers()

@@ -114,6 +114,7 @@ namespace Dortatia.Lottery.App
                 // The System.Drawing bitmap reaches WPF by being saved as PNG into memory and then
                 // read into a BitmapImage.
                 map.Save(BitmapData, System.Drawing.Imaging.ImageFormat.Png);
+                map.Dispose();
                 BitmapData.Position = 0;
                 img.BeginInit();
                 img.StreamSource = (Stream)BitmapData;

@@ -97,8 +97,9 @@ namespace Dortatia.Lottery.App
             var collect10 = new List<string>();
             ZalvaNex.WinAPI.User32.EnumWindows(new ZalvaNex.WinAPI.CallBack((/*窗体句柄*/hwnd, /*自定义参数*/param) =>/*lambda委托函数实例*/
             {
-                // Returning true keeps EnumWindows going; invisible windows are skipped.
-                if ((ZalvaNex.WinAPI.User32.GetParent(hwnd) == 1) || (ZalvaNex.WinAPI.User32.IsWindowVisible(hwnd) == 0))//不符合条件或不可见则返回true继续循环
+                // Returning true keeps EnumWindows going; owned or child windows and invisible
+                // windows are skipped.
+                if ((ZalvaNex.WinAPI.User32.GetParent(hwnd) != 0) || (ZalvaNex.WinAPI.User32.IsWindowVisible(hwnd) == 0))//不符合条件或不可见则返回true继续循环
                 {
                     return true;
                 }
@@ -135,7 +136,10 @@ namespace Dortatia.Lottery.App
                 }
             }), 0);//enumerate all windows
             if (Panel_Content.Children.Count == 0)
+            {
+                TextBlock_EmptyTip.Visibility = System.Windows.Visibility.Visible;
                 MessageToolTip.Show("没有检测到打开的QQ/微信群窗口");
+            }
         }
         private void Button_OK_Click(object sender, RoutedEventArgs e)
         {

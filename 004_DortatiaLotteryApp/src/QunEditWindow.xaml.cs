@@ -107,11 +107,11 @@ namespace Dortatia.Lottery.App
             List<string> qunNames = new List<string>();
 
             // EnumWindows calls this for each top-level window, and returning true continues the
-            // enumeration. Windows that are invisible, or whose GetParent result is handle value
-            // 1, are skipped.
+            // enumeration. Windows that are invisible, or that have a parent or owner, are
+            // skipped.
             User32.EnumWindows(delegate(IntPtr hwnd, int lParam)
             {
-                if (User32.GetParent(hwnd) == new IntPtr(1) || User32.IsWindowVisible(hwnd) == 0)
+                if (User32.GetParent(hwnd) != IntPtr.Zero || User32.IsWindowVisible(hwnd) == 0)
                 {
                     return true;
                 }
@@ -140,9 +140,11 @@ namespace Dortatia.Lottery.App
                 return true;
             }, 0);
 
-            // A scan that finds nothing leaves the panel empty and reports it in a tooltip.
+            // A scan that finds nothing leaves the panel empty, shows the empty tip and reports it
+            // in a tooltip.
             if (this.Panel_Content.Children.Count == 0)
             {
+                this.TextBlock_EmptyTip.Visibility = System.Windows.Visibility.Visible;
                 MessageToolTip.Show("没有检测到打开的QQ/微信群窗口");
             }
         }

@@ -26,8 +26,9 @@ namespace Dortatia.Lottery.App
         public QunFaFormatEditWindow1()
         {
             this.InitializeComponent();
-            // Is_Pic applies the same rule whenever the check box is clicked.
-            if (CheckBox_PictureSend.IsChecked.Value)
+            // The saved picture-send value decides, as it is loaded into the check box below; Is_Pic
+            // applies the same rule whenever the check box is clicked.
+            if (CoreApp.CurApp.CurSession.PlanQunFaFormatManager.PictureSend)
             {
                 Pic_Setting.Visibility = Visibility.Visible;
             }

@@ -120,11 +120,15 @@ namespace Dortatia.Lottery.App
             if (result.Code == -1) return;
             if (result.Data.Code != ResponseCode.Success) return;
 
-            // Only a reply with data produces tree nodes; without data the tree stays empty.
+            // A reply with data replaces the cached plan names; without data the cached version is
+            // current. The tree is built from the cache either way.
             if (result.Data.Data != null)
             {
                 //缓存结果记录
                 CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames = result.Data.Data;
+            }
+            if (CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames != null)
+            {
                 //缓存成功才处理
                 foreach (var item in CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames["Plans"])
                 {
@@ -293,9 +297,10 @@ namespace Dortatia.Lottery.App
 
         private void TextBox_Comb_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            // Any keyboard focus empties the box, including a name already typed, and switches the
-            // text to black.
-            TextBox_Comb.Text = string.Empty;
+            // Keyboard focus empties the box only while it holds the placeholder, so a name already
+            // typed or restored stays; the text switches to black.
+            if (TextBox_Comb.Text == "这里输入组合条件名称")
+                TextBox_Comb.Text = string.Empty;
             SolidColorBrush bru = new SolidColorBrush(Color.FromArgb(255, 0x00, 0x00, 0x00));
             TextBox_Comb.Foreground = bru;
         }

@@ -116,11 +116,15 @@ namespace Dortatia.Lottery.App
             if (result.Code == -1) return;
             if (result.Data.Code != ResponseCode.Success) return;
 
-            // The tree is built only from a reply that carries data; otherwise it stays empty.
+            // A reply with data replaces the cached plan names; without data the cached version is
+            // current. The tree is built from the cache either way.
             if (result.Data.Data != null)
             {
                 //缓存结果记录
                 CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames = result.Data.Data;
+            }
+            if (CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames != null)
+            {
                 //缓存成功才处理               
                 foreach (var item in CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames["Plans"])
                 {
@@ -282,9 +286,10 @@ namespace Dortatia.Lottery.App
 
         private void TextBox_Comb_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            // Clears the box on every keyboard focus, whether it holds the placeholder or a typed
-            // name, and switches the text to opaque black.
-            TextBox_Comb.Text = string.Empty;
+            // Clears the box on keyboard focus only while it holds the placeholder, so a typed or
+            // restored name stays, and switches the text to opaque black.
+            if (TextBox_Comb.Text == "这里输入组合条件名称")
+                TextBox_Comb.Text = string.Empty;
             SolidColorBrush bru = new SolidColorBrush(Color.FromArgb(255, 0x00, 0x00, 0x00));
             TextBox_Comb.Foreground = bru;
         }

@@ -291,8 +291,8 @@ namespace Dortatia.Lottery.App
         void ResponseServer_Result(ResponseResult result)
         {
             ProgressIndicatorMain.IsIndicating = false;
-            // Returns early on a transport failure only when no earlier result exists.
-            if (result.Code == -1 && _ssResultData == null)
+            // A transport failure carries no response data, so it ends here.
+            if (result.Code == -1)
             {
                 return;
             }
@@ -447,6 +447,7 @@ namespace Dortatia.Lottery.App
 
                 if (_ssDataCollection == null || _ssDataCollection.Count == 0)
                 {
+                    ProgressIndicatorMain.IsIndicating = false;
                     return;
                 }
 

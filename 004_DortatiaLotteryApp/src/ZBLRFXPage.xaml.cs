@@ -187,10 +187,13 @@ namespace Dortatia.Lottery.App
                 }
                 else
                 {
-                    // On cancel the draw count falls back to the service's first default and the
-                    // norm becomes empty, so the next UpdateData opens the dialog again.
-                    DataCount = CoreApp.CurApp.CurLotteryServiceInfo.LengReAllDataCount[0];
+                    // On cancel the draw count falls back to the service's first default, when it
+                    // has one, and the norm becomes empty, so the next UpdateData opens the dialog
+                    // again; no request is sent.
+                    if (CoreApp.CurApp.CurLotteryServiceInfo.LengReAllDataCount != null)
+                        DataCount = CoreApp.CurApp.CurLotteryServiceInfo.LengReAllDataCount[0];
                     Norm = string.Empty;
+                    return;
                 }
             }
 

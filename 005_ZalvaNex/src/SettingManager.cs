@@ -104,8 +104,9 @@ namespace ZalvaNex
                 return defaultValue;
             }
             object objResult = null;
-            // The conversion is chosen from the runtime type of defaultValue, not from T, and a
-            // null default or any other type returns the raw string. Convert uses the current
+            // The conversion is chosen from the runtime type of defaultValue, not from T; a null
+            // default or a string returns the raw string, and any other convertible type (long,
+            // decimal, DateTime...) goes through Convert.ChangeType. Convert uses the current
             // culture, so "1.5" may fail where the decimal separator is a comma.
             if (defaultValue is int)
             {
@@ -122,6 +123,10 @@ namespace ZalvaNex
             else if (defaultValue is bool)
             {
                 objResult = Convert.ToBoolean(strReslut);
+            }
+            else if (defaultValue is IConvertible && !(defaultValue is string))
+            {
+                objResult = Convert.ChangeType(strReslut, defaultValue.GetType());
             }
             else
             {
@@ -357,7 +362,7 @@ namespace ZalvaNex
                 {
                     if (jtoken[key] != null)
                     {
-                        jtoken[key].Remove();
+                        jtoken[key].Parent.Remove();
                     }
                 }
                 // With AutoSave on, every change is followed by a full-file save. With it off,
@@ -393,7 +398,7 @@ namespace ZalvaNex
                 {
                     if (jtoken[key] != null)
                     {
-                        jtoken[key].Remove();
+                        jtoken[key].Parent.Remove();
                     }
                 }
                 if (this.AutoSave)
@@ -414,7 +419,7 @@ namespace ZalvaNex
                 JToken jtoken = GetModel(path);
                 if (jtoken[key] != null)
                 {
-                    jtoken[key].Remove();
+                    jtoken[key].Parent.Remove();
                 }
                 if (this.AutoSave)
                 {

@@ -110,7 +110,7 @@ namespace ZalvaNex
         /// <returns></returns>
         public static bool MatchEmail(string str)
         {
-            return Regex.IsMatch(str, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+            return Regex.IsMatch(str, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
         }
 
         /// <summary>
@@ -325,9 +325,9 @@ namespace ZalvaNex
                 {
                     tempReplaceMent = "";
                 }
-                string urlPatten = @"http://" + black + "(/[\\w- ./?%&=]*)?";
+                string urlPatten = @"http://" + Regex.Escape(black) + "(/[\\w- ./?%&=]*)?";
                 sourceString = Regex.Replace(sourceString, urlPatten, tempReplaceMent, RegexOptions.IgnoreCase);
-                sourceString = Regex.Replace(sourceString, black, tempReplaceMent, RegexOptions.IgnoreCase);
+                sourceString = Regex.Replace(sourceString, Regex.Escape(black), tempReplaceMent, RegexOptions.IgnoreCase);
             }
             return sourceString;
         }

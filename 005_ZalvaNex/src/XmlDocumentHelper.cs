@@ -33,12 +33,13 @@ namespace ZalvaNex
             {
                 list = node.SelectNodes(xPath);
             }
-            // Every node must be an element, because a text or comment node makes the foreach cast
-            // throw. An empty xPath takes the direct children.
+            // Only element nodes are listed; text and comment nodes are passed over. An empty xPath
+            // takes the direct children.
             List<XmlElement> members = new List<XmlElement>(list.Count);
-            foreach (XmlElement element in list)
+            foreach (XmlNode element in list)
             {
-                members.Add(element);
+                if (element is XmlElement)
+                    members.Add((XmlElement)element);
             }
             return members;
         }

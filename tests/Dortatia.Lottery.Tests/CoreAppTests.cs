@@ -180,6 +180,17 @@ namespace Dortatia.Lottery.Tests
         }
 
         [Fact]
+        public void AReplyThatCannotBeReadAnswersTheCallerWithAFailure()
+        {
+            LoginTest();
+            var serviceUrl = _app.CurSession.ServiceUrl;
+            // The update check answers JSON without the Code that every action's reply carries.
+            _app.CurSession.ServiceUrl = _app.BasicInfo.CheckUpdateUrl;
+            try { Assert.Equal(-1, Call(cb => _app.RequestServer_GetKeyNumbers(cb)).Code); }
+            finally { _app.CurSession.ServiceUrl = serviceUrl; }
+        }
+
+        [Fact]
         public void ServiceListNamesTheLotteries()
         {
             var services = Data(Call(cb => _app.RequestServer_GetServiceList(cb)));
@@ -201,7 +212,7 @@ namespace Dortatia.Lottery.Tests
         {
             LoginTest();
             var names = Data(Call(cb => _app.RequestServer_GetAllPlanNames(null, cb)));
-            // SSCombWindow fills its tree only from a reply with data, also when the version is cached.
+            // The list is sent again when the cached version is asked for.
             Assert.NotNull(Data(Call(cb => _app.RequestServer_GetAllPlanNames(names.GetFloatValue("Ver"), cb))));
             var plan = names["Plans"][0]["PlanList"][0].ToString();
             Data(Call(cb => _app.RequestServer_UpdatePlanList(new List<string> { plan }, cb)));

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
+using System.Xml;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Dortatia;
@@ -30,7 +32,64 @@ namespace Dortatia.Lottery.Tests
 
             File.Move(path, path + FileSystem.TempSuffi);
             Assert.Equal("<a>1</a>", FileSystem.ReadStringWithSafe(path));
+
+            // A save whose temp file cannot be written keeps the file it was to replace.
+            Directory.CreateDirectory(path + FileSystem.TempSuffi);
+            Assert.ThrowsAny<Exception>(() => FileSystem.SaveSafeFileForString("<a>2</a>", path));
+            Assert.Equal("<a>1</a>", FileSystem.ReadStringWithSafe(path));
+            Directory.Delete(path + FileSystem.TempSuffi);
+
+            // Text is read back in the encoding it was saved in.
+            FileSystem.SaveSafeFileForString("café", path, Encoding.Latin1);
+            Assert.Equal("café", FileSystem.ReadStringWithSafe(path, Encoding.Latin1));
             File.Delete(path);
+        }
+
+        [Fact]
+        public void EncryptingAMessageTwiceGivesTwoCiphertextsThatBothDecrypt()
+        {
+            var data = Encoding.UTF8.GetBytes("same message");
+            var first = Cryptography.AesEncrypt(data, "pwd");
+            Assert.NotEqual(first, Cryptography.AesEncrypt(data, "pwd"));
+            Assert.Equal(data, Cryptography.AesDecrypt(first, "pwd"));
+            var rijndael = Cryptography.RijndaelEncrypt(data, "pwd");
+            Assert.NotEqual(rijndael, Cryptography.RijndaelEncrypt(data, "pwd"));
+            Assert.Equal(data, Cryptography.RijndaelDecrypt(rijndael, "pwd"));
+        }
+
+        [Fact]
+        public void MaxOfNegativeValuesIsTheLargestOfThem()
+        {
+            Assert.Equal(-2, IEnumeratorExtensions.Max(new[] { -5, -2, -9 }, x => x));
+        }
+
+        [Fact]
+        public void ElementListsPassOverCommentsAndText()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<r><!-- c --><a/>t<b/></r>");
+            Assert.Equal(2, XmlDocumentHelper.GetXmlElementList(doc.DocumentElement, null).Count);
+            Assert.Equal(2, ZalvaNex.XmlDocumentHelper.GetXmlElementList(doc.DocumentElement, null).Count);
+        }
+
+        [Fact]
+        public void EmailsMustBeWholeAndBlacklistWordsAreTakenLiterally()
+        {
+            Assert.True("a.b@c.com".MatchEmail());
+            Assert.False("mail me at a@b.com now".MatchEmail());
+            Assert.False(ZalvaNex.StringFormat.MatchEmail("x a@b.com"));
+            var blackList = new List<string> { "a.b", "c+" };
+            Assert.Equal("axb *", "axb c+".ReplaceBlackWorld(blackList, "*"));
+            Assert.Equal("axb *", ZalvaNex.StringFormat.ReplaceBlackWorld("axb c+", blackList, "*"));
+        }
+
+        [Fact]
+        public void ZalvaNexSettingsRemoveAStoredKey()
+        {
+            var settings = new ZalvaNex.SettingManager(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json"), false);
+            settings.SetValue("k", "v", "node");
+            settings.RemoveValue("k", "node");
+            Assert.Null(settings.GetValue("k", "node"));
         }
 
         [Fact]

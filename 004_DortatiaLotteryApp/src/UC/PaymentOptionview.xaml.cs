@@ -38,8 +38,9 @@ namespace Dortatia.Lottery.App.UC
                 }
             }
             // The price goes through its string form to a float with two decimals, e.g. 9.5 shows
-            // as "  ￥9.50".
-            Run_Price.Text = "  ￥" + float.Parse(sps.Price + "").ToString("F2");
+            // as "  ￥9.50"; with no service price the price line stays as it is.
+            if (sps != null)
+                Run_Price.Text = "  ￥" + float.Parse(sps.Price + "").ToString("F2");
             Run_PayDesc.Text = titlee;
             foreach (var item in payTypes)
             {

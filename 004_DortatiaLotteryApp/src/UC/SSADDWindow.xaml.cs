@@ -155,9 +155,9 @@ namespace Dortatia.Lottery.App.UC
                 _buttons.Add(item.Key, tb);
             }
 
-            // This replaces the visibility set above: the shortcut row shows whenever there are
-            // more than three values and hides for three or fewer, whatever the selection mode.
-            StackPanel_SelectData.Visibility = (NumbersPanel.Children.Count <= 3) ? Visibility.Collapsed : Visibility.Visible;
+            // This replaces the visibility set above: the shortcut row shows only in multi-select
+            // mode with more than three values.
+            StackPanel_SelectData.Visibility = (!_isMultiple || NumbersPanel.Children.Count <= 3) ? Visibility.Collapsed : Visibility.Visible;
 
         }
         /// <summary>
@@ -181,10 +181,10 @@ namespace Dortatia.Lottery.App.UC
         private string IntListTostring(List<int> intlist)
         {
             // Groups neighbouring values that differ by one into runs, building each run by
-            // concatenating the numbers' text. Every item of two or more characters is later
-            // written as its first character, a dash and its last character, and lone values are
-            // written as they are, all joined by commas. Example: 1,2,3,5,7,8 gives the items
-            // "123", "5" and "78", and the text "1-3,5,7-8".
+            // joining the numbers' text with commas. Every run is later written as its first
+            // number, a dash and its last number, and lone values are written as they are, all
+            // joined by commas. Example: 1,2,3,5,10,11 gives the items "1,2,3", "5" and "10,11",
+            // and the text "1-3,5,10-11".
             string sstr = string.Empty;
             string tempstr = string.Empty;
             List<string> arrlist = new List<string>();
@@ -203,11 +203,11 @@ namespace Dortatia.Lottery.App.UC
                     {
                         if (string.IsNullOrEmpty(tempstr))
                         {
-                            tempstr = Convert.ToString(intlist[i - 1]) + Convert.ToString(intlist[i]);
+                            tempstr = Convert.ToString(intlist[i - 1]) + "," + Convert.ToString(intlist[i]);
                         }
                         else
                         {
-                            tempstr = tempstr + Convert.ToString(intlist[i]);
+                            tempstr = tempstr + "," + Convert.ToString(intlist[i]);
                         }
                     }
                     else
@@ -238,9 +238,9 @@ namespace Dortatia.Lottery.App.UC
                 sstr = string.Empty;
                 foreach (var item in arrlist)
                 {
-                    if (item.Length >= 2)
+                    if (item.Contains(","))
                     {
-                        sstr = sstr + item.Substring(0, 1) + "-" + item.Substring(item.Length - 1, 1) + ",";
+                        sstr = sstr + item.Substring(0, item.IndexOf(',')) + "-" + item.Substring(item.LastIndexOf(',') + 1) + ",";
                     }
                     else
                     {
@@ -373,15 +373,14 @@ namespace Dortatia.Lottery.App.UC
         private void Button_Ok_Click(object sender, RoutedEventArgs e)
         {
 
-            // Collects values in panel order, which is the dictionary's order, by parsing each
-            // button's text; the range text therefore groups only values that are adjacent in that
-            // order.
+            // Collects the keys of the ticked buttons in the dictionary's order, which is the panel
+            // order; the range text therefore groups only values that are adjacent in that order.
             List<int> selectitem = new List<int>();
-            foreach (ToggleButton item in NumbersPanel.Children)
+            foreach (var item in _buttons)
             {
-                if (item.IsChecked != null && item.IsChecked == true)
+                if (item.Value.IsChecked != null && item.Value.IsChecked == true)
                 {
-                    selectitem.Add(Convert.ToInt32(item.Content));
+                    selectitem.Add(item.Key);
                 }
             }
             var r = IntListTostring(selectitem);

@@ -76,17 +76,20 @@ namespace Dortatia.Lottery.App.UC
             {
                 //判断是否是汉字UI界面 是的话便隐藏第一个按钮
                 char[] cArray1 = str.ToCharArray();
-                // Each character overwrites Button_da's visibility, so the last character of the
-                // last value decides it; for example, values "1" and "2" leave it visible.
+                // Each character overwrites the visibility of Button_da and of the odd and even
+                // buttons, which read captions as numbers, so the last character of the last value
+                // decides it; for example, values "1" and "2" leave them visible.
                 for (int j = 0; j < cArray1.Length; j++)
                 {
                     if (cArray1[j] >= 0x4e00 && cArray1[j] <= 0x9fbb)
                     {
                         Button_da.Visibility = System.Windows.Visibility.Collapsed;
+                        Button_ji.Visibility = Button_ou.Visibility = System.Windows.Visibility.Collapsed;
                     }
                     else
                     {
                         Button_da.Visibility = System.Windows.Visibility.Visible;
+                        Button_ji.Visibility = Button_ou.Visibility = System.Windows.Visibility.Visible;
                     }
                 }
 
@@ -115,13 +118,15 @@ namespace Dortatia.Lottery.App.UC
                     {
                         // Numeric mode matches by value, and each caption is parsed with
                         // Convert.ToInt32, so captions must be integer text here; for example,
-                        // SelectedNumber {3} checks the button captioned "3".
+                        // SelectedNumber {3} checks the button captioned "3". Checking runs
+                        // Tbt_Checked, which already lists the button, so it is listed once.
                         foreach (int numb in _ssData.SelectedNumber)
                         {
                             if (numb == Convert.ToInt32(Tbt.Content))
                             {
                                 Tbt.IsChecked = true;
-                                _selectedButtons.Add(Tbt);
+                                if (!_selectedButtons.Contains(Tbt))
+                                    _selectedButtons.Add(Tbt);
                             }
                         }
                     }
