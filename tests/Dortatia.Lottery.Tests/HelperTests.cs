@@ -30,14 +30,14 @@ namespace Dortatia.Lottery.Tests
             FileSystem.SaveSafeFileForString("<a>1</a>", path);
             Assert.Equal("1", FileSystem.ReadXElementWithSafe(path).Value);
 
-            File.Move(path, path + FileSystem.TempSuffi);
+            File.Move(path, path + FileSystem.TempSuffix);
             Assert.Equal("<a>1</a>", FileSystem.ReadStringWithSafe(path));
 
             // A save whose temp file cannot be written keeps the file it was to replace.
-            Directory.CreateDirectory(path + FileSystem.TempSuffi);
+            Directory.CreateDirectory(path + FileSystem.TempSuffix);
             Assert.ThrowsAny<Exception>(() => FileSystem.SaveSafeFileForString("<a>2</a>", path));
             Assert.Equal("<a>1</a>", FileSystem.ReadStringWithSafe(path));
-            Directory.Delete(path + FileSystem.TempSuffi);
+            Directory.Delete(path + FileSystem.TempSuffix);
 
             // Text is read back in the encoding it was saved in.
             FileSystem.SaveSafeFileForString("café", path, Encoding.Latin1);
@@ -79,7 +79,7 @@ namespace Dortatia.Lottery.Tests
             Assert.False("mail me at a@b.com now".MatchEmail());
             Assert.False(ZalvaNex.StringFormat.MatchEmail("x a@b.com"));
             var blackList = new List<string> { "a.b", "c+" };
-            Assert.Equal("axb *", "axb c+".ReplaceBlackWorld(blackList, "*"));
+            Assert.Equal("axb *", "axb c+".ReplaceBlackWord(blackList, "*"));
             Assert.Equal("axb *", ZalvaNex.StringFormat.ReplaceBlackWorld("axb c+", blackList, "*"));
         }
 

@@ -79,7 +79,7 @@ namespace Dortatia
         {
             try
             {
-                return System.BitConverter.ToString(EncryptSHAToBytes(instr, bytesEncoding)).Replace("-", "").ToUpper();
+                return BitConverter.ToString(EncryptSHAToBytes(instr, bytesEncoding)).Replace("-", "").ToUpper();
             }
             catch
             {
@@ -175,7 +175,7 @@ namespace Dortatia
         {
             try
             {
-                return System.BitConverter.ToString(EncryptMD5ToBytes(instr, bytesEncoding)).Replace("-", "").ToUpper();
+                return BitConverter.ToString(EncryptMD5ToBytes(instr, bytesEncoding)).Replace("-", "").ToUpper();
             }
             catch
             {
@@ -288,7 +288,6 @@ namespace Dortatia
         //AES数据加密函数
         public static byte[] AesEncrypt(byte[] data, string key)
         {
-            //分解key
             byte[] salt = RandomNumberGenerator.GetBytes(16);
             byte[] initVector = RandomNumberGenerator.GetBytes(16);
             byte[] aesKey = DeriveKey(key, salt);
@@ -317,7 +316,6 @@ namespace Dortatia
         //AES数据加密函数
         public static byte[] RijndaelEncrypt(byte[] data, string key)
         {
-            //分解key
             byte[] salt = RandomNumberGenerator.GetBytes(16);
             byte[] initVector = RandomNumberGenerator.GetBytes(16);
             byte[] aesKey = DeriveKey(key, salt);

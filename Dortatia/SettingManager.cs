@@ -4,6 +4,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.IO;
+using System.Threading.Tasks;
 
 namespace Dortatia 
 {
@@ -122,7 +123,7 @@ namespace Dortatia
         {
             lock (this)
             {
-                return GetModel(path).GetIntValue(key, defaultValue).Value ;
+                return GetModel(path).GetIntValue(key, defaultValue).Value;
             }
         }
 
@@ -318,8 +319,7 @@ namespace Dortatia
         /// </summary>
         public void Save()
         {
-            Action a = InnerSave;
-            System.Threading.Tasks.Task.Run(a);
+            Task.Run(InnerSave);
         }
 
         private void InnerSave()

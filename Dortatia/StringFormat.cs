@@ -69,7 +69,7 @@ namespace Dortatia
         public static bool MatchMobile(this string str)
         {
             string pattern = @"^1\d{10}$";
-            return System.Text.RegularExpressions.Regex.IsMatch(str, pattern);
+            return Regex.IsMatch(str, pattern);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Dortatia
         public static bool MatchEmail(this string str)
         {
             string pattern = @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
-            return System.Text.RegularExpressions.Regex.IsMatch(str, pattern);
+            return Regex.IsMatch(str, pattern);
         }
 
         /// <summary>
@@ -87,14 +87,14 @@ namespace Dortatia
         public static string GetByteString(this string source, Encoding encode = null)
         {
             //默认UTF8字符集
-            Encoding jEncode = Encoding.UTF8;
+            Encoding encoding = Encoding.UTF8;
 
             //设置指定字符集
             if (encode != null)
             {
-                jEncode = encode;
+                encoding = encode;
             }
-            return BitConverter.ToString(jEncode.GetBytes(source));
+            return BitConverter.ToString(encoding.GetBytes(source));
         }
 
         /// <summary>
@@ -103,18 +103,18 @@ namespace Dortatia
         public static string GetByteStringSource(this string byteString, Encoding encode = null)
         {
             //默认UTF8字符集
-            Encoding jEncode = Encoding.UTF8;
+            Encoding encoding = Encoding.UTF8;
 
             //设置指定字符集
             if (encode != null)
             {
-                jEncode = encode;
+                encoding = encode;
             }
 
             //解析每个字节
             var bytes = byteString.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToByte(x, 16)).ToArray();
 
-            return jEncode.GetString(bytes);
+            return encoding.GetString(bytes);
         }
 
         /// <summary>
@@ -123,14 +123,14 @@ namespace Dortatia
         public static string GetBase64String(this string source, Encoding encode = null)
         {
             //默认UTF8字符集
-            Encoding jEncode = Encoding.UTF8;
+            Encoding encoding = Encoding.UTF8;
 
             //设置指定字符集
             if (encode != null)
             {
-                jEncode = encode;
+                encoding = encode;
             }
-            return Convert.ToBase64String(jEncode.GetBytes(source));
+            return Convert.ToBase64String(encoding.GetBytes(source));
         }
 
         /// <summary>
@@ -139,14 +139,14 @@ namespace Dortatia
         public static string GetBase64StringSource(this string base64String, Encoding encode = null)
         {
             //默认UTF8字符集
-            Encoding jEncode = Encoding.UTF8;
+            Encoding encoding = Encoding.UTF8;
 
             //设置指定字符集
             if (encode != null)
             {
-                jEncode = encode;
+                encoding = encode;
             }
-            return jEncode.GetString(Convert.FromBase64String(base64String));
+            return encoding.GetString(Convert.FromBase64String(base64String));
         }
 
         /// <summary>
@@ -155,15 +155,15 @@ namespace Dortatia
         public static string GetUrlBase64String(this string source, Encoding encode = null)
         {
             //默认UTF8字符集
-            Encoding jEncode = Encoding.UTF8;
+            Encoding encoding = Encoding.UTF8;
 
             //设置指定字符集
             if (encode != null)
             {
-                jEncode = encode;
+                encoding = encode;
             }
 
-            return Convert.ToBase64String(jEncode.GetBytes(source)).Replace('+', '-').Replace('/', '_');
+            return Convert.ToBase64String(encoding.GetBytes(source)).Replace('+', '-').Replace('/', '_');
         }
 
         /// <summary>
@@ -172,14 +172,14 @@ namespace Dortatia
         public static string GetUrlBase64StringSource(this string base64String, Encoding encode = null)
         {
             //默认UTF8字符集
-            Encoding jEncode = Encoding.UTF8;
+            Encoding encoding = Encoding.UTF8;
 
             //设置指定字符集
             if (encode != null)
             {
-                jEncode = encode;
+                encoding = encode;
             }
-            return jEncode.GetString(Convert.FromBase64String(base64String.Replace('-', '+').Replace('_', '/')));
+            return encoding.GetString(Convert.FromBase64String(base64String.Replace('-', '+').Replace('_', '/')));
         }
 
         /// <summary>
@@ -260,19 +260,19 @@ namespace Dortatia
         /// <summary>
         /// 屏蔽敏感字符
         /// </summary>
-        public static string ReplaceBlackWorld(this string sourceString, List<string> blackList, string replaceMent = "")
+        public static string ReplaceBlackWord(this string sourceString, List<string> blackList, string replacement = "")
         {
             if (blackList == null) return sourceString;
             foreach (string item in blackList)
             {
-                string jReplaceMent = replaceMent;
-                if (replaceMent != null && replaceMent.ToLower() == item.ToLower())
+                string itemReplacement = replacement;
+                if (replacement != null && replacement.ToLower() == item.ToLower())
                 {
-                    jReplaceMent = "";
+                    itemReplacement = "";
                 }
                 string itemStr = @"http://" + Regex.Escape(item) + "(/[\\w- ./?%&=]*)?";
-                sourceString = Regex.Replace(sourceString, itemStr, jReplaceMent, RegexOptions.IgnoreCase);
-                sourceString = Regex.Replace(sourceString, Regex.Escape(item), jReplaceMent, RegexOptions.IgnoreCase);
+                sourceString = Regex.Replace(sourceString, itemStr, itemReplacement, RegexOptions.IgnoreCase);
+                sourceString = Regex.Replace(sourceString, Regex.Escape(item), itemReplacement, RegexOptions.IgnoreCase);
             }
             return sourceString;
         }

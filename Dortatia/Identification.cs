@@ -31,14 +31,14 @@ namespace Dortatia
             int number;
             char code;
             String checkCode = String.Empty;
-            System.Random random = new Random();
+            Random random = new Random();
             for (int i = 0; i < count; i++)
             {
                 number = random.Next();
                 if (random.Next(2) == 0)
-                    code = (char)('0' + (char)(number % 10));
+                    code = (char)('0' + number % 10);
                 else
-                    code = (char)('A' + (char)(number % 26));
+                    code = (char)('A' + number % 26);
                 checkCode += code.ToString();
             }
             return checkCode;
@@ -50,7 +50,7 @@ namespace Dortatia
         {
             if (checkCode == null || checkCode.Trim() == string.Empty)
                 return null;
-            System.Drawing.Bitmap image = new System.Drawing.Bitmap((int)Math.Ceiling((checkCode.Length * 12.5)), 22);
+            Bitmap image = new Bitmap((int)Math.Ceiling((checkCode.Length * 12.5)), 22);
             Graphics g = Graphics.FromImage(image);
             try
             {
@@ -69,7 +69,7 @@ namespace Dortatia
                         g.DrawLine(pen, x1, y1, x2, y2);
                 }
                 using (Font font = new Font("Arial", 12, (FontStyle.Bold | FontStyle.Italic)))
-                using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height),
+                using (LinearGradientBrush brush = new LinearGradientBrush(new Rectangle(0, 0, image.Width, image.Height),
                  Color.Blue, Color.DarkRed, 1.2f, true))
                     g.DrawString(checkCode, font, brush, 2, 2);
                 //画图片的前景干扰点

@@ -5,12 +5,12 @@ namespace Dortatia
 {
     public static partial class IEnumeratorExtensions
     {
-        public static TValue GetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue defaultValue = default(TValue))
+        public static TValue GetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue defaultValue = default(TValue))
         {
-            lock (TSource)
+            lock (source)
             {
                 TValue value;
-                if (TSource.TryGetValue(key, out value))
+                if (source.TryGetValue(key, out value))
                 {
                     return value;
                 }
@@ -18,42 +18,42 @@ namespace Dortatia
             }
         }
 
-        public static void SetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue value)
+        public static void SetValueWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue value)
         {
-            lock (TSource)
+            lock (source)
             {
-                if (TSource.ContainsKey(key))
+                if (source.ContainsKey(key))
                 {
-                    TSource[key] = value;
+                    source[key] = value;
                     return;
                 }
-                TSource.Add(key, value);
+                source.Add(key, value);
             }
         }
 
-        public static bool RemoveWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key)
+        public static bool RemoveWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key)
         {
-            lock (TSource)
+            lock (source)
             {
-                return TSource.Remove(key);
+                return source.Remove(key);
             }
         }
 
-        public static void ClearWithLock<TKey, TValue>(this Dictionary<TKey, TValue> TSource)
+        public static void ClearWithLock<TKey, TValue>(this Dictionary<TKey, TValue> source)
         {
-            lock (TSource)
+            lock (source)
             {
-                TSource.Clear();
+                source.Clear();
             }
         }
 
         /// <summary>
         /// 无线程安全特性的读取字段
         /// </summary>
-        public static TValue GetValue<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue defaultValue = default(TValue))
+        public static TValue GetValue<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue defaultValue = default(TValue))
         {
             TValue value;
-            if (TSource.TryGetValue(key, out value))
+            if (source.TryGetValue(key, out value))
             {
                 return value;
             }
@@ -62,23 +62,23 @@ namespace Dortatia
         /// <summary>
         /// 无线程安全特性的设置字段
         /// </summary>
-        public static void SetValue<TKey, TValue>(this Dictionary<TKey, TValue> TSource, TKey key, TValue value)
+        public static void SetValue<TKey, TValue>(this Dictionary<TKey, TValue> source, TKey key, TValue value)
         {
-            if (TSource.ContainsKey(key))
+            if (source.ContainsKey(key))
             {
-                TSource[key] = value;
+                source[key] = value;
                 return;
             }
-            TSource.Add(key, value);
+            source.Add(key, value);
         }
 
 
         #region Convert values
 
-        public static int? GetIntValue(this Dictionary<string, string> TSource, string key)
+        public static int? GetIntValue(this Dictionary<string, string> source, string key)
         {
             string value;
-            if (TSource.TryGetValue(key, out value))
+            if (source.TryGetValue(key, out value))
             {
                 int result;
                 if (int.TryParse(value, out result))
@@ -89,10 +89,10 @@ namespace Dortatia
             return null;
         }
 
-        public static float? GetFloatValue(this Dictionary<string, string> TSource, string key)
+        public static float? GetFloatValue(this Dictionary<string, string> source, string key)
         {
             string value;
-            if (TSource.TryGetValue(key, out value))
+            if (source.TryGetValue(key, out value))
             {
                 float result;
                 if (float.TryParse(value, out result))
@@ -103,10 +103,10 @@ namespace Dortatia
             return null;
         }
 
-        public static DateTime? GetDateTimeValue(this Dictionary<string, string> TSource, string key)
+        public static DateTime? GetDateTimeValue(this Dictionary<string, string> source, string key)
         {
             string value;
-            if (TSource.TryGetValue(key, out value))
+            if (source.TryGetValue(key, out value))
             {
                 DateTime result;
                 if (DateTime.TryParse(value, out result))

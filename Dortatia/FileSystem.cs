@@ -13,12 +13,12 @@ namespace Dortatia
     {
         static FileSystem()
         {
-            TempSuffi = ".tmp";
+            TempSuffix = ".tmp";
         }
         /// <summary>
         /// 设置临时文件后缀名
         /// </summary>
-        public static string TempSuffi { get; set; }
+        public static string TempSuffix { get; set; }
         /// <summary>
         /// 根据路径建立文件夹
         /// </summary>
@@ -38,7 +38,7 @@ namespace Dortatia
         public static void SaveSafeFileForString(string data, string path, Encoding encode = null)
         {
             CreateFileFolder(path);
-            string temp = path + TempSuffi;
+            string temp = path + TempSuffix;
             using (var sw = new StreamWriter(temp, false, encode == null ? Encoding.UTF8 : encode))
             {
                 sw.Write(data);
@@ -57,7 +57,7 @@ namespace Dortatia
         {
             if (!File.Exists(path))
             {
-                string tempPath = path + TempSuffi;
+                string tempPath = path + TempSuffix;
                 if (File.Exists(tempPath))
                 {
                     File.Move(tempPath, path);
@@ -87,7 +87,7 @@ namespace Dortatia
         {
             if (!File.Exists(path))
             {
-                string tempPath = path + TempSuffi;
+                string tempPath = path + TempSuffix;
                 if (File.Exists(tempPath))
                 {
                     File.Move(tempPath, path);
@@ -114,7 +114,7 @@ namespace Dortatia
         {
             if (!File.Exists(path))
             {
-                string temp = path + TempSuffi;
+                string temp = path + TempSuffix;
                 if (File.Exists(temp))
                 {
                     File.Move(temp, path);

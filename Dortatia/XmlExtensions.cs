@@ -10,10 +10,10 @@ namespace Dortatia
         /// </summary>
         public static int? GetAttributeIntValue(this XElement target, string xAttributeName)
         {
-            XAttribute jAttribute = target.Attribute(xAttributeName);
-            if (jAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
                 return null;
-            return Convert.ToInt32(jAttribute.Value);
+            return Convert.ToInt32(attribute.Value);
         }
 
         /// <summary>
@@ -21,10 +21,10 @@ namespace Dortatia
         /// </summary>
         public static float? GetAttributeFloatValue(this XElement target, string xAttributeName)
         {
-            XAttribute jAttribute = target.Attribute(xAttributeName);
-            if (jAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
                 return null;
-            return Convert.ToSingle(jAttribute.Value);
+            return Convert.ToSingle(attribute.Value);
         }
 
         /// <summary>
@@ -32,10 +32,10 @@ namespace Dortatia
         /// </summary>
         public static DateTime? GetAttributeDateTimeValue(this XElement target, string xAttributeName)
         {
-            XAttribute jAttribute = target.Attribute(xAttributeName);
-            if (jAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
                 return null;
-            return Convert.ToDateTime(jAttribute.Value);
+            return Convert.ToDateTime(attribute.Value);
         }
 
         /// <summary>
@@ -43,10 +43,10 @@ namespace Dortatia
         /// </summary>
         public static string GetAttributeValue(this XElement target, string xAttributeName)
         {
-            XAttribute jAttribute = target.Attribute(xAttributeName);
-            if (jAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
                 return null;
-            return jAttribute.Value;
+            return attribute.Value;
         }
     }
 }
