@@ -80,7 +80,7 @@ namespace Dortatia.Lottery.Tests
             Assert.False(ZalvaNex.StringFormat.MatchEmail("x a@b.com"));
             var blackList = new List<string> { "a.b", "c+" };
             Assert.Equal("axb *", "axb c+".ReplaceBlackWord(blackList, "*"));
-            Assert.Equal("axb *", ZalvaNex.StringFormat.ReplaceBlackWorld("axb c+", blackList, "*"));
+            Assert.Equal("axb *", ZalvaNex.StringFormat.ReplaceBlackWord("axb c+", blackList, "*"));
         }
 
         [Fact]

@@ -12,44 +12,44 @@ namespace ZalvaNex
         /// </summary>
         public static int? GetAttributeIntValue(this XElement target, string xAttributeName)
         {
-            XAttribute tempxAttribute = target.Attribute(xAttributeName);
-            if (tempxAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
             {
                 return null;
             }
             // An empty attribute value counts as present, so it throws here rather than returning
             // null.
-            return Convert.ToInt32(tempxAttribute.Value);
+            return Convert.ToInt32(attribute.Value);
         }
 
         public static float? GetAttributeFloatValue(this XElement target, string xAttributeName)
         {
-            XAttribute tempxAttribute = target.Attribute(xAttributeName);
-            if (tempxAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
             {
                 return null;
             }
-            return Convert.ToSingle(tempxAttribute.Value);
+            return Convert.ToSingle(attribute.Value);
         }
 
         public static DateTime? GetAttributeDateTimeValue(this XElement target, string xAttributeName)
         {
-            XAttribute tempxAttribute = target.Attribute(xAttributeName);
-            if (tempxAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
             {
                 return null;
             }
-            return Convert.ToDateTime(tempxAttribute.Value);
+            return Convert.ToDateTime(attribute.Value);
         }
 
         public static string GetAttributeValue(this XElement target, string xAttributeName)
         {
-            XAttribute tempxAttribute = target.Attribute(xAttributeName);
-            if (tempxAttribute == null)
+            XAttribute attribute = target.Attribute(xAttributeName);
+            if (attribute == null)
             {
                 return null;
             }
-            return tempxAttribute.Value;
+            return attribute.Value;
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZalvaNex
 {
     /// <summary>
@@ -6,7 +8,7 @@ namespace ZalvaNex
     /// </summary>
     public class MessageProperties
     {
-        private System.Collections.Generic.Dictionary<string, object> _propertyDic = new System.Collections.Generic.Dictionary<string, object>();
+        private Dictionary<string, object> _propertyDic = new Dictionary<string, object>();
 
         public MessageProperties(
             MessageType mesType = MessageType.Common,

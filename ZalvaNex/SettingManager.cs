@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace ZalvaNex
 {
@@ -52,23 +53,22 @@ namespace ZalvaNex
                 {
                     this.InitSettingModel();
                 }
-                JToken jObject = this._model;
+                JToken jModel = this._model;
                 if (path == null)
                 {
-                    return jObject;
+                    return jModel;
                 }
-                string[] array = path;
-                foreach (string key in array)
+                foreach (string key in path)
                 {
-                    JToken jToken = jObject[key];
-                    if (jToken == null)
+                    JToken token = jModel[key];
+                    if (token == null)
                     {
-                        jToken = new JObject();
-                        jObject[key] = jToken;
+                        token = new JObject();
+                        jModel[key] = token;
                     }
-                    jObject = jToken;
+                    jModel = token;
                 }
-                return jObject;
+                return jModel;
             }
         }
         /// <summary>
@@ -98,8 +98,8 @@ namespace ZalvaNex
         {
             // Only a null result falls back to defaultValue; a stored value that fails to convert
             // throws.
-            string strReslut = GetValue(key, path);
-            if (strReslut == null)
+            string stringResult = GetValue(key, path);
+            if (stringResult == null)
             {
                 return defaultValue;
             }
@@ -110,27 +110,27 @@ namespace ZalvaNex
             // culture, so "1.5" may fail where the decimal separator is a comma.
             if (defaultValue is int)
             {
-                objResult = Convert.ToInt32(strReslut);
+                objResult = Convert.ToInt32(stringResult);
             }
             else if (defaultValue is double)
             {
-                objResult = Convert.ToDouble(strReslut);
+                objResult = Convert.ToDouble(stringResult);
             }
             else if (defaultValue is float)
             {
-                objResult = Convert.ToSingle(strReslut);
+                objResult = Convert.ToSingle(stringResult);
             }
             else if (defaultValue is bool)
             {
-                objResult = Convert.ToBoolean(strReslut);
+                objResult = Convert.ToBoolean(stringResult);
             }
             else if (defaultValue is IConvertible && !(defaultValue is string))
             {
-                objResult = Convert.ChangeType(strReslut, defaultValue.GetType());
+                objResult = Convert.ChangeType(stringResult, defaultValue.GetType());
             }
             else
             {
-                objResult = strReslut;
+                objResult = stringResult;
             }
             return (T)objResult;
         }
@@ -179,8 +179,7 @@ namespace ZalvaNex
         {
             lock (this)
             {
-                bool? boolValue = this.GetModel(path).GetBoolValue(key, defaultValue);
-                return (bool)boolValue;
+                return (bool)this.GetModel(path).GetBoolValue(key, defaultValue);
             }
         }
         /// <summary>
@@ -215,8 +214,7 @@ namespace ZalvaNex
         {
             lock (this)
             {
-                int? num = this.GetModel(path).GetIntValue(key, defaultValue);
-                return (int)num;
+                return (int)this.GetModel(path).GetIntValue(key, defaultValue);
             }
         }
         /// <summary>
@@ -249,8 +247,7 @@ namespace ZalvaNex
         {
             lock (this)
             {
-                float? num = this.GetModel(path).GetFloatValue(key, defaultValue);
-                return (float)num;
+                return (float)this.GetModel(path).GetFloatValue(key, defaultValue);
             }
         }
         /// <summary>
@@ -269,7 +266,7 @@ namespace ZalvaNex
                 {
                     return null;
                 }
-                return jarray.Select(x => (float)(float)x).ToList();
+                return jarray.Select(x => (float)x).ToList();
             }
         }
         /// <summary>
@@ -283,8 +280,7 @@ namespace ZalvaNex
         {
             lock (this)
             {
-                double? num = this.GetModel(path).GetDoubleValue(key, defaultValue);
-                return (double)num;
+                return (double)this.GetModel(path).GetDoubleValue(key, defaultValue);
             }
         }
         /// <summary>
@@ -303,7 +299,7 @@ namespace ZalvaNex
                 {
                     return null;
                 }
-                return jarray.Select(x => (double)(double)x).ToList();
+                return jarray.Select(x => (double)x).ToList();
             }
         }
         /// <summary>
@@ -317,8 +313,7 @@ namespace ZalvaNex
         {
             lock (this)
             {
-                DateTime? datetime = this.GetModel(path).GetDateTimeValue(key, defaultValue);
-                return (DateTime)datetime;
+                return (DateTime)this.GetModel(path).GetDateTimeValue(key, defaultValue);
             }
         }
         /// <summary>
@@ -479,7 +474,7 @@ namespace ZalvaNex
         /// </summary>
         public void Save()
         {
-            System.Threading.Tasks.Task.Run(InnerSave);
+            Task.Run(InnerSave);
         }
 
         private void InnerSave()

@@ -35,13 +35,13 @@ namespace ZalvaNex
             }
             // Only element nodes are listed; text and comment nodes are passed over. An empty xPath
             // takes the direct children.
-            List<XmlElement> members = new List<XmlElement>(list.Count);
-            foreach (XmlNode element in list)
+            List<XmlElement> elements = new List<XmlElement>(list.Count);
+            foreach (XmlNode item in list)
             {
-                if (element is XmlElement)
-                    members.Add((XmlElement)element);
+                if (item is XmlElement)
+                    elements.Add((XmlElement)item);
             }
-            return members;
+            return elements;
         }
 
    }

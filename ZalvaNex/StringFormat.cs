@@ -222,38 +222,38 @@ namespace ZalvaNex
         {
             // The pattern only confirms a candidate; the extent of the link comes from the
             // character scan below.
-            string urlPatten = @"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?";
-            string handeledString = sourceString;
+            string urlPattern = @"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?";
+            string handledString = sourceString;
 
-            int indexPositon = 0;
-            while (indexPositon != -1)
+            int indexPosition = 0;
+            while (indexPosition != -1)
             {
                 // Links are handled from last to first. Each scanned run is cut from sourceString
-                // so the next LastIndexOf finds an earlier one. Edits to handeledString only touch
+                // so the next LastIndexOf finds an earlier one. Edits to handledString only touch
                 // text after every position still to visit, so those positions stay valid.
-                indexPositon = sourceString.LastIndexOf("http");
-                if (indexPositon != -1)
+                indexPosition = sourceString.LastIndexOf("http");
+                if (indexPosition != -1)
                 {
                     int i;
                     // The run grows while characters look like part of a URL, so it ends at the
                     // first space, quote or bracket.
-                    for (i = indexPositon; i < sourceString.Length; i++)
+                    for (i = indexPosition; i < sourceString.Length; i++)
                     {
                         if (!Regex.IsMatch(sourceString[i].ToString(), @"[\w-:./?%&=]"))
                         {
                             break;
                         }
                     }
-                    string urlTemp = sourceString.Substring(indexPositon, i - indexPositon);
-                    sourceString = sourceString.Remove(indexPositon, i - indexPositon);
-                    if (Regex.IsMatch(urlTemp, urlPatten, RegexOptions.IgnoreCase))
+                    string url = sourceString.Substring(indexPosition, i - indexPosition);
+                    sourceString = sourceString.Remove(indexPosition, i - indexPosition);
+                    if (Regex.IsMatch(url, urlPattern, RegexOptions.IgnoreCase))
                     {
-                        handeledString = handeledString.Remove(indexPositon, i - indexPositon);
-                        handeledString = handeledString.Insert(indexPositon, "<a href=\"" + urlTemp + "\" target=\"" + target + "\">" + urlTemp + "</a>");
+                        handledString = handledString.Remove(indexPosition, i - indexPosition);
+                        handledString = handledString.Insert(indexPosition, "<a href=\"" + url + "\" target=\"" + target + "\">" + url + "</a>");
                     }
                 }
             }
-            return handeledString;
+            return handledString;
         }
         /// <summary>
         /// 设置链接，替换http://...格式的链接为Html的自动<a>格式化
@@ -263,53 +263,53 @@ namespace ZalvaNex
         /// <returns>替换后的结果</returns>
         public static string ReplaceLinkForHtml(this string sourceString, string target, string transferUrl, string idValue = null, string idKey = "k", string uriKey = "u")
         {
-            string urlPatten = @"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?";
-            string handeledString = sourceString;
+            string urlPattern = @"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?";
+            string handledString = sourceString;
 
-            int indexPositon = 0;
-            while (indexPositon != -1)
+            int indexPosition = 0;
+            while (indexPosition != -1)
             {
-                indexPositon = sourceString.LastIndexOf("http");
-                if (indexPositon != -1)
+                indexPosition = sourceString.LastIndexOf("http");
+                if (indexPosition != -1)
                 {
                     int i;
-                    for (i = indexPositon; i < sourceString.Length; i++)
+                    for (i = indexPosition; i < sourceString.Length; i++)
                     {
                         if (!Regex.IsMatch(sourceString[i].ToString(), @"[\w-:./?%&=]"))
                         {
                             break;
                         }
                     }
-                    string urlTemp = sourceString.Substring(indexPositon, i - indexPositon);
-                    sourceString = sourceString.Remove(indexPositon, i - indexPositon);
+                    string url = sourceString.Substring(indexPosition, i - indexPosition);
+                    sourceString = sourceString.Remove(indexPosition, i - indexPosition);
 
-                    if (Regex.IsMatch(urlTemp, urlPatten, RegexOptions.IgnoreCase))
+                    if (Regex.IsMatch(url, urlPattern, RegexOptions.IgnoreCase))
                     {
                         // With the default keys the link becomes transferUrl?k=id&u=code, where
                         // code is the URL-safe Base64 of the original link. The k pair is left out
                         // when idValue is blank, and the visible text stays the original URL.
-                        string handeledUrl = transferUrl + "?";
+                        string handledUrl = transferUrl + "?";
 
                         if (!string.IsNullOrWhiteSpace(idValue))
                         {
-                            handeledUrl += idKey + "=" + idValue + "&";
+                            handledUrl += idKey + "=" + idValue + "&";
                         }
-                        handeledUrl += uriKey + "=" + urlTemp.GetUrlBase64String();
-                        handeledString = handeledString.Remove(indexPositon, i - indexPositon);
-                        handeledString = handeledString.Insert(indexPositon, "<a href=\"" + handeledUrl + "\" target=\"" + target + "\">" + urlTemp + "</a>");
+                        handledUrl += uriKey + "=" + url.GetUrlBase64String();
+                        handledString = handledString.Remove(indexPosition, i - indexPosition);
+                        handledString = handledString.Insert(indexPosition, "<a href=\"" + handledUrl + "\" target=\"" + target + "\">" + url + "</a>");
                     }
                 }
             }
-            return handeledString;
+            return handledString;
         }
         /// <summary>
         /// 设置替换关键字，黑名单
         /// </summary>
         /// <param name="sourceString">字符串源</param>
         /// <param name="blackList">黑名单</param>
-        /// <param name="replaceMent">替换为</param>
+        /// <param name="replacement">替换为</param>
         /// <returns></returns>
-        public static string ReplaceBlackWorld(this string sourceString, List<string> blackList, string replaceMent = "")
+        public static string ReplaceBlackWord(this string sourceString, List<string> blackList, string replacement = "")
         {
             if (blackList == null)
             {
@@ -318,16 +318,16 @@ namespace ZalvaNex
 
             foreach (string black in blackList)
             {
-                string tempReplaceMent = replaceMent;
+                string blackReplacement = replacement;
                 // A replacement equal to the word, ignoring case, becomes empty, so the word
                 // cannot survive its own filtering.
-                if (replaceMent != null && replaceMent.ToLower() == black.ToLower())
+                if (replacement != null && replacement.ToLower() == black.ToLower())
                 {
-                    tempReplaceMent = "";
+                    blackReplacement = "";
                 }
-                string urlPatten = @"http://" + Regex.Escape(black) + "(/[\\w- ./?%&=]*)?";
-                sourceString = Regex.Replace(sourceString, urlPatten, tempReplaceMent, RegexOptions.IgnoreCase);
-                sourceString = Regex.Replace(sourceString, Regex.Escape(black), tempReplaceMent, RegexOptions.IgnoreCase);
+                string urlPattern = @"http://" + Regex.Escape(black) + "(/[\\w- ./?%&=]*)?";
+                sourceString = Regex.Replace(sourceString, urlPattern, blackReplacement, RegexOptions.IgnoreCase);
+                sourceString = Regex.Replace(sourceString, Regex.Escape(black), blackReplacement, RegexOptions.IgnoreCase);
             }
             return sourceString;
         }

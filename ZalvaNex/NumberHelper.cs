@@ -1,3 +1,5 @@
+using System.Security.Cryptography;
+
 namespace ZalvaNex
 {
     public class NumberHelper
@@ -9,12 +11,12 @@ namespace ZalvaNex
             {
                 return null;
             }
-            byte[] bt = new byte[len];
-            using (var random = new System.Security.Cryptography.RNGCryptoServiceProvider())
+            byte[] bytes = new byte[len];
+            using (var random = new RNGCryptoServiceProvider())
             {
-                random.GetBytes(bt);
+                random.GetBytes(bytes);
             }
-            return bt;
+            return bytes;
         }
     }
 }
