@@ -45,7 +45,7 @@ namespace Dortatia.Lottery.Tests
         }
     }
 
-    /// <summary>Starts the stand-in service and the app once, as App (002) joins its two Config.xml files.</summary>
+    /// <summary>Starts the stand-in service and the app once, as App (Dortatia.Lottery.App) joins its two Config.xml files.</summary>
     public class AppFixture : IDisposable
     {
         public AppFixture()
