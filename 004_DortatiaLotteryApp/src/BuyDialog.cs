@@ -56,7 +56,7 @@ namespace Dortatia.Lottery.App
             ScrollViewer_ServicePrices.Visibility = System.Windows.Visibility.Hidden;
             ProgressIndicatorMain.IsIndicating = true;
 
-            CoreApp.CurApp.RequestServer_GetServicePrice(new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetServicePrice(new PostRequestCallBackInfo(ResponseServer));
         }
 
         void ResponseServer(ResponseResult result)

@@ -65,7 +65,7 @@ namespace Dortatia.Lottery.App
         {
             this.ScrollViewer_ServicePrices.Visibility = Visibility.Collapsed;
             this.ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetServicePrice(new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetServicePrice(new PostRequestCallBackInfo(ResponseServer));
             
         }
 
@@ -138,7 +138,7 @@ namespace Dortatia.Lottery.App
                 // value appears in the session's PayTypes.
                 foreach (var option in result.Data.Data["PriceList"])
                 {
-                   PayTypesInfo payInfo = PayTypesInfo.PayParseFormJson(option,CurrentPriceInfo.ID);
+                   PayTypesInfo payInfo = PayTypesInfo.PayParseFromJson(option,CurrentPriceInfo.ID);
                    if (Ishave(payInfo.PayTypes))
                    {
                        list.Add(payInfo);
@@ -163,7 +163,7 @@ namespace Dortatia.Lottery.App
         {
             this.ProgressIndicatorMain.IsIndicating = true;
             //请支付参数
-            CoreApp.CurApp.RequestServer_GetServicePriceByPid(e.SP.ID, new PostReqesutCallBackInfo(priceResponseServer));
+            CoreApp.CurApp.RequestServer_GetServicePriceByPid(e.SP.ID, new PostRequestCallBackInfo(priceResponseServer));
             // priceResponseServer reads CurrentPriceInfo when building the payment view, so this
             // holds the price picked here for the second step.
             CurrentPriceInfo = e.SP;
@@ -203,7 +203,7 @@ namespace Dortatia.Lottery.App
                 // Pay type 3 goes through an order submission whose response supplies a URL. Every
                 // other type is paid through the modal QRDialog, given the option's ID, type and
                 // price.
-                CoreApp.CurApp.RequestServer_SubmitOrder(e.ST.ID, e.ST.PayTypes, new PostReqesutCallBackInfo(ResponseServer_zhuanzhang));
+                CoreApp.CurApp.RequestServer_SubmitOrder(e.ST.ID, e.ST.PayTypes, new PostRequestCallBackInfo(ResponseServer_zhuanzhang));
             }
             else
             {

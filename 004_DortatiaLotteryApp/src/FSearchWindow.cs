@@ -123,7 +123,7 @@ namespace Dortatia.Lottery.App
             }
 
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetPlanInfo(_planName, new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetPlanInfo(_planName, new PostRequestCallBackInfo(ResponseServer));
         }
 
         void ResponseServer(ResponseResult result)
@@ -210,7 +210,7 @@ namespace Dortatia.Lottery.App
                 , new DataRange((float)(NumberEditor_MaxRight_Min.Value), (float)(NumberEditor_MaxRight_Max.Value))
                 , new DataRange((float)(NumberEditor_MaxWrong_Min.Value), (float)(NumberEditor_MaxWrong_Max.Value))
                 , dataDurings
-                , new PostReqesutCallBackInfo(ResponseServer_OptimizePlan));
+                , new PostRequestCallBackInfo(ResponseServer_OptimizePlan));
         }
 
         void ResponseServer_OptimizePlan(ResponseResult result)

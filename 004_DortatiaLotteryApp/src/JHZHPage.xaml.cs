@@ -41,7 +41,7 @@ namespace Dortatia.Lottery.App
         {
             this.NeedUpdate = false;
             this.ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetPlanDatas(false, this.CycleCount, new PostReqesutCallBackInfo(this.ResponseServer));
+            CoreApp.CurApp.RequestServer_GetPlanDatas(false, this.CycleCount, new PostRequestCallBackInfo(this.ResponseServer));
         }
 
         ///<summary>计划周期次数；未设置时为 null，由服务器决定</summary>

@@ -135,7 +135,7 @@ namespace Dortatia.Lottery.App
             // second one.
             NeedUpdate = false;
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetLengReData(KeyNumbers, DataCount, new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetLengReData(KeyNumbers, DataCount, new PostRequestCallBackInfo(ResponseServer));
         }
 
         private void ResponseServer(ResponseResult result)

@@ -138,7 +138,7 @@ namespace Dortatia.Lottery.App
             this.ProgressIndicatorMain.IsIndicating = true;
             // A null DataCount or KeyNumbers lets the server pick defaults, and the reply reports
             // what it used.
-            CoreApp.CurApp.RequestServer_GetLengReData(this.KeyNumbers, this.DataCount, new PostReqesutCallBackInfo(this.ResponseServer, null));
+            CoreApp.CurApp.RequestServer_GetLengReData(this.KeyNumbers, this.DataCount, new PostRequestCallBackInfo(this.ResponseServer, null));
         }
         
         #endregion

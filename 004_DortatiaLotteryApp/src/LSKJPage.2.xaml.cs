@@ -47,7 +47,7 @@ namespace Dortatia.Lottery.App
             ProgressIndicatorMain.IsIndicating = true;
             // The requested page travels as UserState, so _page changes only when that page's data
             // arrives.
-            CoreApp.CurApp.RequestServer_GetCPDatas(page, new PostReqesutCallBackInfo(ResponseServer, page));
+            CoreApp.CurApp.RequestServer_GetCPDatas(page, new PostRequestCallBackInfo(ResponseServer, page));
         }
 
         private void ResponseServer(ResponseResult result)

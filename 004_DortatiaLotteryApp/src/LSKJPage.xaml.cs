@@ -57,7 +57,7 @@ namespace Dortatia.Lottery.App
             this.ProgressIndicatorMain.IsIndicating = true;           
             // The requested page travels as user state, so ResponseServer knows which page the
             // data belongs to.
-            CoreApp.CurApp.RequestServer_GetCPDatas(page, new PostReqesutCallBackInfo(this.ResponseServer, page));
+            CoreApp.CurApp.RequestServer_GetCPDatas(page, new PostRequestCallBackInfo(this.ResponseServer, page));
         }
 
         private void ResponseServer(ResponseResult result)

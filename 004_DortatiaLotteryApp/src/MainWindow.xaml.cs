@@ -104,10 +104,10 @@ namespace Dortatia.Lottery.App
             
 
             //note:获取所有连挂遗漏的属性
-            CoreApp.CurApp.RequestServer_GetAllNormNames(null, new PostReqesutCallBackInfo(ResponseServer_GetAllNormNames));
+            CoreApp.CurApp.RequestServer_GetAllNormNames(null, new PostRequestCallBackInfo(ResponseServer_GetAllNormNames));
             // Both requests finish through the callbacks at the end of this class, which write to
             // CurLotteryServiceInfo; UpdateData below runs without waiting for them.
-            CoreApp.CurApp.RequestServer_GetLengReOpt(new PostReqesutCallBackInfo(ResponseServer_GetLengReOpt));
+            CoreApp.CurApp.RequestServer_GetLengReOpt(new PostRequestCallBackInfo(ResponseServer_GetLengReOpt));
           
           
           

@@ -42,7 +42,7 @@ namespace Dortatia.Lottery.App
         {
             this.NeedUpdate = false;
             this.ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetPlanDatas(false, null, new PostReqesutCallBackInfo(this.ResponseServer));
+            CoreApp.CurApp.RequestServer_GetPlanDatas(false, null, new PostRequestCallBackInfo(this.ResponseServer));
         }
 
         void ResponseServer(ResponseResult result)

@@ -32,7 +32,7 @@ namespace Dortatia.Lottery.App
         {
             // Every exit path of ResponseServer turns the indicator off again, including failures.
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetPlanShareInfo(new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetPlanShareInfo(new PostRequestCallBackInfo(ResponseServer));
         }
 
         private void ResponseServer(ResponseResult result)
@@ -94,7 +94,7 @@ namespace Dortatia.Lottery.App
             if (result == null || result == ButtonEditor_JHMM.Text)
                 return;
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_UpdatePlanShareVCode(result, new PostReqesutCallBackInfo(ResponseServer_UpdatePlanInfo,ButtonEditor_JHMM));
+            CoreApp.CurApp.RequestServer_UpdatePlanShareVCode(result, new PostRequestCallBackInfo(ResponseServer_UpdatePlanInfo,ButtonEditor_JHMM));
 
         }
 
@@ -104,7 +104,7 @@ namespace Dortatia.Lottery.App
             if (result == null || result == ButtonEditor_TDMC.Text)
                 return;
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_UpdatePlanShareTeamName(result, new PostReqesutCallBackInfo(ResponseServer_UpdatePlanInfo, ButtonEditor_TDMC));
+            CoreApp.CurApp.RequestServer_UpdatePlanShareTeamName(result, new PostRequestCallBackInfo(ResponseServer_UpdatePlanInfo, ButtonEditor_TDMC));
         }
 
         private void ButtonEditor_LXFS_ExtendButtonClick(object sender, RoutedEventArgs e)
@@ -136,7 +136,7 @@ namespace Dortatia.Lottery.App
             {
                 //提交至服务器
                  ProgressIndicatorMain.IsIndicating = true;
-                 CoreApp.CurApp.RequestServer_UpdatePlanShareContact(window.ContactType,window.Contact,new PostReqesutCallBackInfo( ResponseServer_UpdatePlanInfo, ButtonEditor_LXFS));
+                 CoreApp.CurApp.RequestServer_UpdatePlanShareContact(window.ContactType,window.Contact,new PostRequestCallBackInfo( ResponseServer_UpdatePlanInfo, ButtonEditor_LXFS));
             }
         }
 
@@ -169,7 +169,7 @@ namespace Dortatia.Lottery.App
         private void Button_PulishPlan_Click(object sender, RoutedEventArgs e)
         {
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_ShareLotteryPlan(new PostReqesutCallBackInfo(ResponseServer_ShareLotteryPlan));
+            CoreApp.CurApp.RequestServer_ShareLotteryPlan(new PostRequestCallBackInfo(ResponseServer_ShareLotteryPlan));
         }
 
         private void Button_OpenPlan_Click(object sender, RoutedEventArgs e)

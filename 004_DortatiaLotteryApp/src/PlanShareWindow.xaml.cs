@@ -37,7 +37,7 @@ namespace Dortatia.Lottery.App
         void LoadData()
         {
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetPlanShareInfo(new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetPlanShareInfo(new PostRequestCallBackInfo(ResponseServer));
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Dortatia.Lottery.App
 
         /// <summary>
         /// Shared callback for the password, team name and contact updates. UserState carries the
-        /// editor passed to PostReqesutCallBackInfo, so this one handler writes to whichever field
+        /// editor passed to PostRequestCallBackInfo, so this one handler writes to whichever field
         /// was edited. The text shown is the server's returned data as a string, not the value the
         /// user typed.
         /// </summary>
@@ -115,7 +115,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_UpdatePlanShareVCode(strVal, new PostReqesutCallBackInfo(ResponseServer_UpdatePlanInfo, this.ButtonEditor_JHMM));
+            CoreApp.CurApp.RequestServer_UpdatePlanShareVCode(strVal, new PostRequestCallBackInfo(ResponseServer_UpdatePlanInfo, this.ButtonEditor_JHMM));
         }
 
         private void ButtonEditor_TDMC_ExtendButtonClick(object sender, RoutedEventArgs e)
@@ -126,7 +126,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_UpdatePlanShareTeamName(strVal, new PostReqesutCallBackInfo(ResponseServer_UpdatePlanInfo, this.ButtonEditor_TDMC));
+            CoreApp.CurApp.RequestServer_UpdatePlanShareTeamName(strVal, new PostRequestCallBackInfo(ResponseServer_UpdatePlanInfo, this.ButtonEditor_TDMC));
         }
 
         private void ButtonEditor_LXFS_ExtendButtonClick(object sender, RoutedEventArgs e)
@@ -158,7 +158,7 @@ namespace Dortatia.Lottery.App
             if (w.ShowDialog() == true)
             {
                 ProgressIndicatorMain.IsIndicating = true;
-                CoreApp.CurApp.RequestServer_UpdatePlanShareContact(w.ContactType,w.Contact, new PostReqesutCallBackInfo(ResponseServer_UpdatePlanInfo, this.ButtonEditor_LXFS));
+                CoreApp.CurApp.RequestServer_UpdatePlanShareContact(w.ContactType,w.Contact, new PostRequestCallBackInfo(ResponseServer_UpdatePlanInfo, this.ButtonEditor_LXFS));
             }
         }
 
@@ -181,7 +181,7 @@ namespace Dortatia.Lottery.App
         private void Button_PulishPlan_Click(object sender, RoutedEventArgs e)
         {
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_ShareLotteryPlan(new PostReqesutCallBackInfo(ResponseServer_ShareLotteryPlan));
+            CoreApp.CurApp.RequestServer_ShareLotteryPlan(new PostRequestCallBackInfo(ResponseServer_ShareLotteryPlan));
         }
 
         private void Button_OpenPlan_Click(object sender, RoutedEventArgs e)

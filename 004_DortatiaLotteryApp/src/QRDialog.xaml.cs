@@ -54,7 +54,7 @@ namespace Dortatia.Lottery.App
         {
             if (_pid != -1 && _paytype != -1)
             {
-                CoreApp.CurApp.RequestServer_SubmitOrder(_pid, _paytype, new PostReqesutCallBackInfo(ResponseServer));
+                CoreApp.CurApp.RequestServer_SubmitOrder(_pid, _paytype, new PostRequestCallBackInfo(ResponseServer));
             }
         }
 

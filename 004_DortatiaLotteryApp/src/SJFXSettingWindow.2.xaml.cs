@@ -162,7 +162,7 @@ namespace Dortatia.Lottery.App
                     _requestCount++;
                     ProgressIndicatorMain.IsIndicating = true;
                     //向远程请求 连尾 数据
-                    CoreApp.CurApp.RequestServer_GetLengReOpt(new PostReqesutCallBackInfo(ResponseServer_GetLengReOpt));
+                    CoreApp.CurApp.RequestServer_GetLengReOpt(new PostRequestCallBackInfo(ResponseServer_GetLengReOpt));
                 }
             // Positions are loaded only when the caller passed a selection list, because
             // InitPart_NumberPosition reads _curKeyNumbers.
@@ -178,7 +178,7 @@ namespace Dortatia.Lottery.App
                         _requestCount++;
                         ProgressIndicatorMain.IsIndicating = true;
                         //向远程请求 号码位置 数据
-                        CoreApp.CurApp.RequestServer_GetKeyNumbers(new PostReqesutCallBackInfo(ResponseServer_GetKeyNumbers));
+                        CoreApp.CurApp.RequestServer_GetKeyNumbers(new PostRequestCallBackInfo(ResponseServer_GetKeyNumbers));
                     }
             // The rule names are requested even when cached. The cached Ver, or null with an empty
             // cache, travels with the request, and a reply without data leaves the cached names in
@@ -189,7 +189,7 @@ namespace Dortatia.Lottery.App
                 ProgressIndicatorMain.IsIndicating = true;
                 //向远程请求 组号条件名 数据
                 float? oldver = CoreApp.CurApp.CurLotteryServiceInfo.AllNormNames == null ? null : (float?)CoreApp.CurApp.CurLotteryServiceInfo.AllNormNames.GetFloatValue("Ver").Value;
-                CoreApp.CurApp.RequestServer_GetAllNormNames(oldver, new PostReqesutCallBackInfo(ResponseServer_GetAllNormNames));
+                CoreApp.CurApp.RequestServer_GetAllNormNames(oldver, new PostRequestCallBackInfo(ResponseServer_GetAllNormNames));
             }
         }
 

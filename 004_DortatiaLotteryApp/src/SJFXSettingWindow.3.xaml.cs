@@ -85,7 +85,7 @@ namespace Dortatia.Lottery.App
                 {
                     _requestCount++;
                     ProgressIndicatorMain.IsIndicating = true;
-                    CoreApp.CurApp.RequestServer_GetLengReOpt(new PostReqesutCallBackInfo(ResponseServer_GetLengReOpt));
+                    CoreApp.CurApp.RequestServer_GetLengReOpt(new PostRequestCallBackInfo(ResponseServer_GetLengReOpt));
 
                 }
             }
@@ -99,7 +99,7 @@ namespace Dortatia.Lottery.App
                 {
                     _requestCount++;
                     ProgressIndicatorMain.IsIndicating = true;
-                    CoreApp.CurApp.RequestServer_GetKeyNumbers(new PostReqesutCallBackInfo(ResponseServer_GetKeyNumbers));
+                    CoreApp.CurApp.RequestServer_GetKeyNumbers(new PostRequestCallBackInfo(ResponseServer_GetKeyNumbers));
                 }
             }
             else if (_curNormName != null)
@@ -111,7 +111,7 @@ namespace Dortatia.Lottery.App
                 {
                     oldVer = CoreApp.CurApp.CurLotteryServiceInfo.AllNormNames.GetFloatValue("Ver").Value;
                 }
-                CoreApp.CurApp.RequestServer_GetAllNormNames(oldVer, new PostReqesutCallBackInfo(ResponseServer_GetAllNormNames));
+                CoreApp.CurApp.RequestServer_GetAllNormNames(oldVer, new PostRequestCallBackInfo(ResponseServer_GetAllNormNames));
             }
         }
 

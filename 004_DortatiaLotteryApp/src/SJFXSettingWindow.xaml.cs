@@ -163,7 +163,7 @@ namespace Dortatia.Lottery.App
                     _requestCount++;
                     ProgressIndicatorMain.IsIndicating = true;
                     //向远程请求 连尾 数据
-                    CoreApp.CurApp.RequestServer_GetLengReOpt(new PostReqesutCallBackInfo(ResponseServer_GetLengReOpt));
+                    CoreApp.CurApp.RequestServer_GetLengReOpt(new PostRequestCallBackInfo(ResponseServer_GetLengReOpt));
                 }
             // Number positions load only when the caller supplied a selection list, because
             // InitPart_NumberPosition reads _curKeyNumbers.
@@ -179,7 +179,7 @@ namespace Dortatia.Lottery.App
                         _requestCount++;
                         ProgressIndicatorMain.IsIndicating = true;
                         //向远程请求 号码位置 数据
-                        CoreApp.CurApp.RequestServer_GetKeyNumbers(new PostReqesutCallBackInfo(ResponseServer_GetKeyNumbers));
+                        CoreApp.CurApp.RequestServer_GetKeyNumbers(new PostRequestCallBackInfo(ResponseServer_GetKeyNumbers));
                     }
             // The rule list is requested even when it is cached. The cached Ver value, or null
             // when nothing is cached, is sent along, and the reply falls back to the cached names
@@ -190,7 +190,7 @@ namespace Dortatia.Lottery.App
                 ProgressIndicatorMain.IsIndicating = true;
                 //向远程请求 组号条件名 数据
                 float? oldver = CoreApp.CurApp.CurLotteryServiceInfo.AllNormNames == null ? null : (float?)(CoreApp.CurApp.CurLotteryServiceInfo.AllNormNames).GetFloatValue("Ver").Value;
-                CoreApp.CurApp.RequestServer_GetAllNormNames(oldver, new PostReqesutCallBackInfo(ResponseServer_GetAllNormNames));
+                CoreApp.CurApp.RequestServer_GetAllNormNames(oldver, new PostRequestCallBackInfo(ResponseServer_GetAllNormNames));
             }
         }
 

@@ -107,7 +107,7 @@ namespace Dortatia.Lottery.App
             float? oldver = CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames == null ? null : (float?)CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames.GetFloatValue("Ver").Value;
             // The request carries the cached plan list version, or null without a cache.
             // ResponseServer caches the reply and fills the tree.
-            CoreApp.CurApp.RequestServer_GetAllPlanNames(oldver, new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetAllPlanNames(oldver, new PostRequestCallBackInfo(ResponseServer));
             
         }
 
@@ -276,7 +276,7 @@ namespace Dortatia.Lottery.App
 
             // The JSON form of the combination is stored under CombName, after which the window
             // closes.
-            JsonHelper.Writestring(JsonHelper.ObjectToJson(comb),comb.CombName);
+            JsonHelper.WriteString(JsonHelper.ObjectToJson(comb),comb.CombName);
 
             //保存成功后，就关闭窗体。
             this.Close();
@@ -292,7 +292,7 @@ namespace Dortatia.Lottery.App
             if (item == null || item.Items.Count > 0) return;
 
             SelectName = item.Header.ToString();
-            CoreApp.CurApp.RequestServer_GetNormInfo(SelectName, new PostReqesutCallBackInfo(ResponseServer_Add, SelectName));
+            CoreApp.CurApp.RequestServer_GetNormInfo(SelectName, new PostRequestCallBackInfo(ResponseServer_Add, SelectName));
         }
 
         private void TextBox_Comb_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -104,7 +104,7 @@ namespace Dortatia.Lottery.App
             // Sends the cached plan list version, or null when nothing is cached. ResponseServer
             // replaces the cache and builds the tree from the reply.
             float? oldver = CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames == null ? null : (float?)CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames.GetFloatValue("Ver").Value;
-            CoreApp.CurApp.RequestServer_GetAllPlanNames(oldver, new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetAllPlanNames(oldver, new PostRequestCallBackInfo(ResponseServer));
         }
 
         private void ResponseServer(ResponseResult result)
@@ -265,7 +265,7 @@ namespace Dortatia.Lottery.App
 
             // The combination is serialized to JSON and stored under its CombName before the
             // window closes.
-            JsonHelper.Writestring(JsonHelper.ObjectToJson(comb), comb.CombName);
+            JsonHelper.WriteString(JsonHelper.ObjectToJson(comb), comb.CombName);
 
             //保存成功后，就关闭窗体。
             this.Close();
@@ -281,7 +281,7 @@ namespace Dortatia.Lottery.App
             if (item == null || item.Items.Count > 0) return;
 
             SelectName = item.Header.ToString();
-            CoreApp.CurApp.RequestServer_GetNormInfo(SelectName, new PostReqesutCallBackInfo(ResponseServer_Add, SelectName));
+            CoreApp.CurApp.RequestServer_GetNormInfo(SelectName, new PostRequestCallBackInfo(ResponseServer_Add, SelectName));
         }
 
         private void TextBox_Comb_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

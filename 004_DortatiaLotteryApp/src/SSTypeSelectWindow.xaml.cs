@@ -72,7 +72,7 @@ namespace Dortatia.Lottery.App
             }
 
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetPlayTypes(new PostReqesutCallBackInfo(
+            CoreApp.CurApp.RequestServer_GetPlayTypes(new PostRequestCallBackInfo(
                 ResponseServer));
         }
         #endregion

@@ -280,7 +280,7 @@ namespace Dortatia.Lottery.App
 
             ProgressIndicatorMain.IsIndicating = true;
 
-            CoreApp.CurApp.RequestServer_FilterData(ssResultData.Type, ssResultData.JsonStr, new PostReqesutCallBackInfo(ResponseServer_Result));
+            CoreApp.CurApp.RequestServer_FilterData(ssResultData.Type, ssResultData.JsonStr, new PostRequestCallBackInfo(ResponseServer_Result));
         }
 
         /// <summary>
@@ -530,7 +530,7 @@ namespace Dortatia.Lottery.App
             string GetType = CoreApp.CurApp.CurSession.Settings.GetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + "Playtype", "SSTypeSelectWindow");
             if (string.IsNullOrEmpty(GetType))
             {
-                CoreApp.CurApp.RequestServer_GetPlayTypes(new PostReqesutCallBackInfo(Types_ResponseServer));
+                CoreApp.CurApp.RequestServer_GetPlayTypes(new PostRequestCallBackInfo(Types_ResponseServer));
             }
             else
             {
@@ -547,7 +547,7 @@ namespace Dortatia.Lottery.App
         {
             // The play type travels as user state so ResponseServer knows which type the
             // conditions belong to.
-            CoreApp.CurApp.RequestServer_InitFilter(PlayType, new PostReqesutCallBackInfo(ResponseServer, PlayType));
+            CoreApp.CurApp.RequestServer_InitFilter(PlayType, new PostRequestCallBackInfo(ResponseServer, PlayType));
         }
 
         /// <summary>

@@ -67,7 +67,7 @@ namespace Dortatia.Lottery.App
             {
                 ver = CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames.GetFloatValue("Ver");
             }
-            CoreApp.CurApp.RequestServer_GetAllPlanNames(ver, new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetAllPlanNames(ver, new PostRequestCallBackInfo(ResponseServer));
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_UpdatePlanList(_selectedButtons.Select(x => x.Content.ToString()).ToList(), new PostReqesutCallBackInfo(ResponseServer_UpdatePlanList));
+            CoreApp.CurApp.RequestServer_UpdatePlanList(_selectedButtons.Select(x => x.Content.ToString()).ToList(), new PostRequestCallBackInfo(ResponseServer_UpdatePlanList));
         }
 
         private void ResponseServer_UpdatePlanList(ResponseResult result)

@@ -35,7 +35,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetServiceList(new PostReqesutCallBackInfo(ResponseServer));
+            CoreApp.CurApp.RequestServer_GetServiceList(new PostRequestCallBackInfo(ResponseServer));
         }
 
         #region Data

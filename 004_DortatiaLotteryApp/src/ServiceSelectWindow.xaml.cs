@@ -59,7 +59,7 @@ namespace Dortatia.Lottery.App
                 return;
             }
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetServiceList(new PostReqesutCallBackInfo(this.ResponseServer));
+            CoreApp.CurApp.RequestServer_GetServiceList(new PostRequestCallBackInfo(this.ResponseServer));
         }
         #endregion
 

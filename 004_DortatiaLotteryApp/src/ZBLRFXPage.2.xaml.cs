@@ -131,7 +131,7 @@ namespace Dortatia.Lottery.App
             this.ProgressIndicatorMain.IsIndicating = true;
             // Norm and DataCount may be null here; the response reports the values actually used,
             // and those are saved.
-            CoreApp.CurApp.RequestServer_GetNormLengReData(this.Norm,this.DataCount,new PostReqesutCallBackInfo(ResponseServer, null));
+            CoreApp.CurApp.RequestServer_GetNormLengReData(this.Norm,this.DataCount,new PostRequestCallBackInfo(ResponseServer, null));
         }
         private void ResponseServer(ResponseResult result)
         {

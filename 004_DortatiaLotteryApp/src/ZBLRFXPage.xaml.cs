@@ -201,7 +201,7 @@ namespace Dortatia.Lottery.App
             CoreApp.CurApp.RequestServer_GetNormLengReData(
                 Norm,
                 DataCount,
-                new PostReqesutCallBackInfo(ResponseServer));
+                new PostRequestCallBackInfo(ResponseServer));
         }
         /// <summary>
         /// 设置默认的规则

@@ -73,7 +73,7 @@ namespace Dortatia.Lottery.App
             // one.
             NeedUpdate = false;
             ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_GetNormYiLouData(Norm, new PostReqesutCallBackInfo(this.ResponseServer));
+            CoreApp.CurApp.RequestServer_GetNormYiLouData(Norm, new PostRequestCallBackInfo(this.ResponseServer));
         }
         void ResponseServer(ResponseResult result)
         {

@@ -144,7 +144,7 @@ namespace Dortatia.Lottery.App
             this.ProgressIndicatorMain.IsIndicating = true;
             CoreApp.CurApp.RequestServer_GetNormYiLouData(
                 Norm,
-                new PostReqesutCallBackInfo(ResponseServer));
+                new PostRequestCallBackInfo(ResponseServer));
         }
 
         void ResponseServer(ResponseResult result)

@@ -81,7 +81,7 @@ namespace Dortatia.Lottery.App
                 verNum = CoreApp.CurApp.CurLotteryServiceInfo.AllPlanNames.GetFloatValue("Ver").Value;
             }
 
-            CoreApp.CurApp.RequestServer_GetAllPlanNames(verNum, new PostReqesutCallBackInfo(ResponseServer, null));
+            CoreApp.CurApp.RequestServer_GetAllPlanNames(verNum, new PostRequestCallBackInfo(ResponseServer, null));
         }
 
 
@@ -233,7 +233,7 @@ namespace Dortatia.Lottery.App
 
 
             this.ProgressIndicatorMain.IsIndicating = true;
-            CoreApp.CurApp.RequestServer_UpdatePlanList(_selectedButtons.Select(x => x.Content.ToString()).ToList(), new PostReqesutCallBackInfo(ResponseServer_UpdatePlanList, null));
+            CoreApp.CurApp.RequestServer_UpdatePlanList(_selectedButtons.Select(x => x.Content.ToString()).ToList(), new PostRequestCallBackInfo(ResponseServer_UpdatePlanList, null));
             
         }
 

@@ -105,7 +105,7 @@ namespace Dortatia.Lottery.App
             this.NeedUpdate = false;
             this.ProgressIndicatorMain.IsIndicating = true;
 
-            CoreApp.CurApp.RequestServer_GetYiLouData(this.KeyNumbers, new PostReqesutCallBackInfo(ResponseServer, null));
+            CoreApp.CurApp.RequestServer_GetYiLouData(this.KeyNumbers, new PostRequestCallBackInfo(ResponseServer, null));
         }
 
         private void ResponseServer(ResponseResult result)

@@ -91,10 +91,10 @@ namespace Dortatia.Lottery.Tests
             _app = fixture.App;
         }
 
-        static ResponseResult Call(Action<PostReqesutCallBackInfo> request)
+        static ResponseResult Call(Action<PostRequestCallBackInfo> request)
         {
             var done = new TaskCompletionSource<ResponseResult>();
-            request(new PostReqesutCallBackInfo(r => done.TrySetResult(r)));
+            request(new PostRequestCallBackInfo(r => done.TrySetResult(r)));
             Assert.True(done.Task.Wait(15000), "no answer");
             return done.Task.Result;
         }
@@ -318,7 +318,7 @@ namespace Dortatia.Lottery.Tests
             var prices = Data(Call(cb => _app.RequestServer_GetServicePrice(cb)));
             var price = ServicePriceInfo.ParseFromJson(prices["PriceList"][0]);
             var payTypes = Data(Call(cb => _app.RequestServer_GetServicePriceByPid(price.ID, cb)))["PriceList"];
-            var pay = PayTypesInfo.PayParseFormJson(payTypes[0], price.ID);
+            var pay = PayTypesInfo.PayParseFromJson(payTypes[0], price.ID);
             Assert.Equal(price.Price, pay.Price);
 
             var order = Data(Call(cb => _app.RequestServer_SubmitOrder(price.ID, pay.PayTypes, cb)));

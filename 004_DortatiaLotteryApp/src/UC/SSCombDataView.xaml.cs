@@ -124,7 +124,7 @@ namespace Dortatia.Lottery.App.UC
                 (parents as WrapPanel).Children.Remove(Select_UserControl);
 
             }
-            JsonHelper.deleteByName(Select_UserControl.TextBlock_SSCombName.Text);
+            JsonHelper.DeleteByName(Select_UserControl.TextBlock_SSCombName.Text);
         }
 
         private void Button_Delete_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)

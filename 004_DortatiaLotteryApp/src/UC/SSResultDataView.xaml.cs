@@ -75,7 +75,7 @@ namespace Dortatia.Lottery.App.UC
             ProgressIndicator.IsIndicating = true;
 
             CoreApp.CurApp.RequestServer_FilterData(PlayType, FilterExp,
-                new PostReqesutCallBackInfo(ResponseServer, PlayType));
+                new PostRequestCallBackInfo(ResponseServer, PlayType));
         }
 
         /// <summary>

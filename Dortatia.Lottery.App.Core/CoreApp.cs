@@ -56,25 +56,24 @@ namespace Dortatia.Lottery.App
             {
                 if (this._userLoginFormList == null)
                 {
-                    var farmlogs = new List<LoginFormInfo>();
+                    var forms = new List<LoginFormInfo>();
                     var formStr = CurApp.Settings.GetValue("LoginFormInfos");
                     if (!string.IsNullOrWhiteSpace(formStr))
                     {
-                        // The Select only re-casts the bytes, which are already bytes. The setting
-                        // holds base64 of the UTF-8 XML written by SaveLoginFormHistory.
-                        var bytes = Convert.FromBase64String(formStr).Select(x => Convert.ToByte(x)).ToArray();
+                        // The setting holds base64 of the UTF-8 XML written by SaveLoginFormHistory.
+                        var bytes = Convert.FromBase64String(formStr);
                         foreach (var x in XElement.Parse(Encoding.UTF8.GetString(bytes)).Elements("LoginFormInfo"))
                         {
-                            var farm = new LoginFormInfo();
-                            farm.LoadXml(x);
+                            var form = new LoginFormInfo();
+                            form.LoadXml(x);
                             // When login is required, a remembered trial account is skipped, so it
                             // never appears as a stored login or gets auto-logged in.
-                            if (!this.NeedLogin || farm.Account != this.BasicInfo.TryUserName)
-                                farmlogs.Add(farm);
+                            if (!this.NeedLogin || form.Account != this.BasicInfo.TryUserName)
+                                forms.Add(form);
                         }
                         // Newest login first. Index 0 is treated everywhere as the last-used
                         // account, and AddLoginFormHistory keeps that by inserting at 0.
-                        this._userLoginFormList = farmlogs.OrderByDescending(x => x.LoginTime).ToList();
+                        this._userLoginFormList = forms.OrderByDescending(x => x.LoginTime).ToList();
                     }
                     else
                     {
@@ -88,9 +87,9 @@ namespace Dortatia.Lottery.App
         private void SaveLoginFormHistory()
         {
             var formEl = new XElement("LoginFormInfos");
-            foreach (var farm in this.UserLoginFormList)
+            foreach (var form in this.UserLoginFormList)
             {
-                formEl.Add(farm.ToXml());
+                formEl.Add(form.ToXml());
             }
             CurApp.Settings.SetValue("LoginFormInfos", Convert.ToBase64String(Encoding.UTF8.GetBytes(formEl.ToString())));
         }
@@ -127,7 +126,7 @@ namespace Dortatia.Lottery.App
 
         public CoreSession CurSession { get; protected set; }
 
-        public void PostIdxReqesut(Dictionary<string, string> data, PostReqesutCallBackInfo callBackInfo)
+        public void PostIdxRequest(Dictionary<string, string> data, PostRequestCallBackInfo callBackInfo)
         {
             // An idx request that carries SID and Token belongs to a session. After logout it is
             // answered locally with a failure result and never sent. Anonymous idx calls such as
@@ -139,16 +138,16 @@ namespace Dortatia.Lottery.App
             }
 
             var httpClient = new WebClient();
-            httpClient.UploadValuesCompleted += new UploadValuesCompletedEventHandler(Client_UploadValuesCompleted);
+            httpClient.UploadValuesCompleted += Client_UploadValuesCompleted;
             ServicePointManager.ServerCertificateValidationCallback = 
-            ServicePointManager.ServerCertificateValidationCallback + bypassAllCertificateStuff;
+            ServicePointManager.ServerCertificateValidationCallback + ValidateServerCertificate;
             var nvc = new NameValueCollection();
             foreach (var p in data)
                 nvc[p.Key] = p.Value;
             httpClient.UploadValuesAsync(this.BasicInfo.IdxUrl, "POST", nvc, callBackInfo);
         }
 
-        public void PostServiceReqesut(Dictionary<string, string> data, PostReqesutCallBackInfo callBackInfo)
+        public void PostServiceRequest(Dictionary<string, string> data, PostRequestCallBackInfo callBackInfo)
         {
             if (this.CurSession == null)
             {
@@ -157,9 +156,9 @@ namespace Dortatia.Lottery.App
             }
 
             var httpClient = new WebClient();
-            httpClient.UploadValuesCompleted += new UploadValuesCompletedEventHandler(Client_UploadValuesCompleted);
+            httpClient.UploadValuesCompleted += Client_UploadValuesCompleted;
             ServicePointManager.ServerCertificateValidationCallback =
-            ServicePointManager.ServerCertificateValidationCallback + bypassAllCertificateStuff;
+            ServicePointManager.ServerCertificateValidationCallback + ValidateServerCertificate;
             var nvc = new NameValueCollection();
             foreach (var p in data)
                 nvc[p.Key] = p.Value;
@@ -167,12 +166,12 @@ namespace Dortatia.Lottery.App
         }
 
         //证书验证
-        private static bool bypassAllCertificateStuff(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors)
+        private static bool ValidateServerCertificate(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors)
         {
             return errors == SslPolicyErrors.None;
         }
 
-        public void GetPricePostServiceReqesut(Dictionary<string, string> data, PostReqesutCallBackInfo callBackInfo)
+        public void GetPricePostServiceRequest(Dictionary<string, string> data, PostRequestCallBackInfo callBackInfo)
         {
             if (this.CurSession == null)
             {
@@ -181,17 +180,16 @@ namespace Dortatia.Lottery.App
             }
 
             var httpClient = new WebClient();
-            httpClient.UploadValuesCompleted += new UploadValuesCompletedEventHandler(Client_PayUploadValuesCompleted);
+            httpClient.UploadValuesCompleted += Client_PayUploadValuesCompleted;
             var nvc = new NameValueCollection();
             foreach (var p in data)
                 nvc[p.Key] = p.Value;
-            Uri uri = this.BasicInfo.IdxUrl;
-            httpClient.UploadValuesAsync(uri, "POST", nvc, callBackInfo);
+            httpClient.UploadValuesAsync(this.BasicInfo.IdxUrl, "POST", nvc, callBackInfo);
         }
 
         private void Client_PayUploadValuesCompleted(object sender, UploadValuesCompletedEventArgs e)
         {
-            var callBackInfo = e.UserState as PostReqesutCallBackInfo;
+            var callBackInfo = e.UserState as PostRequestCallBackInfo;
             if (callBackInfo == null)
             {
                 DevTools.WriteNote("callBackInfo is null !");
@@ -230,7 +228,7 @@ namespace Dortatia.Lottery.App
 
         private void Client_UploadValuesCompleted(object sender, UploadValuesCompletedEventArgs e)
         {
-            var callBackInfo = e.UserState as PostReqesutCallBackInfo;
+            var callBackInfo = e.UserState as PostRequestCallBackInfo;
             if (callBackInfo == null)
             {
                 DevTools.WriteNote("callBackInfo is null !");
@@ -390,16 +388,14 @@ namespace Dortatia.Lottery.App
                         // Stored as three setting values: SID, name, and the number format joined
                         // by "-". For example {"5", "X", "1-10"} gives SID 5, name X and format
                         // [1, 10].
-                        var cpserver = new LotteryServiceInfo(Convert.ToInt32(strs[0]), strs[1], strs[2].Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToInt32(x)).ToList());
-                        this._curLotteryServiceInfo = cpserver;
+                        this._curLotteryServiceInfo = new LotteryServiceInfo(Convert.ToInt32(strs[0]), strs[1], strs[2].Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToInt32(x)).ToList());
                     }
                     else if (!string.IsNullOrWhiteSpace(BasicInfo.DefaultLotteryServiceInfo))
                     {
                         // The default service is one comma-separated string in the same field
                         // order, for example "5,X,1-10".
                         var strs2 = BasicInfo.DefaultLotteryServiceInfo.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                        var cpserver = new LotteryServiceInfo(Convert.ToInt32(strs2[0]), strs2[1], strs2[2].Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToInt32(x)).ToList());
-                        this._curLotteryServiceInfo = cpserver;
+                        this._curLotteryServiceInfo = new LotteryServiceInfo(Convert.ToInt32(strs2[0]), strs2[1], strs2[2].Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToInt32(x)).ToList());
                     }
                 }
                 return this._curLotteryServiceInfo;
@@ -417,24 +413,24 @@ namespace Dortatia.Lottery.App
 
         #region 播放声音相关
 
-        private bool? _playSound = null;
+        private bool? _disableSound = null;
         public bool DisableSound
         {
             get
             {
-                if(!this._playSound.HasValue)
+                if(!this._disableSound.HasValue)
                 {
                     // The cached field holds the DisableSound value itself, and a missing setting
                     // means sound is on.
-                    this._playSound = this.Settings.GetBoolValue("DisableSound", false);
+                    this._disableSound = this.Settings.GetBoolValue("DisableSound", false);
                 }
-                return this._playSound.Value;
+                return this._disableSound.Value;
             }
             set
             {
-                if (this._playSound != value)
+                if (this._disableSound != value)
                 {
-                    this._playSound = value;
+                    this._disableSound = value;
                     this.Settings.SetValue("DisableSound", value);
                 }
             }
@@ -504,7 +500,7 @@ namespace Dortatia.Lottery.App
                 foreach (var key in data.Keys)
                 {
                     sb.Append("&");
-                    sb.Append(key).Append("=").Append(data[key.ToString()]);
+                    sb.Append(key).Append("=").Append(data[key]);
                 }
                 // Drop the leading "&" so the string starts with the first key. Every caller adds
                 // "Action" first, so the builder is never empty here. For example, {Action=Clock,
@@ -523,7 +519,7 @@ namespace Dortatia.Lottery.App
             data.Add("AppVersion", this.BasicInfo.AppVersion.ToString());
             data.Add("AppCode", this.BasicInfo.AppCode);
             data.Add("AppStore", this.BasicInfo.AppStore);
-            this.PostIdxReqesut(data, new PostReqesutCallBackInfo(ResponseServer_NeedLogin));
+            this.PostIdxRequest(data, new PostRequestCallBackInfo(ResponseServer_NeedLogin));
         }
 
         private void ResponseServer_NeedLogin(ResponseResult result)
@@ -614,7 +610,7 @@ namespace Dortatia.Lottery.App
             this.RequestServer_Login(sid, account, pwd, true, true);
         }
 
-        public void RequestServer_Login(int sid, string account, string pwd, bool remeberPwd = true, bool autoLogin = true)
+        public void RequestServer_Login(int sid, string account, string pwd, bool rememberPwd = true, bool autoLogin = true)
         {
             var data = this.GetIdxBasicPostData("Login");
             data.Add("SID", sid.ToString());
@@ -628,7 +624,7 @@ namespace Dortatia.Lottery.App
             // in the same place.
             var sign = Cryptography.EncryptSHA256(sid + account + this.BasicInfo.AppType.ToString() + this.BasicInfo.AppCode + this.BasicInfo.AppStore + this.BasicInfo.AppVersion.ToString() + pwd);
             data.Add("Sign", sign);
-            this.PostIdxReqesut(data, new PostReqesutCallBackInfo(ResponseServer_Login, new LoginFormInfo(sid, account, pwd, remeberPwd, autoLogin)));
+            this.PostIdxRequest(data, new PostRequestCallBackInfo(ResponseServer_Login, new LoginFormInfo(sid, account, pwd, rememberPwd, autoLogin)));
         }
 
         private void ResponseServer_Login(ResponseResult result)
@@ -681,17 +677,17 @@ namespace Dortatia.Lottery.App
             this.RequestServer_Clock();
         }
 
-        public void RequestServer_GetServiceList(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetServiceList(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetIdxBasicPostData("GetServiceList");
-            this.PostIdxReqesut(data, callbackInfo);
+            this.PostIdxRequest(data, callbackInfo);
         }
 
         public void RequestServer_Clock()
         {
             var data = this.GetServiceBasicPostData("Clock");
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, new PostReqesutCallBackInfo(ResponseServer_Clock));
+            this.PostServiceRequest(data, new PostRequestCallBackInfo(ResponseServer_Clock));
         }
 
         private void ResponseServer_Clock(ResponseResult result)
@@ -746,7 +742,7 @@ namespace Dortatia.Lottery.App
             if (this._timer == null)
             {
                 this._timer = new Timer(1000);
-                this._timer.Elapsed += new ElapsedEventHandler(_timer_Elapsed);
+                this._timer.Elapsed += _timer_Elapsed;
                 this._timer.Start();
             }
         }
@@ -797,7 +793,7 @@ namespace Dortatia.Lottery.App
             }
         }
 
-        public void RequestServer_GetCPDatas(int? page, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetCPDatas(int? page, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetCPDatas");
             // Optional fields are left out entirely when null, and the signature covers only the
@@ -805,10 +801,10 @@ namespace Dortatia.Lottery.App
             if (page != null)
                 data.Add("Page", page.ToString());
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetPlanDatas(bool autoOpt, int? cycleCount, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetPlanDatas(bool autoOpt, int? cycleCount, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetPlanDetails2");
             // The server expects "1" or "0" rather than a boolean.
@@ -816,53 +812,53 @@ namespace Dortatia.Lottery.App
             if (cycleCount != null)
                 data.Add("CycleCount", cycleCount.Value.ToString());
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetAllPlanNames(float? ver, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetAllPlanNames(float? ver, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetAllPlanNames2");
             if (ver != null)
                 data.Add("Ver", ver.ToString());
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_UpdatePlanList(List<string> selectPlans, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_UpdatePlanList(List<string> selectPlans, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("UpdatePlanList");
             if (selectPlans != null)
                 data.Add("PlanList", selectPlans.ToSplitString(","));
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetPlanShareInfo(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetPlanShareInfo(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetPlanShareInfo");
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_UpdatePlanShareVCode(string vCode, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_UpdatePlanShareVCode(string vCode, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("UpdatePlanShareVCode");
             if (!string.IsNullOrWhiteSpace(vCode))
                 data.Add("VCode", vCode);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_UpdatePlanShareTeamName(string teamName, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_UpdatePlanShareTeamName(string teamName, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("UpdatePlanShareTeamName");
             if (!string.IsNullOrWhiteSpace(teamName))
                 data.Add("TeamName", teamName);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_UpdatePlanShareContact(string contactType, string contact, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_UpdatePlanShareContact(string contactType, string contact, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("UpdatePlanShareContact");
             if (!string.IsNullOrWhiteSpace(contactType))
@@ -870,49 +866,49 @@ namespace Dortatia.Lottery.App
             if (!string.IsNullOrWhiteSpace(contact))
                 data.Add("Contact", contact);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_ShareLotteryPlan(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_ShareLotteryPlan(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("ShareLotteryPlan");
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetKeyNumbers(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetKeyNumbers(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetKeyNumbers");
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetLengReOpt(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetLengReOpt(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetLengReOpt");
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetYiLouData(List<int> keyNumbers, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetYiLouData(List<int> keyNumbers, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetYiLouData");
             if (keyNumbers != null && keyNumbers.Count > 0)
                 data.Add("KeyNumbers", keyNumbers.ToSplitString(","));
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetAllNormNames(float? ver, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetAllNormNames(float? ver, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetAllNormNames");
             if (ver != null)
                 data.Add("Ver", ver.ToString());
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetLengReData(List<int> keyNumbers, int? dataCount, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetLengReData(List<int> keyNumbers, int? dataCount, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetLengReData");
             if (keyNumbers != null && keyNumbers.Count > 0)
@@ -920,19 +916,19 @@ namespace Dortatia.Lottery.App
             if (dataCount != null)
                 data.Add("DataCount", dataCount.ToString());
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetNormYiLouData(string norm, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetNormYiLouData(string norm, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetNormYiLouData");
             if (!string.IsNullOrWhiteSpace(norm))
                 data.Add("Norm", norm);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetNormLengReData(string norm, int? dataCount, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetNormLengReData(string norm, int? dataCount, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetNormLengReData");
             if (!string.IsNullOrWhiteSpace(norm))
@@ -940,17 +936,17 @@ namespace Dortatia.Lottery.App
             if (dataCount != null)
                 data.Add("DataCount", dataCount.ToString());
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_GetPlanInfo(string planName, PostReqesutCallBackInfo callbackInfo) {
+        public void RequestServer_GetPlanInfo(string planName, PostRequestCallBackInfo callbackInfo) {
             var data = this.GetServiceBasicPostData("GetPlanInfo");
             data.Add("PlanName", planName);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
-        public void RequestServer_OptimizePlan(string planName, int planCycle, int dmsmCount, DataRange accuracy, DataRange currentLianDui, DataRange maxLianDui, DataRange maxLianCuo, List<int> dataDuring, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_OptimizePlan(string planName, int planCycle, int dmsmCount, DataRange accuracy, DataRange currentLianDui, DataRange maxLianDui, DataRange maxLianCuo, List<int> dataDuring, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("OptimizePlan");
             data.Add("PlanName", planName);
@@ -963,36 +959,36 @@ namespace Dortatia.Lottery.App
             if (dataDuring != null)
                 data.Add("DataDuring", dataDuring.ToSplitString(","));
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 获取服务价格
         /// </summary>
-        public void RequestServer_GetServicePrice(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetServicePrice(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetServicePrice");
             this.SignTokenCode(data);
             // Price and order calls are built and signed like session requests but are posted to
-            // the idx URL. PostIdxReqesut therefore refuses them locally once the session is gone.
-            this.PostIdxReqesut(data, callbackInfo);
+            // the idx URL. PostIdxRequest therefore refuses them locally once the session is gone.
+            this.PostIdxRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 根据ID获取服务价格
         /// </summary>
-        public void RequestServer_GetServicePriceByPid(int Pid, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetServicePriceByPid(int pid, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetServicePriceByPid");
-            data.Add("PID",Pid.ToString());
+            data.Add("PID", pid.ToString());
             this.SignTokenCode(data);
-            this.PostIdxReqesut(data, callbackInfo);
+            this.PostIdxRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 提交支付订单
         /// </summary>
-        public void RequestServer_SubmitOrder(int pid, int paytype, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_SubmitOrder(int pid, int paytype, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("SubmitOrder");
             data.Add("PID", pid.ToString());
@@ -1000,51 +996,51 @@ namespace Dortatia.Lottery.App
             // PayMode is always sent as 2 from this client.
             data.Add("PayMode", "2");
             this.SignTokenCode(data);
-            this.PostIdxReqesut(data, callbackInfo);
+            this.PostIdxRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 获取玩法
         /// </summary>
-        public void RequestServer_GetPlayTypes(PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetPlayTypes(PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetPlayTypes");
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 初始化过滤器
         /// </summary>
-        public void RequestServer_InitFilter(string PlayTypeName,PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_InitFilter(string playTypeName, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("InitFilter");
-            data.Add("PlayTypeName", PlayTypeName);
+            data.Add("PlayTypeName", playTypeName);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 获取规则信息
         /// </summary>
-        public void RequestServer_GetNormInfo(string NormName, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_GetNormInfo(string normName, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("GetNormInfo");
-            data.Add("NormName", NormName);
+            data.Add("NormName", normName);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
 
         /// <summary>
         /// 执行规则
         /// </summary>
-        public void RequestServer_FilterData(string PlayTypeName, string FilterExp, PostReqesutCallBackInfo callbackInfo)
+        public void RequestServer_FilterData(string playTypeName, string filterExp, PostRequestCallBackInfo callbackInfo)
         {
             var data = this.GetServiceBasicPostData("FilterData");
-            data.Add("PlayTypeName", PlayTypeName);
-            data.Add("FilterExp", FilterExp);
+            data.Add("PlayTypeName", playTypeName);
+            data.Add("FilterExp", filterExp);
             this.SignTokenCode(data);
-            this.PostServiceReqesut(data, callbackInfo);
+            this.PostServiceRequest(data, callbackInfo);
         }
         #endregion
 

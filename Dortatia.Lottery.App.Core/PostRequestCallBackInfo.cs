@@ -6,12 +6,12 @@ namespace Dortatia.Lottery.App
     /// Pairs a response callback with caller state, so the state can travel alongside a web request
     /// and be handed back with the result.
     /// </summary>
-    public class PostReqesutCallBackInfo
+    public class PostRequestCallBackInfo
     {
         /// <summary>
         /// Both values are fixed once constructed, because the setters are private.
         /// </summary>
-        public PostReqesutCallBackInfo(Action<ResponseResult> callBack, Object userState = null)
+        public PostRequestCallBackInfo(Action<ResponseResult> callBack, Object userState = null)
         {
             this.CallBack = callBack;
             this.UserState = userState;

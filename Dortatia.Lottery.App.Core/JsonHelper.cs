@@ -41,19 +41,19 @@ namespace Dortatia.Lottery.App
             }
         }
 
-        public static string filePath = AppDomain.CurrentDomain.BaseDirectory + "Memory";
+        public static string FolderPath = AppDomain.CurrentDomain.BaseDirectory + "Memory";
         /// <summary>
         /// 根据文件名称删除文件
         /// </summary>
         /// <param name="name"></param>
-        public static void deleteByName(string name)
+        public static void DeleteByName(string name)
         {
             // Throws DirectoryNotFoundException if the Memory folder does not exist yet.
-            foreach (var item in Directory.GetFileSystemEntries(filePath))
+            foreach (var item in Directory.GetFileSystemEntries(FolderPath))
             {
-                if (System.IO.File.Exists(item)
+                if (File.Exists(item)
                   && Path.GetFileName(item).Equals(name + ".txt"))
-                    System.IO.File.Delete(item);
+                    File.Delete(item);
             }
         }
         /// <summary>
@@ -61,15 +61,15 @@ namespace Dortatia.Lottery.App
         /// </summary>
         /// <param name="json"></param>
         /// <param name="name"></param>
-        public static void Writestring(string json, string name)
+        public static void WriteString(string json, string name)
         {
-            if (!Directory.Exists(filePath))
-                Directory.CreateDirectory(filePath);
+            if (!Directory.Exists(FolderPath))
+                Directory.CreateDirectory(FolderPath);
 
             string url = AppDomain.CurrentDomain.BaseDirectory + @"Memory\" + name + ".txt";
             // Deletes any existing file first, so AppendText writes the new content instead of
             // adding to the old.
-            IsHavefile(url);
+            DeleteFileIfExists(url);
             using (StreamWriter sw = File.AppendText(url))
             {
                 sw.Write(json);
@@ -84,64 +84,62 @@ namespace Dortatia.Lottery.App
         /// <returns></returns>
         public static List<string> ReadTexts()
         {
-            string path = AppDomain.CurrentDomain.BaseDirectory + "Memory";
-            return GEtFolderText(path);
+            return GetFolderText(FolderPath);
         }
         /// <summary>
         /// 根据文件名后删除该文件
         /// </summary>
         /// <param name="name"></param>
-        public static bool IsHavefile(string name)
+        public static bool DeleteFileIfExists(string name)
         {
-            bool IsHave = false;
+            bool exists = false;
             if (File.Exists(name))      //是否存在
             {
-                IsHave = true;
+                exists = true;
                 File.Delete(name);
             }
-            return IsHave;
+            return exists;
         }
         /// <summary>
         /// 获取文本
         /// </summary>
         /// <returns></returns>
-        public static List<string> GEtFolderText(string dir)
+        public static List<string> GetFolderText(string dir)
         {
-            List<string> str = new List<string>();
+            List<string> texts = new List<string>();
             if (Directory.Exists(dir))
             {
                 // Returns the content of each file, one entry per file, in directory order; if the
                 // folder is missing the list is empty.
                 foreach (var item in Directory.GetFileSystemEntries(dir))
                 {
-                    if (System.IO.File.Exists(item))
+                    if (File.Exists(item))
                     {
-                        string s = System.IO.File.ReadAllText(item);
-                        str.Add(s);
+                        texts.Add(File.ReadAllText(item));
                     }
                 }
 
             }
-            return str;
+            return texts;
         }
 
         /// <summary>
         /// 读取本地记录
         /// </summary>
         /// <returns></returns>
-        public static string Readids()
+        public static string ReadIds()
         {
             //创建文件流对象 fs
             try
             {
                 // Reads at most the first 1000 bytes of Memory.txt using the system default code
                 // page; longer content is cut off.
-                byte[] arry = new byte[1000];
+                byte[] bytes = new byte[1000];
                 char[] reader = new char[1000];
                 FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Memory\\Memory.txt", FileMode.Open);
                 fs.Seek(0, SeekOrigin.Begin);
-                int read = fs.Read(arry, 0, 1000);//读取
-                int count = Encoding.Default.GetDecoder().GetChars(arry, 0, read, reader, 0);
+                int read = fs.Read(bytes, 0, 1000);//读取
+                int count = Encoding.Default.GetDecoder().GetChars(bytes, 0, read, reader, 0);
                 fs.Close();
                 return new string(reader, 0, count);
             }

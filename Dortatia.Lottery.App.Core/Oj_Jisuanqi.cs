@@ -42,23 +42,23 @@ namespace Dortatia.Lottery.App
         public string GetValue(string key)
         {
             // An unknown key returns an empty string.
-            string aa = string.Empty;
+            string value = string.Empty;
             if (key == "Jihuqishu")
-                aa = Jihuqishu.ToString();
+                value = Jihuqishu.ToString();
             if (key == "Jihubeishu")
-                aa = Jihubeishu.ToString();
+                value = Jihubeishu.ToString();
             if (key == "Dangqitouru")
-                aa = Dangqitouru.ToString();
+                value = Dangqitouru.ToString();
             if (key == "Leijitouru")
-                aa = Leijitouru.ToString();
+                value = Leijitouru.ToString();
             if (key == "Shouyi")
-                aa = Shouyi.ToString();
+                value = Shouyi.ToString();
             if (key == "Lirun")
-                aa = Lirun.ToString();
+                value = Lirun.ToString();
             // A return rate that was never set reads as an empty string.
             if (key == "Huibaolv")
-                aa = Huibaolv ?? string.Empty;
-            return aa;
+                value = Huibaolv ?? string.Empty;
+            return value;
         }
     }
 }

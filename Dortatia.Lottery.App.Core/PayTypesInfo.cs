@@ -37,7 +37,7 @@ namespace Dortatia.Lottery.App
         /// <summary>
         /// A pid of -1 leaves ID at its default of 0; any other pid is used as the ID.
         /// </summary>
-        public static PayTypesInfo PayParseFormJson(JToken jData,int pid)
+        public static PayTypesInfo PayParseFromJson(JToken jData,int pid)
         {
             var data=new PayTypesInfo();
             if (pid != -1)
