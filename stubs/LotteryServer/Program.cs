@@ -6,7 +6,7 @@ namespace LotteryServer
 {
     public static class Program
     {
-        // The port and the trial account are the ones that Config.xml of Dortatia.Lottery.App and 004 name.
+        // The port and the trial account are the ones that Config.xml of Dortatia.Lottery.App and Dortatia.Lottery.App.Main name.
         public const int DefaultPort = 17321;
 
         public static void Main(string[] args)

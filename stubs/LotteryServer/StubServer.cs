@@ -1,5 +1,5 @@
 // Stand-in for the lottery data service, which cannot be had here. It is not the real service:
-// it answers every action that CoreApp (Dortatia.Lottery.App.Core) posts, with JSON shaped as the parsers in Dortatia.Lottery.App.Core and 004
+// it answers every action that CoreApp (Dortatia.Lottery.App.Core) posts, with JSON shaped as the parsers in Dortatia.Lottery.App.Core and Dortatia.Lottery.App.Main
 // read it, computed from its own draws (one new draw every DrawSeconds) and its own accounts.
 // Orders stay unpaid: nothing here marks an order paid. It also answers the update check (GET
 // /update) and shows the shared plans of a user (GET /share/UID) as a plain page.
