@@ -37,12 +37,12 @@ namespace Dortatia.Lottery.App
         const string SettingElementName = "SSZHPage";
 
         /// <summary>
-        /// Result handed to SSDataDialog; ResponseServer_Result points it at ssResultData, so it
+        /// Result handed to SSDataDialog; ResponseServer_Result points it at _requestData, so it
         /// carries the Type and JsonStr of the last request.
         /// </summary>
         private SSResultData _ssResultData;
 
-        private string _PlayType;
+        private string _playType;
         /// <summary>
         /// Conditions from the last successful InitFilter response; null or empty means nothing is
         /// shown yet, which decides whether a failed request offers the refresh part.
@@ -57,11 +57,11 @@ namespace Dortatia.Lottery.App
         /// <summary>
         /// Request built by Button_Go_Click and replaced on every click.
         /// </summary>
-        private SSResultData ssResultData = new SSResultData();
+        private SSResultData _requestData = new SSResultData();
         /// <summary>
         /// Saved selections parsed by ShowView and matched to conditions by Name.
         /// </summary>
-        private List<SSData> Mement = new List<SSData>();
+        private List<SSData> _savedSelections = new List<SSData>();
 
         public SSZHPage()
         {
@@ -92,10 +92,10 @@ namespace Dortatia.Lottery.App
                 return;
 
             if (result.Data.Data[0] != null)
-                _PlayType = result.Data.Data[0].ToString();
-            TextBlock_CycleCoun.Text = _PlayType;
+                _playType = result.Data.Data[0].ToString();
+            TextBlock_CycleCoun.Text = _playType;
 
-            UpdateData(_PlayType);
+            UpdateData(_playType);
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Dortatia.Lottery.App
                 _ssDataCollection = new List<SSData>();
                 // UserState carries the play type the request was made for, as passed by
                 // UpdateData(string).
-                this._PlayType = (string)result.UserState;
+                this._playType = (string)result.UserState;
                 foreach (JToken item in result.Data.Data)
                 {
                     SSData ssData     = new SSData();
@@ -137,12 +137,12 @@ namespace Dortatia.Lottery.App
                     // Entries of the form key:value also go into DataList, e.g. "a:1" gives key
                     // "a" and value "1". Anything after a second colon is dropped, entries without
                     // a colon are left out, and a repeated key makes Dictionary.Add throw.
-                    foreach (var Gitem in ssData.Data)
+                    foreach (var entry in ssData.Data)
                     {
-                        if (Gitem.Contains(":"))
+                        if (entry.Contains(":"))
                         {
-                            var arr = Gitem.Split(':');
-                            ssData.DataList.Add(arr[0].ToString(), arr[1].ToString());
+                            var arr = entry.Split(':');
+                            ssData.DataList.Add(arr[0], arr[1]);
                         }
                     }
                     _ssDataCollection.Add(ssData);
@@ -159,7 +159,7 @@ namespace Dortatia.Lottery.App
         void Button_ChangePlan_Click(object sender, RoutedEventArgs e)
         {
 
-            SSTypeSelectWindow view = new SSTypeSelectWindow(this._PlayType );
+            SSTypeSelectWindow view = new SSTypeSelectWindow(this._playType);
             view.TypeSelectCompleted += view_TypeSelectCompleted;
             if(view.Owner==null)
             {
@@ -176,8 +176,8 @@ namespace Dortatia.Lottery.App
         {
             if (!string.IsNullOrEmpty(e.Type))
             {
-                _PlayType             = e.Type.ToString();
-                TextBlock_CycleCoun.Text = _PlayType ;
+                _playType = e.Type;
+                TextBlock_CycleCoun.Text = _playType;
                 UpdateData();
             }
         }
@@ -192,18 +192,18 @@ namespace Dortatia.Lottery.App
         private void Button_Go_Click(object sender, RoutedEventArgs e)
         {
 
-            ssResultData = new SSResultData();
+            _requestData = new SSResultData();
 
-            List<StringBuilder> ListData = new List<StringBuilder>();
+            List<StringBuilder> conditions = new List<StringBuilder>();
 
-            ssResultData.Type = _PlayType;
+            _requestData.Type = _playType;
 
             StringBuilder sb = new StringBuilder();
 
             StringBuilder sb2 = new StringBuilder();
 
             sb.Append("[\"");
-            int PanelCount = 0;
+            int panelCount = 0;
 
             // Only SSDataView items found anywhere in the visual tree of Panel_Data are read, and
             // a view counts only when its CheckBox_Key is ticked.
@@ -214,31 +214,31 @@ namespace Dortatia.Lottery.App
                 if (item.CheckBox_Key.IsChecked == true)
                 {
 
-                    if (PanelCount == 0)
+                    if (panelCount == 0)
                     {
-                        sb.Append("在(" + item.TextBlock_SSName.Text.ToString());
-                        sb2.Append(item.TextBlock_SSName.Text.ToString()).Append(":");
+                        sb.Append("在(" + item.TextBlock_SSName.Text);
+                        sb2.Append(item.TextBlock_SSName.Text).Append(":");
                     }
                     else
                     {
                         sb.Append(",\"");
-                        sb.Append("在(" + item.TextBlock_SSName.Text.ToString());
+                        sb.Append("在(" + item.TextBlock_SSName.Text);
                         sb2.Append("&");
-                        sb2.Append(item.TextBlock_SSName.Text.ToString()).Append(":");
+                        sb2.Append(item.TextBlock_SSName.Text).Append(":");
                     }
                     // index is the button's position among all children, ticked or not, so it
                     // stays stable for ShowView to restore.
                     int index = 0;
-                    foreach (ToggleButton Butn in item.Panel_Data.Children)
+                    foreach (ToggleButton button in item.Panel_Data.Children)
                     {
-                        if (Butn.IsChecked == true)
+                        if (button.IsChecked == true)
                         {
                             sb.Append(",");
                             sb2.Append(",");
                             // Buttons whose text passes IsHaveHanZi send their position and the
                             // others send their text. ShowView parses every saved value with
                             // Convert.ToInt32, so such text must be an integer.
-                            if (IsHaveHanZi(Butn.Content.ToString()))
+                            if (IsHaveHanZi(button.Content.ToString()))
                             {
                                 isHanZhi = true;
                                 sb.Append(index.ToString());
@@ -246,8 +246,8 @@ namespace Dortatia.Lottery.App
                             }
                             else
                             {
-                                sb.Append(Butn.Content.ToString());
-                                sb2.Append(Butn.Content.ToString());
+                                sb.Append(button.Content.ToString());
+                                sb2.Append(button.Content.ToString());
                             }
                         }
                         index++;
@@ -258,29 +258,29 @@ namespace Dortatia.Lottery.App
 
                     sb.Append(")\"");
 
-                    ListData.Add(sb);
-                    PanelCount++;
+                    conditions.Add(sb);
+                    panelCount++;
                 }
 
             }
             sb.Append("]");
 
             // With nothing ticked, the request and the save are both skipped.
-            if (PanelCount == 0)
+            if (panelCount == 0)
             {
                 MessageToolTip.Show("请先选择数据", 2000);
 
                 return;
             }
-            ssResultData.JsonStr = sb.ToString();
+            _requestData.JsonStr = sb.ToString();
 
             // Saved under lottery name + nickname + play type, so each user keeps a separate
             // choice per play type; ShowView reads the same key.
-            CoreApp.CurApp.CurSession.Settings.SetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + _PlayType, sb2.ToString(), SettingElementName);
+            CoreApp.CurApp.CurSession.Settings.SetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + _playType, sb2.ToString(), SettingElementName);
 
             ProgressIndicatorMain.IsIndicating = true;
 
-            CoreApp.CurApp.RequestServer_FilterData(ssResultData.Type, ssResultData.JsonStr, new PostRequestCallBackInfo(ResponseServer_Result));
+            CoreApp.CurApp.RequestServer_FilterData(_requestData.Type, _requestData.JsonStr, new PostRequestCallBackInfo(ResponseServer_Result));
         }
 
         /// <summary>
@@ -307,16 +307,15 @@ namespace Dortatia.Lottery.App
             {
                 _ssResultData = new SSResultData();
 
-                if (ssResultData != null)
-                    _ssResultData = ssResultData;
+                if (_requestData != null)
+                    _ssResultData = _requestData;
                 _ssResultData.Data = new List<string>();
 
                 if (result.Data.Data != null && result.Data.Data.Count() != 0)
                 {
-                    foreach (var item2 in result.Data.Data)
+                    foreach (var item in result.Data.Data)
                     {
-                        var Data = item2.ToString();
-                        _ssResultData.Data.Add(Data);
+                        _ssResultData.Data.Add(item.ToString());
                     }
                     // lengh is the length of the first entry without spaces, e.g. "01 02 03" gives
                     // 6; an empty list gives 0.
@@ -351,10 +350,10 @@ namespace Dortatia.Lottery.App
 
             foreach (var item in GetChildObjects<SSDataView>(Panel_Data))
             {
-                foreach (var Butn in item.Panel_Data.Children)
+                foreach (var button in item.Panel_Data.Children)
                 {
 
-                    ((ToggleButton)Butn).IsChecked = false;
+                    ((ToggleButton)button).IsChecked = false;
                 }
                 item.CheckBox_Key.IsChecked = false;
             }
@@ -383,8 +382,8 @@ namespace Dortatia.Lottery.App
         {
             if (!e.SS.IsHave)
             {
-                SSCombDataView scmd = new SSCombDataView(e.SS);
-                Panel_Data.Children.Add(scmd);
+                SSCombDataView combView = new SSCombDataView(e.SS);
+                Panel_Data.Children.Add(combView);
             }
         }
 
@@ -395,11 +394,11 @@ namespace Dortatia.Lottery.App
         private bool IsHaveHanZi(string butn)
         {
             bool isHaveHanZhi = false;
-            char[] HanZiArr = butn.ToCharArray();
+            char[] chars = butn.ToCharArray();
 
-            for (int butnIndex = 0; butnIndex < HanZiArr.Length; butnIndex++)
+            for (int charIndex = 0; charIndex < chars.Length; charIndex++)
             {
-                if (HanZiArr[butnIndex] >= 0x4e00 && HanZiArr[butnIndex] <= 0x9fbb)
+                if (chars[charIndex] >= 0x4e00 && chars[charIndex] <= 0x9fbb)
                 {
                     isHaveHanZhi = true;
                 }
@@ -422,7 +421,7 @@ namespace Dortatia.Lottery.App
 
             if (_isLoaded)
             {
-                UpdateData(this._PlayType);
+                UpdateData(this._playType);
             }
             else
             {
@@ -451,36 +450,36 @@ namespace Dortatia.Lottery.App
                     return;
                 }
 
-                Mement = new List<SSData>();
-                string GetData = CoreApp.CurApp.CurSession.Settings.GetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + _PlayType, SettingElementName);
-                if (!string.IsNullOrEmpty(GetData))
+                _savedSelections = new List<SSData>();
+                string savedSelection = CoreApp.CurApp.CurSession.Settings.GetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + _playType, SettingElementName);
+                if (!string.IsNullOrEmpty(savedSelection))
                 {
-                    var GetDataArr = GetData.Split('&');
-                    foreach (var item in GetDataArr)
+                    var savedParts = savedSelection.Split('&');
+                    foreach (var item in savedParts)
                     {
-                        var item2Arr = item.Split(':');
+                        var nameAndNumbers = item.Split(':');
                         SSData ssData = new SSData();
-                        if (item2Arr.Count() == 3)
+                        if (nameAndNumbers.Count() == 3)
                         {
                             ssData.IsHaveCheckedHanZi = true;
                         }
 
-                        ssData.Name = item2Arr[0];
+                        ssData.Name = nameAndNumbers[0];
                         ssData.SelectedNumber = new List<int>();
-                        var item3Arr = item2Arr[1].Split(',');
-                        foreach (var item3 in item3Arr)
+                        var numbers = nameAndNumbers[1].Split(',');
+                        foreach (var number in numbers)
                         {
-                            if (!string.IsNullOrEmpty(item3))
+                            if (!string.IsNullOrEmpty(number))
                             {
-                                ssData.SelectedNumber.Add(Convert.ToInt32(item3));
+                                ssData.SelectedNumber.Add(Convert.ToInt32(number));
                             }
                         }
-                        Mement.Add(ssData);
+                        _savedSelections.Add(ssData);
                     }
                 }
                 foreach (var item in _ssDataCollection)
                 {
-                    var ssItem = Mement.Find(x => x.Name == item.Name);
+                    var ssItem = _savedSelections.Find(x => x.Name == item.Name);
                     // A saved entry replaces the server's selection only when it holds at least
                     // one number.
                     if (ssItem != null && ssItem.SelectedNumber != null && ssItem.SelectedNumber.Count > 0)
@@ -496,17 +495,17 @@ namespace Dortatia.Lottery.App
 
                 // Each non-empty text from JsonHelper.ReadTexts is turned into an SSDataComb and
                 // shown after the server conditions.
-                var Datas = JsonHelper.ReadTexts();
+                var savedCombs = JsonHelper.ReadTexts();
 
-                if (Datas != null)
+                if (savedCombs != null)
                 {
-                    SSDataComb sSData = new SSDataComb();
-                    foreach (string D in Datas)
+                    SSDataComb combType = new SSDataComb();
+                    foreach (string combJson in savedCombs)
                     {
-                        if (string.IsNullOrEmpty(D))
+                        if (string.IsNullOrEmpty(combJson))
                             continue;
-                        SSCombDataView scmd = new SSCombDataView(JsonHelper.JsonToObject(D, sSData) as SSDataComb);
-                        Panel_Data.Children.Add(scmd);
+                        SSCombDataView combView = new SSCombDataView(JsonHelper.JsonToObject(combJson, combType) as SSDataComb);
+                        Panel_Data.Children.Add(combView);
                     }
                 }
 
@@ -527,27 +526,27 @@ namespace Dortatia.Lottery.App
         /// </summary>
         private void GetTypes()
         {
-            string GetType = CoreApp.CurApp.CurSession.Settings.GetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + "Playtype", "SSTypeSelectWindow");
-            if (string.IsNullOrEmpty(GetType))
+            string savedPlayType = CoreApp.CurApp.CurSession.Settings.GetValue(CoreApp.CurApp.CurLotteryServiceInfo.CPName + CoreApp.CurApp.CurSession.NickName + "Playtype", "SSTypeSelectWindow");
+            if (string.IsNullOrEmpty(savedPlayType))
             {
                 CoreApp.CurApp.RequestServer_GetPlayTypes(new PostRequestCallBackInfo(Types_ResponseServer));
             }
             else
             {
-                _PlayType = GetType;
-                UpdateData(this._PlayType);
-                TextBlock_CycleCoun.Text = _PlayType;
+                _playType = savedPlayType;
+                UpdateData(this._playType);
+                TextBlock_CycleCoun.Text = _playType;
             }
         }
 
         /// <summary>
         /// 更新玩法
         /// </summary>
-        private void UpdateData(string PlayType)
+        private void UpdateData(string playType)
         {
             // The play type travels as user state so ResponseServer knows which type the
             // conditions belong to.
-            CoreApp.CurApp.RequestServer_InitFilter(PlayType, new PostRequestCallBackInfo(ResponseServer, PlayType));
+            CoreApp.CurApp.RequestServer_InitFilter(playType, new PostRequestCallBackInfo(ResponseServer, playType));
         }
 
         /// <summary>
