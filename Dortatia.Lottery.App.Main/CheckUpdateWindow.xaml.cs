@@ -35,7 +35,7 @@ namespace Dortatia.Lottery.App
         {
             WebClient Client;
             Client = new WebClient();
-            Client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(Client_DownloadStringCompleted);
+            Client.DownloadStringCompleted += Client_DownloadStringCompleted;
             Client.DownloadStringAsync(CoreApp.CurApp.BasicInfo.CheckUpdateUrl);
 
         }

@@ -57,7 +57,7 @@ namespace Dortatia.Lottery.App
         public MainWindow()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(MainWindow_Loaded); 
+            this.Loaded += MainWindow_Loaded; 
         }
 
         void MainWindow_Loaded(object sender, RoutedEventArgs e)

@@ -33,7 +33,7 @@ namespace Dortatia.Lottery.App
         public MesDialog()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(MesDialog_Loaded);
+            this.Loaded += MesDialog_Loaded;
         }
 
         void MesDialog_Loaded(object sender, RoutedEventArgs e)

@@ -39,7 +39,7 @@ namespace Dortatia.Lottery.App
         public QRDialog()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(QRDialog_Loaded);
+            this.Loaded += QRDialog_Loaded;
         }
 
         public QRDialog(int pid, int paytype, double price)

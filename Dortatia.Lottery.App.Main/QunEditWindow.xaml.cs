@@ -90,11 +90,11 @@ namespace Dortatia.Lottery.App
             List<int> qqpidList = new List<int>();
             // Process ids are taken once, so chat windows of processes started during the scan are
             // not matched.
-            var processeslist = Process.GetProcessesByName("QQ");
-            qqpidList.AddRange(processeslist.Select(x => x.Id));
-            processeslist = Process.GetProcessesByName("WeChat");
-            qqpidList.AddRange(processeslist.Select(x => x.Id));
-            var collect10 = new List<string>();
+            var processes = Process.GetProcessesByName("QQ");
+            qqpidList.AddRange(processes.Select(x => x.Id));
+            processes = Process.GetProcessesByName("WeChat");
+            qqpidList.AddRange(processes.Select(x => x.Id));
+            var foundQunNames = new List<string>();
             ZalvaNex.WinAPI.User32.EnumWindows(new ZalvaNex.WinAPI.CallBack((/*窗体句柄*/hwnd, /*自定义参数*/param) =>/*lambda委托函数实例*/
             {
                 // Returning true keeps EnumWindows going; owned or child windows and invisible
@@ -110,23 +110,23 @@ namespace Dortatia.Lottery.App
                     ZalvaNex.WinAPI.User32.GetWindowText(hwnd, wintext, wintext.Capacity);
                     // Only accepted titles are recorded, so a group open in several windows yields
                     // one row.
-                    if (collect10.Contains(wintext.ToString()))//检查重复标题
+                    if (foundQunNames.Contains(wintext.ToString()))//检查重复标题
                     {
                         return true;
                     }
                     else
                     {
 
-                        uint PID;
-                        ZalvaNex.WinAPI.User32.GetWindowThreadProcessId(hwnd, out PID);
-                        if (qqpidList.Contains((int)PID))
+                        uint pid;
+                        ZalvaNex.WinAPI.User32.GetWindowThreadProcessId(hwnd, out pid);
+                        if (qqpidList.Contains((int)pid))
                         {
                             var qunname = wintext.ToString();
                             // Blank titles, the main windows, the menu window and the session list
                             // titled "…个会话" are not groups.
                             if (!string.IsNullOrWhiteSpace(qunname) && qunname != "QQ" && qunname != "ChatContactMenu" && qunname != "微信"&&!qunname.EndsWith("个会话"))
                             {
-                                collect10.Add(qunname);
+                                foundQunNames.Add(qunname);
                                 AddQun(qunname);
                             }
                         }

@@ -64,7 +64,7 @@ namespace Dortatia.Lottery.App
             // The Checked handler is attached only after IsChecked has been loaded, so a stored
             // AutoExportPlan of true does not open the path prompt while the window is being
             // built.
-            this.CheckBox_ExportPlan.Checked += new RoutedEventHandler(CheckBox_ExportPlan_Checked);
+            this.CheckBox_ExportPlan.Checked += CheckBox_ExportPlan_Checked;
         }
 
         /// <summary>

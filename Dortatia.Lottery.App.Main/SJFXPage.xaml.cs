@@ -52,7 +52,7 @@ namespace Dortatia.Lottery.App
         public SJFXPage()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(SJFXPage_Loaded);
+            this.Loaded += SJFXPage_Loaded;
         }
         void SJFXPage_Loaded(object sender, RoutedEventArgs e)
         {

@@ -78,120 +78,105 @@ namespace Dortatia.Lottery.App
 					switch (ssResultData.lengh)
 					{
 						case 1:
-							string space = new string(' ', 10);
-							sb.Append(space);
+							sb.Append(' ', 10);
 							if ((i) % 10 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 2:
-							string space2 = new string(' ', 10);
-							sb.Append(space2);
+							sb.Append(' ', 10);
 							if ((i) % 10 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 3:
-							string space3 = new string(' ', 8);
-							sb.Append(space3);
+							sb.Append(' ', 8);
 							if ((i) % 10 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 4:
-							string space4 = new string(' ', 10);
-							sb.Append(space4);
+							sb.Append(' ', 10);
 							if ((i) % 7 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 5:
-							string space5 = new string(' ', 10);
-							sb.Append(space5);
+							sb.Append(' ', 10);
 							if ((i) % 7 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 6:
-							string space6 = new string(' ', 10);
-							sb.Append(space6);
+							sb.Append(' ', 10);
 							if ((i) % 6 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 7:
-							string space7 = new string(' ', 10);
-							sb.Append(space7);
+							sb.Append(' ', 10);
 							if ((i) % 6 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 8:
-							string space8 = new string(' ', 10);
-							sb.Append(space8);
+							sb.Append(' ', 10);
 							if ((i) % 5 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 9:
-							string space9 = new string(' ', 10);
-							sb.Append(space9);
+							sb.Append(' ', 10);
 							if ((i) % 5 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 10:
-							string space10 = new string(' ', 11);
-							sb.Append(space10);
+							sb.Append(' ', 11);
 							if ((i) % 4 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 12:
-							string space12 = new string(' ', 15);
-							sb.Append(space12);
+							sb.Append(' ', 15);
 							if ((i) % 3 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 14:
-							string space14 = new string(' ', 10);
-							sb.Append(space14);
+							sb.Append(' ', 10);
 							if ((i) % 3 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 16:
-							string space16 = new string(' ', 10);
-							sb.Append(space16);
+							sb.Append(' ', 10);
 							if ((i) % 3 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 18:
-							string space18 = new string(' ', 10);
-							sb.Append(space18);
+							sb.Append(' ', 10);
 							if ((i) % 2 == 0)
 							{
 								sb.Append("\r\n");
 							}
 							break;
 						case 20:
-							string space20 = new string(' ', 20);
-							sb.Append(space20);
+							sb.Append(' ', 20);
 							if ((i) % 2 == 0)
 							{
 								sb.Append("\r\n");
@@ -200,8 +185,7 @@ namespace Dortatia.Lottery.App
 						// Lengths with no case here, such as 11 or 13, get ten spaces between
 						// groups but never a line break, so all their groups stay on one line.
 						default:
-							string space22 = new string(' ', 10);
-							sb.Append(space22);
+							sb.Append(' ', 10);
 							break;
 
 					}

@@ -31,7 +31,7 @@ namespace Dortatia.Lottery.App
         /// Compared with each radio button's content, and a button whose text matches exactly, case
         /// included, starts out checked.
         /// </summary>
-        public String CUrrentType;
+        private String _currentType;
 
         public event EventHandler<TPEventArgs> TypeSelectCompleted;  
 
@@ -40,17 +40,17 @@ namespace Dortatia.Lottery.App
         public SSTypeSelectWindow()
         {
             InitializeComponent();
-            Loaded += new RoutedEventHandler(SSTypeSelectWindow_Loaded);
+            Loaded += SSTypeSelectWindow_Loaded;
         }
 
         #endregion
 
         #region 构造时传递玩法类型
 
-        public SSTypeSelectWindow(String CurrentType)
+        public SSTypeSelectWindow(String currentType)
             : this()
         {
-            this.CUrrentType = CurrentType;
+            this._currentType = currentType;
         }
         #endregion
 
@@ -118,7 +118,7 @@ namespace Dortatia.Lottery.App
 
                 // The buttons get no GroupName and share one parent panel, so WPF keeps at most
                 // one of them checked.
-                if (CUrrentType == rb.Content.ToString())
+                if (_currentType == rb.Content.ToString())
                 {
                     rb.IsChecked = true;
                 }

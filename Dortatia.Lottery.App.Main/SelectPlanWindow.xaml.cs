@@ -105,8 +105,8 @@ namespace Dortatia.Lottery.App
                     {
                         tbt.IsChecked = true;
                     }
-                    tbt.Checked += new RoutedEventHandler(Tbt_Checked);
-                    tbt.Unchecked += new RoutedEventHandler(Tbt_Unchecked);
+                    tbt.Checked += Tbt_Checked;
+                    tbt.Unchecked += Tbt_Unchecked;
                     plansPanel.Children.Add(tbt);
                     _buttons.Add(tbt);
                 }
@@ -127,7 +127,7 @@ namespace Dortatia.Lottery.App
             {
                 return;
             }
-            stbt.Checked -= new RoutedEventHandler(Stbt_Checked);
+            stbt.Checked -= Stbt_Checked;
             _selectedButtons.Remove(stbt);
             this.Panel_SelectedPlans.Children.Remove(stbt);
             CheckSelectedPlansEmptyState();
@@ -143,7 +143,7 @@ namespace Dortatia.Lottery.App
         {
             ToggleButton tbt = new ToggleButton();
             tbt.Content = name;
-            tbt.Checked += new RoutedEventHandler(Stbt_Checked);
+            tbt.Checked += Stbt_Checked;
             _selectedButtons.Add(tbt);
             this.Panel_SelectedPlans.Children.Add(tbt);
             CheckSelectedPlansEmptyState();

@@ -41,7 +41,7 @@ namespace Dortatia.Lottery.App
         public ServiceSelectWindow()
         {
             this.InitializeComponent();
-            this.Loaded += new RoutedEventHandler(this.ServiceSelectPage_Loaded);
+            this.Loaded += this.ServiceSelectPage_Loaded;
         }
         public ServiceSelectWindow(Action<Boolean> selectCompletedCallBack):
             this()

@@ -25,7 +25,7 @@ namespace Dortatia.Lottery.App
             SelectRadioButton(cycleCount.ToString());
 
             // Focus and selection wait for Loaded, once the editor is part of the shown window.
-            Loaded += new RoutedEventHandler(UpdatePlanCycleCountWindow_Loaded);
+            Loaded += UpdatePlanCycleCountWindow_Loaded;
         }
 
         void UpdatePlanCycleCountWindow_Loaded(object sender, RoutedEventArgs e)

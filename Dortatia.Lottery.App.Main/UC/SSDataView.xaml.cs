@@ -103,8 +103,8 @@ namespace Dortatia.Lottery.App.UC
                 Tbt.Content = str;
                 // The handlers are attached before IsChecked is set below, so pre-checking already
                 // runs Tbt_Checked and ticks CheckBox_Key.
-                Tbt.Checked += new RoutedEventHandler(Tbt_Checked);
-                Tbt.Unchecked += new RoutedEventHandler(Tbt_Unchecked);
+                Tbt.Checked += Tbt_Checked;
+                Tbt.Unchecked += Tbt_Unchecked;
                 if (_ssData.SelectedNumber!=null && _ssData.SelectedNumber.Count>0)
                 {
                     // For Han-character values every button goes into the list here, and checking

@@ -3,7 +3,7 @@
  * type and filter expression, the first Loaded event starts a server request with the progress
  * indicator on, and UpdateData repeats that request. A right-button press on the panel copies
  * every text box's text to the clipboard and highlights the boxes. The release repaints them and
- * resets Copystrs, so each press starts fresh.
+ * resets _copyText, so each press starts fresh.
  */
 using System;
 using System.Collections.Generic;
@@ -26,12 +26,12 @@ namespace Dortatia.Lottery.App.UC
         /// Buffer for the whole-panel copy; it is filled on right-button down and replaced with an
         /// empty builder on right-button up.
         /// </summary>
-        public StringBuilder Copystrs = new StringBuilder();
+        private StringBuilder _copyText = new StringBuilder();
 
         public SSResultDataView()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(SSResultDataView_Loaded);
+            this.Loaded += SSResultDataView_Loaded;
         }
 
         private bool _isLoaded;
@@ -115,7 +115,7 @@ namespace Dortatia.Lottery.App.UC
             {
                 return;
             }
-            // A local builder keeps a row copy separate from Copystrs; each text is prefixed with
+            // A local builder keeps a row copy separate from _copyText; each text is prefixed with
             // a space, so boxes "12" and "34" give " 12 34".
             StringBuilder strs = new StringBuilder();
             foreach (TextBox textBox in GetChildObjects<TextBox>(stackPanel))
@@ -171,15 +171,15 @@ namespace Dortatia.Lottery.App.UC
                 // "a" to "g" give "\n a b c d e\n f g".
                 if (copyIndex % 5 == 0)
                 {
-                    Copystrs.Append("\n");
+                    _copyText.Append("\n");
                 }
-                Copystrs.Append(" ");
-                Copystrs.Append(textBox.Text);
+                _copyText.Append(" ");
+                _copyText.Append(textBox.Text);
                 SolidColorBrush Background = new SolidColorBrush(Color.FromArgb(255, 173, 214, 255));
                 textBox.Background = Background;
                 copyIndex++;
             }
-            Clipboard.SetText(Copystrs.ToString());
+            Clipboard.SetText(_copyText.ToString());
             ZalvaNex.Controls.MessageToolTip.Show("全部数据复制成功", 2000, null);
         }
 
@@ -197,7 +197,7 @@ namespace Dortatia.Lottery.App.UC
             }
             // Resetting here keeps the next right-button press from appending to the text already
             // copied.
-            Copystrs = new StringBuilder();
+            _copyText = new StringBuilder();
         }
         }
 }
