@@ -135,23 +135,23 @@ namespace Dortatia.Lottery.App
                     // A group node per Plans entry, titled by Group, holds one leaf per PlanList
                     // name. Leaves take the RGBTreeViewItem_newstyle style, and FindResource
                     // throws when that key is missing.
-                    RGBTreeViewItem tr = new RGBTreeViewItem();
-                    tr.Header = item.GetValue("Group");
+                    RGBTreeViewItem groupItem = new RGBTreeViewItem();
+                    groupItem.Header = item.GetValue("Group");
                     if (IsFirst)
                     {
-                        tr.IsExpanded = true;
+                        groupItem.IsExpanded = true;
                         IsFirst = false;
                     }
-                    foreach (var item2 in item["PlanList"])
+                    foreach (var plan in item["PlanList"])
                     {
-                        RGBTreeViewItem tr2 = new RGBTreeViewItem();
-                        tr2.Header = item2.ToString();
-                        tr2.Style = FindResource("RGBTreeViewItem_newstyle") as Style;
-                        tr2.ToolTip = "点击此指标将添加到右边的组号条件列表中";
-                        tr.Items.Add(tr2);
+                        RGBTreeViewItem planItem = new RGBTreeViewItem();
+                        planItem.Header = plan.ToString();
+                        planItem.Style = FindResource("RGBTreeViewItem_newstyle") as Style;
+                        planItem.ToolTip = "点击此指标将添加到右边的组号条件列表中";
+                        groupItem.Items.Add(planItem);
                     }
                     //添加
-                    RGBTreeView_tree.Items.Add(tr);
+                    RGBTreeView_tree.Items.Add(groupItem);
                 }
                 //END
             }
@@ -165,11 +165,11 @@ namespace Dortatia.Lottery.App
             if (result.Data.Code != ResponseCode.Success) return;
             //缓存成功才处理
 
-            SSData ss = new SSData();
-            ss.Name = result.Data.Data.GetValue("Name");
-            ss.IsShowDelete = true;
-            ss.Tip = result.Data.Data.GetValue("Tip");//数据提示说明
-            ss.DataList = new Dictionary<string, string>();
+            SSData ssData = new SSData();
+            ssData.Name = result.Data.Data.GetValue("Name");
+            ssData.IsShowDelete = true;
+            ssData.Tip = result.Data.Data.GetValue("Tip");//数据提示说明
+            ssData.DataList = new Dictionary<string, string>();
             // Data entries are key:value strings: "7:20" gives key 7 and value 20, and text after
             // a second colon is discarded. An entry without a colon throws
             // IndexOutOfRangeException, and a duplicate key makes Dictionary.Add throw
@@ -177,7 +177,7 @@ namespace Dortatia.Lottery.App
             foreach (var item in result.Data.Data["Data"])
             {
                 string[] re = item.ToString().Split(':');
-                ss.DataList.Add(re[0].ToString(), re[1].ToString());
+                ssData.DataList.Add(re[0], re[1]);
             }
 
             // Adding the first indicator hides the hints, and each view takes its indicator's
@@ -185,9 +185,9 @@ namespace Dortatia.Lottery.App
             TextBlock_tip1.Visibility = System.Windows.Visibility.Collapsed;
             TextBlock_tip2.Visibility = System.Windows.Visibility.Collapsed;
 
-            SSDataView sv = new SSDataView(ss);
-            sv.Name = ss.Name;
-            Panel_Data.Children.Add(sv);
+            SSDataView view = new SSDataView(ssData);
+            view.Name = ssData.Name;
+            Panel_Data.Children.Add(view);
         }
         private void Button_Cancel_Click(object sender, RoutedEventArgs e)
         {
@@ -411,8 +411,8 @@ namespace Dortatia.Lottery.App
             // Button_Ok_Click always writes as false.
             foreach (SSData data in comb.SSDataList)
             {
-                SSDataView sv = new SSDataView(data);
-                Panel_Data.Children.Add(sv);
+                SSDataView view = new SSDataView(data);
+                Panel_Data.Children.Add(view);
             }
         }
 
