@@ -28,7 +28,7 @@ namespace Dortatia.Lottery.App.UC
         /// </summary>
         private SSData _ssData;
         /// <summary>
-        /// Buttons counted as picked: Tbt_Checked adds by distinct caption text, Tbt_Unchecked
+        /// Buttons counted as picked: NumberButton_Checked adds by distinct caption text, NumberButton_Unchecked
         /// removes, and SelectChanges reads its count to set CheckBox_Key.
         /// </summary>
         public List<ToggleButton> _selectedButtons = new List<ToggleButton>();
@@ -44,29 +44,29 @@ namespace Dortatia.Lottery.App.UC
             // the data panel collapsed; the name is still written to TextBlock_SSName below.
             if (ssData.isShowAddOne)
             {
-                StackPanel_Normal.Visibility = System.Windows.Visibility.Collapsed;
-                StackPanel_Add.Visibility = System.Windows.Visibility.Visible;
+                StackPanel_Normal.Visibility = Visibility.Collapsed;
+                StackPanel_Add.Visibility = Visibility.Visible;
                 TextBlock_SSAddName.Text = _ssData.Name;
-                Panel_Data.Visibility = System.Windows.Visibility.Collapsed;
+                Panel_Data.Visibility = Visibility.Collapsed;
             }
             TextBlock_SSName.Text = _ssData.Name;
             // The tip button appears only when there is tip text to show.
             if (string.IsNullOrEmpty(ssData.Tip))
             {
-                Button_Tip.Visibility = System.Windows.Visibility.Collapsed;
+                Button_Tip.Visibility = Visibility.Collapsed;
             }
             else
             {
-                Button_Tip.Visibility = System.Windows.Visibility.Visible;
+                Button_Tip.Visibility = Visibility.Visible;
             }
 
             if (_ssData.IsShowDelete)
             {
-                Button_Delete.Visibility = System.Windows.Visibility.Visible;
+                Button_Delete.Visibility = Visibility.Visible;
             }
             else
             {
-                Button_Delete.Visibility = System.Windows.Visibility.Collapsed;
+                Button_Delete.Visibility = Visibility.Collapsed;
             }
 
             // One toggle button per value, added in the dictionary's value order, which fixes the
@@ -75,21 +75,21 @@ namespace Dortatia.Lottery.App.UC
             foreach (var str in _ssData.DataList.Values)
             {
                 //判断是否是汉字UI界面 是的话便隐藏第一个按钮
-                char[] cArray1 = str.ToCharArray();
+                char[] chars = str.ToCharArray();
                 // Each character overwrites the visibility of Button_da and of the odd and even
                 // buttons, which read captions as numbers, so the last character of the last value
                 // decides it; for example, values "1" and "2" leave them visible.
-                for (int j = 0; j < cArray1.Length; j++)
+                for (int j = 0; j < chars.Length; j++)
                 {
-                    if (cArray1[j] >= 0x4e00 && cArray1[j] <= 0x9fbb)
+                    if (chars[j] >= 0x4e00 && chars[j] <= 0x9fbb)
                     {
-                        Button_da.Visibility = System.Windows.Visibility.Collapsed;
-                        Button_ji.Visibility = Button_ou.Visibility = System.Windows.Visibility.Collapsed;
+                        Button_da.Visibility = Visibility.Collapsed;
+                        Button_ji.Visibility = Button_ou.Visibility = Visibility.Collapsed;
                     }
                     else
                     {
-                        Button_da.Visibility = System.Windows.Visibility.Visible;
-                        Button_ji.Visibility = Button_ou.Visibility = System.Windows.Visibility.Visible;
+                        Button_da.Visibility = Visibility.Visible;
+                        Button_ji.Visibility = Button_ou.Visibility = Visibility.Visible;
                     }
                 }
 
@@ -98,13 +98,13 @@ namespace Dortatia.Lottery.App.UC
                 // resources; the control has no parent yet inside the constructor, so the style
                 // must be reachable without one or FindResource throws.
                 Style style = this.FindResource(tbt) as Style;
-                ToggleButton Tbt = new ToggleButton();
-                Tbt.Style = style;
-                Tbt.Content = str;
+                ToggleButton button = new ToggleButton();
+                button.Style = style;
+                button.Content = str;
                 // The handlers are attached before IsChecked is set below, so pre-checking already
-                // runs Tbt_Checked and ticks CheckBox_Key.
-                Tbt.Checked += Tbt_Checked;
-                Tbt.Unchecked += Tbt_Unchecked;
+                // runs NumberButton_Checked and ticks CheckBox_Key.
+                button.Checked += NumberButton_Checked;
+                button.Unchecked += NumberButton_Unchecked;
                 if (_ssData.SelectedNumber!=null && _ssData.SelectedNumber.Count>0)
                 {
                     // For Han-character values every button goes into the list here, and checking
@@ -112,26 +112,26 @@ namespace Dortatia.Lottery.App.UC
                     // numbers.
                     if (ssData.IsHaveCheckedHanZi)
                     {
-                        _selectedButtons.Add(Tbt);
+                        _selectedButtons.Add(button);
                     }
                     else
                     {
                         // Numeric mode matches by value, and each caption is parsed with
                         // Convert.ToInt32, so captions must be integer text here; for example,
                         // SelectedNumber {3} checks the button captioned "3". Checking runs
-                        // Tbt_Checked, which already lists the button, so it is listed once.
-                        foreach (int numb in _ssData.SelectedNumber)
+                        // NumberButton_Checked, which already lists the button, so it is listed once.
+                        foreach (int number in _ssData.SelectedNumber)
                         {
-                            if (numb == Convert.ToInt32(Tbt.Content))
+                            if (number == Convert.ToInt32(button.Content))
                             {
-                                Tbt.IsChecked = true;
-                                if (!_selectedButtons.Contains(Tbt))
-                                    _selectedButtons.Add(Tbt);
+                                button.IsChecked = true;
+                                if (!_selectedButtons.Contains(button))
+                                    _selectedButtons.Add(button);
                             }
                         }
                     }
                 }
-                Panel_Data.Children.Add(Tbt);
+                Panel_Data.Children.Add(button);
             }
 
             // Position-based pre-selection runs after all buttons exist: index counts buttons in
@@ -145,9 +145,9 @@ namespace Dortatia.Lottery.App.UC
                 {
                     if (_ssData.SelectedNumber != null && _ssData.SelectedNumber.Count > 0)
                     {
-                        foreach (int numb in _ssData.SelectedNumber)
+                        foreach (int number in _ssData.SelectedNumber)
                         {
-                            if (numb == index)
+                            if (number == index)
                             {
                                 toggleButton.IsChecked = true;
                            }
@@ -162,13 +162,13 @@ namespace Dortatia.Lottery.App.UC
         /// left in the list is still checked; for example, a list {A checked, B} leaves it ticked
         /// after B is unchecked.
         /// </summary>
-        private void Tbt_Unchecked(object sender, RoutedEventArgs e)
+        private void NumberButton_Unchecked(object sender, RoutedEventArgs e)
         {
             _selectedButtons.Remove((sender as ToggleButton));
             bool isSelectChange = true;
-            foreach (ToggleButton Tbt in _selectedButtons)
+            foreach (ToggleButton button in _selectedButtons)
             {
-                if (Tbt.IsChecked == true)
+                if (button.IsChecked == true)
                 {
                     isSelectChange = false;
                 }
@@ -189,17 +189,17 @@ namespace Dortatia.Lottery.App.UC
         /// A button is added only when no listed button has the same caption text, so re-checking a
         /// button does not add it twice; CheckBox_Key is ticked on every check.
         /// </summary>
-        private void Tbt_Checked(object sender, RoutedEventArgs e)
+        private void NumberButton_Checked(object sender, RoutedEventArgs e)
         {
             bool isSelectChange = true;
-            ToggleButton Tbt = sender as ToggleButton;
+            ToggleButton button = sender as ToggleButton;
             if (_selectedButtons == null)
             {
                 _selectedButtons = new List<ToggleButton>();
             }
             foreach (ToggleButton btn in _selectedButtons)
             {
-                if (btn.Content.ToString()==Tbt.Content.ToString())
+                if (btn.Content.ToString()==button.Content.ToString())
                 {
 
                     isSelectChange = false;
@@ -208,7 +208,7 @@ namespace Dortatia.Lottery.App.UC
             if (isSelectChange)
             {
                 
-                _selectedButtons.Add(Tbt);
+                _selectedButtons.Add(button);
             }
            
             CheckBox_Key.IsChecked = true;
@@ -290,7 +290,7 @@ namespace Dortatia.Lottery.App.UC
         /// </summary>
         private void Button_d_Click(object sender, RoutedEventArgs e)
         {
-            Select_UserControl.Visibility = System.Windows.Visibility.Collapsed;
+            Select_UserControl.Visibility = Visibility.Collapsed;
 
 
             DependencyObject parent = VisualTreeHelper.GetParent(Select_UserControl);
@@ -306,7 +306,7 @@ namespace Dortatia.Lottery.App.UC
                 {
                     foreach (TextBlock tblBlock in GetChildObjects<TextBlock>(wPanel))
                     {
-                        tblBlock.Visibility = System.Windows.Visibility.Visible;
+                        tblBlock.Visibility = Visibility.Visible;
                     }
                 }
             }
@@ -351,7 +351,7 @@ namespace Dortatia.Lottery.App.UC
             int index = 0;
             // Split point for big and small; for example, 10 buttons give cenIndex 5.
             int cenIndex = count / 2;
-            // Clearing unchecks every button, which runs Tbt_Unchecked and removes each checked
+            // Clearing unchecks every button, which runs NumberButton_Unchecked and removes each checked
             // button from _selectedButtons; the key box is then cleared directly.
             if (type == SSSelectState.None)
             {
