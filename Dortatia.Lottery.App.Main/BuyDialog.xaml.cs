@@ -139,7 +139,7 @@ namespace Dortatia.Lottery.App
                 foreach (var option in result.Data.Data["PriceList"])
                 {
                    PayTypesInfo payInfo = PayTypesInfo.PayParseFromJson(option,CurrentPriceInfo.ID);
-                   if (Ishave(payInfo.PayTypes))
+                   if (IsPayTypeAllowed(payInfo.PayTypes))
                    {
                        list.Add(payInfo);
                    }
@@ -237,20 +237,20 @@ namespace Dortatia.Lottery.App
         /// </summary>
         /// <param name="keys">支付方式</param>
         /// <returns></returns>
-        private bool Ishave(int keys)
+        private bool IsPayTypeAllowed(int payType)
         {
-            // Linear scan of the session's PayTypes that returns true if any entry equals keys and
+            // Linear scan of the session's PayTypes that returns true if any entry equals payType and
             // false for an empty list. The scan does not stop at the first match.
-            bool rs = false;
+            bool found = false;
             CoreApp.CurApp.CurSession.PayTypes.ForEach(x =>
             {
-                if (x == keys)
+                if (x == payType)
                 {
-                    rs = true;
+                    found = true;
                 }
 
             });
-            return rs;
+            return found;
         }
         /// <summary>
         /// 按指定顺序排序

@@ -33,10 +33,9 @@ namespace Dortatia.Lottery.App
 
         public static void CheckUpdate()
         {
-            WebClient Client;
-            Client = new WebClient();
-            Client.DownloadStringCompleted += Client_DownloadStringCompleted;
-            Client.DownloadStringAsync(CoreApp.CurApp.BasicInfo.CheckUpdateUrl);
+            WebClient client = new WebClient();
+            client.DownloadStringCompleted += Client_DownloadStringCompleted;
+            client.DownloadStringAsync(CoreApp.CurApp.BasicInfo.CheckUpdateUrl);
 
         }
         /// <summary>

@@ -20,19 +20,19 @@ namespace Dortatia.Lottery.App
         /// <param name="refreshCallback">点击刷新后的回调处理</param>
         public static void LoadRefreshPart(Panel container, Action refreshCallback)
         {
-            var rp = new RefreshPart();
+            var refreshPart = new RefreshPart();
 
             // The placeholder only shows the prompt. It stays in the container until a left-button
             // release on it.
-            container.Children.Add(rp);
+            container.Children.Add(refreshPart);
 
-            rp.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(
+            refreshPart.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(
                 (s, e) => 
                 {
                     // It removes itself before running the callback, so each placeholder fires
                     // only once and the callback may add a new one to the same container. A null
                     // callback only removes it.
-                    container.Children.Remove(rp);
+                    container.Children.Remove(refreshPart);
 
                     if (refreshCallback != null)
                     {

@@ -294,8 +294,8 @@ namespace Dortatia.Lottery.App
                 TextBlock tb = new TextBlock();
                 tb.Text = item.GetValue("Group");
                 //items
-                WrapPanel pl = new WrapPanel();
-                pl.Margin = new Thickness(10, 20, 10, 20);
+                WrapPanel panel = new WrapPanel();
+                panel.Margin = new Thickness(10, 20, 10, 20);
                 foreach (JToken item2 in item["NormList"])
                 {
                     RadioButton bt = new RadioButton();
@@ -307,11 +307,11 @@ namespace Dortatia.Lottery.App
                     {               //添加默认项值
                         bt.IsChecked = true;
                     }
-                    pl.Children.Add(bt);
+                    panel.Children.Add(bt);
                     _normButtons.Add(bt);
                 }
                 Panel_Norm.Children.Add(tb);
-                Panel_Norm.Children.Add(pl);
+                Panel_Norm.Children.Add(panel);
             }
         }
         #endregion

@@ -52,7 +52,7 @@ namespace Dortatia.Lottery.App
 
             foreach (var planName in selectedPlan)
             {
-                this.AddSelecedPlan(planName);
+                this.AddSelectedPlan(planName);
             }
         }
 
@@ -168,11 +168,11 @@ namespace Dortatia.Lottery.App
         {
             ToggleButton tb = sender as ToggleButton;
 
-            this.AddSelecedPlan(tb.Content.ToString());
+            this.AddSelectedPlan(tb.Content.ToString());
         }
 
 
-        private void AddSelecedPlan(string name)
+        private void AddSelectedPlan(string name)
         {
             ToggleButton selectedTB = new ToggleButton();
             selectedTB.Content = name;

@@ -45,7 +45,7 @@ namespace Dortatia.Lottery.App
             _selectedButtons = new List<ToggleButton>(selectedPlan.Count);
             foreach (var item in selectedPlan)
             {
-                AddSelecedPlan(item);
+                AddSelectedPlan(item);
             }
         }
 
@@ -136,10 +136,10 @@ namespace Dortatia.Lottery.App
         private void Tbt_Checked(object sender, RoutedEventArgs e)
         {
             ToggleButton tbt = sender as ToggleButton;
-            AddSelecedPlan(tbt.Content.ToString());
+            AddSelectedPlan(tbt.Content.ToString());
         }
 
-        private void AddSelecedPlan(String name)
+        private void AddSelectedPlan(String name)
         {
             ToggleButton tbt = new ToggleButton();
             tbt.Content = name;
