@@ -309,25 +309,23 @@ namespace Dortatia.Lottery.App
             {
                 Jisuanqi.SelectAll();
             }));
-            System.Text.StringBuilder sbu = new System.Text.StringBuilder();
-            foreach (Oj_Jisuanqi cei_c in Jisuanqi.Items.SourceCollection)
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (Oj_Jisuanqi row in Jisuanqi.Items.SourceCollection)
             {
-                string ceicheck = string.Empty;
-
                 // The columns are period, multiplier, this period's cost, total cost, return,
                 // profit and rate. Each value except the last is padded with spaces to 12
                 // characters, so period 3 becomes "3" followed by 11 spaces.
-                ceicheck = string.Concat(cei_c.Jihuqishu, new string(' ', 12 - cei_c.Jihuqishu.ToString().Count()), 
-                    cei_c.Jihubeishu, new string(' ', 12 - cei_c.Jihubeishu.ToString().Count()),
-                    cei_c.Dangqitouru, new string(' ', 12 - cei_c.Dangqitouru.ToString().Count()),
-                    cei_c.Leijitouru, new string(' ', 12 - cei_c.Leijitouru.ToString().Count()),
-                    cei_c.Shouyi, new string(' ', 12 - cei_c.Shouyi.ToString().Count()),
-                    cei_c.Lirun, new string(' ', 12 - cei_c.Lirun.ToString().Count()),
-                    cei_c.Huibaolv);
-                sbu.Append(ceicheck);
-                sbu.Append("\r\n");
+                string line = string.Concat(row.Jihuqishu, new string(' ', 12 - row.Jihuqishu.ToString().Length), 
+                    row.Jihubeishu, new string(' ', 12 - row.Jihubeishu.ToString().Length),
+                    row.Dangqitouru, new string(' ', 12 - row.Dangqitouru.ToString().Length),
+                    row.Leijitouru, new string(' ', 12 - row.Leijitouru.ToString().Length),
+                    row.Shouyi, new string(' ', 12 - row.Shouyi.ToString().Length),
+                    row.Lirun, new string(' ', 12 - row.Lirun.ToString().Length),
+                    row.Huibaolv);
+                sb.Append(line);
+                sb.Append("\r\n");
             }
-            System.Windows.Clipboard.SetText(sbu.ToString());
+            System.Windows.Clipboard.SetText(sb.ToString());
         }
 
         /// <summary>
@@ -340,46 +338,46 @@ namespace Dortatia.Lottery.App
                 MessageToolTip.Show("当前没有数据！");
                 return;
             }
-            System.Text.StringBuilder sbu = new System.Text.StringBuilder();
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
             // index holds the period of the last copied cell. Zero means none yet, because periods
             // start at 1.
             int index = 0;
 
-            foreach (var celcell in Jisuanqi.SelectedCells) 
+            foreach (var cell in Jisuanqi.SelectedCells) 
             {
                 // The column's SortMemberPath is passed to GetValue as the name of the value to
                 // copy.
-                string ItemsName = celcell.Column.SortMemberPath;
+                string valueName = cell.Column.SortMemberPath;
 
-                Oj_Jisuanqi che_c = celcell.Item as Oj_Jisuanqi;
+                Oj_Jisuanqi row = cell.Item as Oj_Jisuanqi;
 
                 if (index == 0)
                 {
-                    index = che_c.Jihuqishu;
+                    index = row.Jihuqishu;
                 }
 
                 // A line break goes in whenever the period changes from the previous cell. Cells
                 // from one row stay on one line only if they come one after another in
                 // SelectedCells, and no break follows the last cell.
-                if (index != che_c.Jihuqishu)
+                if (index != row.Jihuqishu)
                 {
-                    sbu.Append("\r\n");
+                    sb.Append("\r\n");
 
                 }
 
-                index = che_c.Jihuqishu;
+                index = row.Jihuqishu;
 
-                string ceval = che_c.GetValue(ItemsName);
+                string cellValue = row.GetValue(valueName);
 
-                sbu.Append(ceval);
+                sb.Append(cellValue);
                 // Each value is padded to 12 characters, the same width as in copy-all.
-                sbu.Append(new string(' ', 12 - ceval.ToString().Count()));
+                sb.Append(new string(' ', 12 - cellValue.Length));
             }
 
 
 
-            System.Windows.Clipboard.SetText(sbu.ToString());
+            System.Windows.Clipboard.SetText(sb.ToString());
            
         }
         /// <summary>

@@ -31,18 +31,18 @@ namespace Dortatia.Lottery.App
             this.Run_DataID.Text = _cpData.ID;
             this.Run_DataCeateTime.Text = _cpData.CreateTime;
 
-            string Base1StyleStr = "Label_LotteryDataNumber";
-            string Base2StyleStr = "Label_LotteryDataNumber2";
+            string styleKey = "Label_LotteryDataNumber";
+            string secondStyleKey = "Label_LotteryDataNumber2";
 
             if(_cpData.Data.Count > 10)
             {
-                Base1StyleStr = "Label_LotteryDataNumber_S";
-                Base2StyleStr = "Label_LotteryDataNumber_S2";
+                styleKey = "Label_LotteryDataNumber_S";
+                secondStyleKey = "Label_LotteryDataNumber_S2";
             }
 
             // FindResource throws when a style key is missing from the reachable resources.
-            Style Base1Style = this.FindResource(Base1StyleStr) as Style;
-            Style Base2Style = this.FindResource(Base2StyleStr) as Style;
+            Style style = this.FindResource(styleKey) as Style;
+            Style secondStyle = this.FindResource(secondStyleKey) as Style;
 
             for (int i = 0; i < _cpData.Data.Count; i++)
             {
@@ -50,11 +50,11 @@ namespace Dortatia.Lottery.App
 
                 if (i < CoreApp.CurApp.CurLotteryServiceInfo.NumFormat[0])
                 {
-                    label.Style = Base1Style;
+                    label.Style = style;
                 }
                 else
                 {
-                    label.Style = Base2Style;
+                    label.Style = secondStyle;
                 }
 
                 label.Content = _cpData.Data[i];
