@@ -113,7 +113,7 @@ namespace Dortatia.Lottery.App
             }
         }
 
-        private void priceResponseServer(ResponseResult result)
+        private void PriceResponseServer(ResponseResult result)
         {
             // Switches from the price list to the payment panel before the result is checked. On
             // Code -1 the retry action reloads the price list rather than the payment options.
@@ -163,8 +163,8 @@ namespace Dortatia.Lottery.App
         {
             this.ProgressIndicatorMain.IsIndicating = true;
             //请支付参数
-            CoreApp.CurApp.RequestServer_GetServicePriceByPid(e.SP.ID, new PostRequestCallBackInfo(priceResponseServer));
-            // priceResponseServer reads CurrentPriceInfo when building the payment view, so this
+            CoreApp.CurApp.RequestServer_GetServicePriceByPid(e.SP.ID, new PostRequestCallBackInfo(PriceResponseServer));
+            // PriceResponseServer reads CurrentPriceInfo when building the payment view, so this
             // holds the price picked here for the second step.
             CurrentPriceInfo = e.SP;
         }

@@ -78,7 +78,7 @@ namespace Dortatia.Lottery.App
             // is set last, but it is still in place before Loaded runs.
             TextBlock_tip1.Visibility = System.Windows.Visibility.Collapsed;
             TextBlock_tip2.Visibility = System.Windows.Visibility.Collapsed;
-            UpdateSelecedPlan(comb);
+            UpdateSelectedPlan(comb);
             IsHave = true;
         }
 
@@ -318,7 +318,7 @@ namespace Dortatia.Lottery.App
         private void SelectType(string type)
         {
             // Compares the name with the ButtonSelectedType member names. When this runs from
-            // UpdateSelecedPlan, setting IsChecked raises Checked, which re-enters with the same
+            // UpdateSelectedPlan, setting IsChecked raises Checked, which re-enters with the same
             // name. That button is already checked by then, so nothing further is raised.
             if (type == ButtonSelectedType.RadioButton_And.ToString())
             {
@@ -382,7 +382,7 @@ namespace Dortatia.Lottery.App
 
         #region  新增代码以下
 
-        private void UpdateSelecedPlan(SSDataComb comb)
+        private void UpdateSelectedPlan(SSDataComb comb)
         {
             TextBox_Comb.Text = comb.CombName;
             SolidColorBrush bru = new SolidColorBrush(Color.FromArgb(255, 0x00, 0x00, 0x00));

@@ -79,7 +79,7 @@ namespace Dortatia.Lottery.App
             // afterwards, yet still before Loaded fires.
             TextBlock_tip1.Visibility = System.Windows.Visibility.Collapsed;
             TextBlock_tip2.Visibility = System.Windows.Visibility.Collapsed;
-            UpdateSelecedPlan(comb);
+            UpdateSelectedPlan(comb);
             IsHave = true;
         }
 
@@ -330,7 +330,7 @@ namespace Dortatia.Lottery.App
         private void SelectType(string type)
         {
             // Matches the name against ButtonSelectedType member names. Called from
-            // UpdateSelecedPlan, setting IsChecked fires Checked, which calls back with the same
+            // UpdateSelectedPlan, setting IsChecked fires Checked, which calls back with the same
             // name; that button is already checked by then, so the chain stops.
             if (type == ButtonSelectedType.RadioButton_And.ToString())
             {
@@ -393,7 +393,7 @@ namespace Dortatia.Lottery.App
 
         #region  新增代码以下
 
-        private void UpdateSelecedPlan(SSDataComb comb)
+        private void UpdateSelectedPlan(SSDataComb comb)
         {
             TextBox_Comb.Text = comb.CombName;
             SolidColorBrush bru = new SolidColorBrush(Color.FromArgb(255, 0x00, 0x00, 0x00));
