@@ -325,7 +325,7 @@ namespace Dortatia.Lottery.App
                 sb.Append(line);
                 sb.Append("\r\n");
             }
-            System.Windows.Clipboard.SetText(sb.ToString());
+            Clipboard.SetText(sb.ToString());
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace Dortatia.Lottery.App
 
 
 
-            System.Windows.Clipboard.SetText(sb.ToString());
+            Clipboard.SetText(sb.ToString());
            
         }
         /// <summary>

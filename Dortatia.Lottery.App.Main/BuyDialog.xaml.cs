@@ -117,8 +117,8 @@ namespace Dortatia.Lottery.App
         {
             // Switches from the price list to the payment panel before the result is checked. On
             // Code -1 the retry action reloads the price list rather than the payment options.
-            this.Panel_ServicePrices.Visibility = System.Windows.Visibility.Collapsed;
-            this.Panel_PayTypes.Visibility = System.Windows.Visibility.Visible;
+            this.Panel_ServicePrices.Visibility = Visibility.Collapsed;
+            this.Panel_PayTypes.Visibility = Visibility.Visible;
 
             this.Panel_PayTypes.Children.Clear();
             this.ProgressIndicatorMain.IsIndicating = false;
@@ -229,8 +229,8 @@ namespace Dortatia.Lottery.App
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            this.Panel_ServicePrices.Visibility = System.Windows.Visibility.Visible;
-            this.Panel_PayTypes.Visibility = System.Windows.Visibility.Collapsed;
+            this.Panel_ServicePrices.Visibility = Visibility.Visible;
+            this.Panel_PayTypes.Visibility = Visibility.Collapsed;
         }
         /// <summary>
         /// 筛选某支付方式是否存在

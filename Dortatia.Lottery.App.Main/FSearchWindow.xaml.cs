@@ -146,7 +146,7 @@ namespace Dortatia.Lottery.App
             NumberEditor_PlanCycle.Value = result.Data.Data.GetIntValue("DefaultCycle").Value;
 
             bool canScreen = result.Data.Data.GetBoolValue("CanScreen").Value;
-            GroupTitle_DataScreen.Visibility = canScreen ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            GroupTitle_DataScreen.Visibility = canScreen ? Visibility.Visible : Visibility.Collapsed;
             if (canScreen)
             {
                 List<string> dataDurings = result.Data.Data.GetStringListValue("DataDuring");
@@ -169,7 +169,7 @@ namespace Dortatia.Lottery.App
                 NumberSelector_DataScreen.Init(dicDataDuring, keys, true);
             }
 
-            Grid_Main.Visibility = System.Windows.Visibility.Visible;
+            Grid_Main.Visibility = Visibility.Visible;
         }
 
         #endregion

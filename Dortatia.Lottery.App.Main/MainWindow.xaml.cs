@@ -82,9 +82,9 @@ namespace Dortatia.Lottery.App
             if (!CoreApp.CurApp.NeedLogin && CoreApp.CurApp.CurSession.Account == CoreApp.CurApp.BasicInfo.TryUserName)
             {
                 //试用帐号不能升级权限
-                this.MenuItem_UpdateAuth.Visibility = System.Windows.Visibility.Collapsed;
+                this.MenuItem_UpdateAuth.Visibility = Visibility.Collapsed;
                 //试用帐号不能修改密码
-                this.MenuItem_ChangePwd.Visibility = System.Windows.Visibility.Collapsed;
+                this.MenuItem_ChangePwd.Visibility = Visibility.Collapsed;
                 this.MenuItem_Logout.Header = "立即登录";
             }
 
@@ -250,11 +250,11 @@ namespace Dortatia.Lottery.App
             {
                 if (item != page)
                 {
-                    item.Visibility = System.Windows.Visibility.Collapsed;
+                    item.Visibility = Visibility.Collapsed;
                 }
                 else
                 {
-                    item.Visibility = System.Windows.Visibility.Visible;
+                    item.Visibility = Visibility.Visible;
                 }
             }
 

@@ -144,7 +144,7 @@ namespace Dortatia.Lottery.App
             // Final visibility of the shortcut row: shown only in multi-select mode with more than
             // three numbers, replacing the value set at the start of Init.
             StackPanel_SelectData.Visibility = _isMultiple && NumbersPanel.Children.Count > 3 ? 
-                System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+                Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>

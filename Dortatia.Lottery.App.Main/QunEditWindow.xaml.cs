@@ -42,7 +42,7 @@ namespace Dortatia.Lottery.App
             view.OnAskMoveUp += View_OnAskMoveUp;
             view.OnAskMoveDown += View_OnAskMoveDown;
             Panel_Content.Children.Add(view);
-            TextBlock_EmptyTip.Visibility = System.Windows.Visibility.Hidden;
+            TextBlock_EmptyTip.Visibility = Visibility.Hidden;
         }
 
         private void View_OnAskMoveDown(object sender, EventArgs e)
@@ -76,7 +76,7 @@ namespace Dortatia.Lottery.App
             var view = sender as UIElement;
             Panel_Content.Children.Remove(view);
             // The tip shows only when no rows remain.
-            TextBlock_EmptyTip.Visibility = Panel_Content.Children.Count == 0 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+            TextBlock_EmptyTip.Visibility = Panel_Content.Children.Count == 0 ? Visibility.Visible : Visibility.Hidden;
         }
 
         private void MenuItem_Add_Click(object sender, RoutedEventArgs e)
@@ -137,7 +137,7 @@ namespace Dortatia.Lottery.App
             }), 0);//enumerate all windows
             if (Panel_Content.Children.Count == 0)
             {
-                TextBlock_EmptyTip.Visibility = System.Windows.Visibility.Visible;
+                TextBlock_EmptyTip.Visibility = Visibility.Visible;
                 MessageToolTip.Show("没有检测到打开的QQ/微信群窗口");
             }
         }

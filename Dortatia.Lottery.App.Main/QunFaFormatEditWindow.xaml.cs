@@ -140,7 +140,7 @@ namespace Dortatia.Lottery.App
         /// Only copies the chosen file name into the path box; the file is not opened or written
         /// here. If the dialog is cancelled, the existing text is kept.
         /// </summary>
-        private void button_SelectPath_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void button_SelectPath_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
             dialog.Title = "选择计划数据自动导出的路径";
@@ -156,7 +156,7 @@ namespace Dortatia.Lottery.App
         /// its click handler directly; that handler ignores its arguments, so passing nulls is
         /// enough.
         /// </summary>
-        private void CheckBox_ExportPlan_Checked(object sender, System.Windows.RoutedEventArgs e)
+        private void CheckBox_ExportPlan_Checked(object sender, RoutedEventArgs e)
         {
             if (string.IsNullOrWhiteSpace(this.TextEditor_ExportPlanPath.Text))
             {

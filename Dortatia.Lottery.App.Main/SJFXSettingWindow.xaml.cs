@@ -72,13 +72,13 @@ namespace Dortatia.Lottery.App
 
             // Visibility must be set before LoadData, because LoadData decides what to fetch from
             // which parts are visible.
-            Part_Norm.Visibility = System.Windows.Visibility.Collapsed;
-            Part_DataCount.Visibility = System.Windows.Visibility.Collapsed;
-            Part_NumberPosition.Visibility = System.Windows.Visibility.Visible;
+            Part_Norm.Visibility = Visibility.Collapsed;
+            Part_DataCount.Visibility = Visibility.Collapsed;
+            Part_NumberPosition.Visibility = Visibility.Visible;
 
             // The window then takes its height from the visible parts and cannot be resized.
-            SizeToContent = System.Windows.SizeToContent.Height;
-            ResizeMode = System.Windows.ResizeMode.NoResize;
+            SizeToContent = SizeToContent.Height;
+            ResizeMode = ResizeMode.NoResize;
             //END
 
             LoadData();
@@ -97,12 +97,12 @@ namespace Dortatia.Lottery.App
             // picks one.
             _curDataCount = curDataCount;
 
-            Part_Norm.Visibility = System.Windows.Visibility.Collapsed;
-            Part_DataCount.Visibility = System.Windows.Visibility.Visible;
-            Part_NumberPosition.Visibility = System.Windows.Visibility.Visible;
+            Part_Norm.Visibility = Visibility.Collapsed;
+            Part_DataCount.Visibility = Visibility.Visible;
+            Part_NumberPosition.Visibility = Visibility.Visible;
 
-            SizeToContent = System.Windows.SizeToContent.Height;
-            ResizeMode = System.Windows.ResizeMode.NoResize;
+            SizeToContent = SizeToContent.Height;
+            ResizeMode = ResizeMode.NoResize;
             //END
 
             LoadData();
@@ -120,9 +120,9 @@ namespace Dortatia.Lottery.App
             // Button_Ok_Click skips its selection check.
             _curNormName = curNormName;
 
-            Part_NumberPosition.Visibility = System.Windows.Visibility.Collapsed;
-            Part_DataCount.Visibility = System.Windows.Visibility.Collapsed;
-            Part_Norm.Visibility = System.Windows.Visibility.Visible;
+            Part_NumberPosition.Visibility = Visibility.Collapsed;
+            Part_DataCount.Visibility = Visibility.Collapsed;
+            Part_Norm.Visibility = Visibility.Visible;
 
             LoadData();
         }
@@ -141,9 +141,9 @@ namespace Dortatia.Lottery.App
 
             // Size settings are left untouched here, so the window keeps its declared 500 by 400
             // size, which leaves room for the scrolling rule list.
-            Part_NumberPosition.Visibility = System.Windows.Visibility.Collapsed;
-            Part_DataCount.Visibility = System.Windows.Visibility.Visible;
-            Part_Norm.Visibility = System.Windows.Visibility.Visible;
+            Part_NumberPosition.Visibility = Visibility.Collapsed;
+            Part_DataCount.Visibility = Visibility.Visible;
+            Part_Norm.Visibility = Visibility.Visible;
 
             LoadData();
         }
@@ -152,7 +152,7 @@ namespace Dortatia.Lottery.App
         {
             // Count values come from the cache when it is present. Otherwise one request is
             // counted and sent, and its reply builds the buttons.
-            if (Part_DataCount.Visibility == System.Windows.Visibility.Visible)
+            if (Part_DataCount.Visibility == Visibility.Visible)
                 if (CoreApp.CurApp.CurLotteryServiceInfo.LengReAllDataCount != null)
                 {
                     //优先使用缓存数据
@@ -168,7 +168,7 @@ namespace Dortatia.Lottery.App
             // Number positions load only when the caller supplied a selection list, because
             // InitPart_NumberPosition reads _curKeyNumbers.
             if (_curKeyNumbers != null)
-                if (Part_NumberPosition.Visibility == System.Windows.Visibility.Visible)
+                if (Part_NumberPosition.Visibility == Visibility.Visible)
                     if (CoreApp.CurApp.CurLotteryServiceInfo.NumberPositions != null)
                     {
                         //优先使用缓存数据
@@ -184,7 +184,7 @@ namespace Dortatia.Lottery.App
             // The rule list is requested even when it is cached. The cached Ver value, or null
             // when nothing is cached, is sent along, and the reply falls back to the cached names
             // when it carries no data.
-            if (Part_Norm.Visibility == System.Windows.Visibility.Visible)
+            if (Part_Norm.Visibility == Visibility.Visible)
             {
                 _requestCount++;
                 ProgressIndicatorMain.IsIndicating = true;

@@ -77,8 +77,8 @@ namespace Dortatia.Lottery.App
         {
             // The restored conditions fill the panel, so the hints are hidden. IsHave is assigned
             // afterwards, yet still before Loaded fires.
-            TextBlock_tip1.Visibility = System.Windows.Visibility.Collapsed;
-            TextBlock_tip2.Visibility = System.Windows.Visibility.Collapsed;
+            TextBlock_tip1.Visibility = Visibility.Collapsed;
+            TextBlock_tip2.Visibility = Visibility.Collapsed;
             UpdateSelectedPlan(comb);
             IsHave = true;
         }
@@ -182,8 +182,8 @@ namespace Dortatia.Lottery.App
 
             // Adding the first indicator hides the hints, and each view takes its indicator's
             // name.
-            TextBlock_tip1.Visibility = System.Windows.Visibility.Collapsed;
-            TextBlock_tip2.Visibility = System.Windows.Visibility.Collapsed;
+            TextBlock_tip1.Visibility = Visibility.Collapsed;
+            TextBlock_tip2.Visibility = Visibility.Collapsed;
 
             SSDataView view = new SSDataView(ssData);
             view.Name = ssData.Name;
@@ -243,7 +243,7 @@ namespace Dortatia.Lottery.App
                 data.IsShowDelete = false;
                 // IsShowTip turns true only for a visible tip button; otherwise the SSData default
                 // stays.
-                if (item.Button_Tip.Visibility == System.Windows.Visibility.Visible)
+                if (item.Button_Tip.Visibility == Visibility.Visible)
                 {
                     data.IsShowTip = true;
                 }

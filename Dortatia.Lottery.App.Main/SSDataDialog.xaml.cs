@@ -65,7 +65,7 @@ namespace Dortatia.Lottery.App
 			// makes the copy button report that there is no data.
 			if (ssResultData.Data == null || ssResultData.Data.Count == 0)
 			{
-				this.TextBlock_Null.Visibility = System.Windows.Visibility.Visible;
+				this.TextBlock_Null.Visibility = Visibility.Visible;
 				return;
 			}
 			foreach (var t in ssResultData.Data)

@@ -115,7 +115,7 @@ namespace Dortatia.Lottery.App.UC
         /// </summary>
         private void Button_d_Click(object sender, RoutedEventArgs e)
         {
-            Select_UserControl.Visibility = System.Windows.Visibility.Collapsed;
+            Select_UserControl.Visibility = Visibility.Collapsed;
             // The visual parent is used, and the card is removed from it only when that parent is
             // a WrapPanel; the stored entry is deleted by name in either case.
             var parents = VisualTreeHelper.GetParent(Select_UserControl);
