@@ -22,7 +22,7 @@ namespace Dortatia.Lottery.App
     /// </summary>
     public partial class QunFaFormatEditWindow1 : RGBWindow
     {
-        const string OJ_SETTING_NODE_NAME = "QunFaFormatEditWindow";
+        const string SETTING_NODE_NAME = "QunFaFormatEditWindow";
         public QunFaFormatEditWindow1()
         {
             this.InitializeComponent();

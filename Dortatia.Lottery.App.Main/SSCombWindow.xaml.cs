@@ -32,7 +32,7 @@ namespace Dortatia.Lottery.App
         /// </summary>
         List<ToggleButton> _buttons;
         List<ToggleButton> _selectedButtons;
-        private string SelectName = null;//绑定名*
+        private string _selectName = null;//绑定名*
 
         /// <summary>
         /// Only the editing constructor sets this. It is saved with the combination and keeps the
@@ -291,8 +291,8 @@ namespace Dortatia.Lottery.App
             // details ResponseServer_Add adds as a view.
             if (item == null || item.Items.Count > 0) return;
 
-            SelectName = item.Header.ToString();
-            CoreApp.CurApp.RequestServer_GetNormInfo(SelectName, new PostRequestCallBackInfo(ResponseServer_Add, SelectName));
+            _selectName = item.Header.ToString();
+            CoreApp.CurApp.RequestServer_GetNormInfo(_selectName, new PostRequestCallBackInfo(ResponseServer_Add, _selectName));
         }
 
         private void TextBox_Comb_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -31,7 +31,7 @@ namespace Dortatia.Lottery.App.UC
         /// The comb shown by the card; Updade replaces it, and the edit button updates its entries
         /// in place.
         /// </summary>
-        public SSDataComb _SSDataComb = null;
+        public SSDataComb _ssDataComb = null;
 
         public SSCombDataView() : base()
         {
@@ -50,9 +50,9 @@ namespace Dortatia.Lottery.App.UC
         /// <param name="e"></param>
         private void Button_k_Click(object sender, RoutedEventArgs e)
         {
-            if (_SSDataComb != null)
+            if (_ssDataComb != null)
             {
-                _SSDataComb.IsHave = true;
+                _ssDataComb.IsHave = true;
   
                 List<int> selectitem = new List<int>();
                 int _index = 0;
@@ -84,17 +84,17 @@ namespace Dortatia.Lottery.App.UC
                                 }
                             }
                         }
-                        _SSDataComb.SSDataList[_index].IsShowDelete = true;
-                        _SSDataComb.SSDataList[_index].SelectedNumber = selectitem;
+                        _ssDataComb.SSDataList[_index].IsShowDelete = true;
+                        _ssDataComb.SSDataList[_index].SelectedNumber = selectitem;
                         _index++;
                 }
 
 
-                SSCombWindow SSCombWindow = new SSCombWindow(_SSDataComb);
+                SSCombWindow combWindow = new SSCombWindow(_ssDataComb);
                 // A new window and a new subscription are made on each click, and the window's
                 // result rebuilds this card.
-                SSCombWindow.OnAddCombMent += new EventHandler<SSCombEventArgs>(_SSCombWindow_OnAddCombMent);
-                SSCombWindow.Show();
+                combWindow.OnAddCombMent += _SSCombWindow_OnAddCombMent;
+                combWindow.Show();
 
 
             }
@@ -167,9 +167,9 @@ namespace Dortatia.Lottery.App.UC
 
         private void Updade(SSDataComb comb)
         {
-            _SSDataComb = new SSDataComb();
+            _ssDataComb = new SSDataComb();
             Panel_Data.Children.Clear();
-            _SSDataComb = comb;
+            _ssDataComb = comb;
             this.TextBlock_SSCombName.Text = comb.CombName;
             // Type codes map to labels: 1 means all hold at once, 2 at least one holds, 4 only one
             // holds and 3 not all hold at once; any other code reads as none selected.

@@ -62,11 +62,11 @@ namespace Dortatia.Lottery.App.UC
         public void UpdateData()
         {
             NeedUpdate = false;
-            UpdateData(_PlayType, _FilterExp);
+            UpdateData(_playType, _filterExp);
         }
 
-        private string _PlayType;
-        private string _FilterExp;
+        private string _playType;
+        private string _filterExp;
         private void UpdateData(string PlayType, string FilterExp)
         {
 
@@ -86,8 +86,8 @@ namespace Dortatia.Lottery.App.UC
             : this()
         {
             _ssResultData = ssResultData;
-            _PlayType = _ssResultData.Type;
-            _FilterExp = _ssResultData.JsonStr;
+            _playType = _ssResultData.Type;
+            _filterExp = _ssResultData.JsonStr;
         }
 
         void ResponseServer(ResponseResult result)
